@@ -1,0 +1,13 @@
+using Paroxe.SuperCalendar;
+
+public class CalendarEventExample : UnityEngine.MonoBehaviour {
+	[UnityEngine.SerializeField]
+	private Paroxe.SuperCalendar.Calendar m_Calendar;
+
+	public void OnCalendarDateTimeChanged() {
+		// The current value is logged before it is overwritten.
+		UnityEngine.Debug.Log(m_Calendar.IIGAKFCGHHF);
+		// Every change notice resets the value to this fixed date.
+		m_Calendar.IIGAKFCGHHF = new System.DateTime(2020, 5, 2);
+	}
+}
