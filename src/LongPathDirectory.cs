@@ -491,6 +491,48 @@ public static partial class LongPathDirectory {
 		return "\\\\?\\UNC\\" + normalized.Substring(2);
 	}
 
+	/// <summary>
+	/// Deletes the contents of an extended path, then the directory itself. Links inside are
+	/// removed as single entries and never walked; read-only entries are cleared first.
+	/// </summary>
+	private static void DeleteDirectoryRecursive(string extendedPath) {
+		FindData findData;
+		var findHandle = FindFirstFileW(CombinePath(extendedPath, "*"), out findData);
+		if (findHandle == InvalidHandleValue) {
+			var error = Marshal.GetLastWin32Error();
+			if (error != ErrorFileNotFound)
+				ThrowWin32Error(error, extendedPath);
+		} else {
+			var lastError = 0;
+			try {
+				do {
+					var name = findData.FileName;
+					if (name == "." || name == "..")
+						continue;
+					var entryPath = CombinePath(extendedPath, name);
+					ClearReadOnly(entryPath);
+					if ((findData.FileAttributes & FileAttributeDirectory) == 0) {
+						if (!DeleteFileW(entryPath))
+							ThrowLastWin32Error(entryPath);
+					} else if ((findData.FileAttributes & FileAttributeReparsePoint) != 0) {
+						if (!RemoveDirectoryW(entryPath))
+							ThrowLastWin32Error(entryPath);
+					} else {
+						DeleteDirectoryRecursive(entryPath);
+					}
+				} while (FindNextFileW(findHandle, out findData));
+				lastError = Marshal.GetLastWin32Error();
+			} finally {
+				FindClose(findHandle);
+			}
+			if (lastError != ErrorNoMoreFiles)
+				ThrowWin32Error(lastError, extendedPath);
+		}
+		ClearReadOnly(extendedPath);
+		if (!RemoveDirectoryW(extendedPath))
+			ThrowLastWin32Error(extendedPath);
+	}
+
 	private static void ThrowLastWin32Error(string path) {
 		ThrowWin32Error(Marshal.GetLastWin32Error(), path);
 	}

@@ -37,8 +37,8 @@ debugTextMesh.text += "WindowsManager.Update: Screen Width after change" + width
 debugTextMesh.text += "WindowsManager.Update: Screen height before change: " + height + " Min height " + minHeight + " screenPos: " + windowPosition; if(displays != null && displays.Count > 0) { UnityEngine.Screen.MoveMainWindowTo(displays[0], windowPosition); }
         }
         // The remembered size holds the clamped values. For example, 1000x600 with minimums of
-        // 1280x720 is stored as 1280x720, which is the size ToggleWindowMode restores.
-        if(width != lastWidth || height != lastHeight || lastFullScreen != UnityEngine.Screen.fullScreen) {
+        // 1280x720 is stored as 1280x720, which is the size ToggleWindowMode restores. Only the windowed size is kept.
+        if(!UnityEngine.Screen.fullScreen && (width != lastWidth || height != lastHeight || lastFullScreen != UnityEngine.Screen.fullScreen)) {
             lastWidth = width;
             lastHeight = height;
             lastFullScreen = UnityEngine.Screen.fullScreen;

@@ -1,0 +1,6 @@
+#!/usr/bin/env bash
+# Starts the program: installs what is missing, builds if needed, runs the player (console commands on stdin).
+set -e
+cd "$(dirname "$0")"
+source ./tools/setup.sh
+MONO_IOMAP=all exec mono stubs/Player/bin/Debug/Player.exe "$@"

@@ -1,0 +1,398 @@
+/* Stand-in for the Windows user32.dll, shell32.dll and kernel32.dll functions the program imports.
+ * Built with gcc into libwinstub.so by Assembly-CSharp.csproj; Assembly-CSharp.dll.config maps the three
+ * DLL names to it for Mono. kernel32: the file functions FileHelper/LongPathDirectory call, done with POSIX
+ * calls (Windows paths with a \\?\ prefix and \ separators are understood). user32: one process-global
+ * window (fixed handle, a title string). Under Mono on Linux, CharSet.Unicode strings are UTF-16 and
+ * Marshal.GetLastWin32Error() reads errno saved after the call, so errno is set to the Win32 error code. */
+#define _GNU_SOURCE
+#include <dirent.h>
+#include <errno.h>
+#include <fcntl.h>
+#include <fnmatch.h>
+#include <pthread.h>
+#include <stdio.h>
+#include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
+#include <sys/stat.h>
+#include <sys/syscall.h>
+#include <unistd.h>
+
+#define EXPORT __attribute__((visibility("default")))
+typedef uint16_t WCHAR;
+typedef uint32_t DWORD;
+typedef int BOOL;
+typedef struct { uint32_t lo, hi; } FILETIME;
+typedef struct { DWORD attr; FILETIME created, accessed, written; DWORD size_high, size_low; } FILE_ATTR_DATA;
+typedef struct { FILE_ATTR_DATA a; DWORD reserved0, reserved1; WCHAR name[260]; WCHAR alt_name[14]; } FIND_DATAW;
+
+enum { ERROR_FILE_NOT_FOUND = 2, ERROR_PATH_NOT_FOUND = 3, ERROR_ACCESS_DENIED = 5, ERROR_INVALID_HANDLE = 6,
+       ERROR_NOT_ENOUGH_MEMORY = 8, ERROR_NO_MORE_FILES = 18, ERROR_GEN_FAILURE = 31, ERROR_SHARING_VIOLATION = 32,
+       ERROR_FILE_EXISTS = 80, ERROR_INVALID_PARAMETER = 87, ERROR_DISK_FULL = 112, ERROR_DIR_NOT_EMPTY = 145,
+       ERROR_ALREADY_EXISTS = 183, ERROR_FILENAME_EXCED_RANGE = 206, ERROR_DIRECTORY = 267 };
+#define INVALID_FILE_ATTRIBUTES 0xFFFFFFFFu
+#define FILE_ATTRIBUTE_READONLY 1u
+#define FILE_ATTRIBUTE_DIRECTORY 16u
+#define FILE_ATTRIBUTE_NORMAL 128u
+#define FILE_ATTRIBUTE_REPARSE_POINT 1024u
+#define INVALID_HANDLE_VALUE ((void *)(intptr_t)-1)
+
+/* ---- strings and paths ---- */
+
+/* UTF-16 (NUL-terminated) to a malloc'ed UTF-8 string; unpaired surrogates become U+FFFD. */
+static char *utf8_from_utf16(const WCHAR *w) {
+    size_t n = 0;
+    while (w[n]) n++;
+    char *s = malloc(n * 3 + 1), *o = s;
+    if (!s) return NULL;
+    for (size_t i = 0; i < n; i++) {
+        uint32_t c = w[i];
+        if (c >= 0xD800 && c < 0xDC00 && i + 1 < n && w[i + 1] >= 0xDC00 && w[i + 1] < 0xE000)
+            c = 0x10000 + ((c - 0xD800) << 10) + (w[++i] - 0xDC00);
+        else if (c >= 0xD800 && c < 0xE000) c = 0xFFFD;
+        if (c < 0x80) *o++ = (char)c;
+        else if (c < 0x800) { *o++ = 0xC0 | (c >> 6); *o++ = 0x80 | (c & 0x3F); }
+        else if (c < 0x10000) { *o++ = 0xE0 | (c >> 12); *o++ = 0x80 | ((c >> 6) & 0x3F); *o++ = 0x80 | (c & 0x3F); }
+        else { *o++ = 0xF0 | (c >> 18); *o++ = 0x80 | ((c >> 12) & 0x3F); *o++ = 0x80 | ((c >> 6) & 0x3F); *o++ = 0x80 | (c & 0x3F); }
+    }
+    *o = 0;
+    return s;
+}
+
+/* UTF-8 to UTF-16 into out (size units, always NUL-terminated); returns the units written. */
+static size_t utf16_from_utf8(const char *s, WCHAR *out, size_t size) {
+    const unsigned char *p = (const unsigned char *)s;
+    size_t k = 0;
+    if (!size) return 0;
+    while (*p) {
+        uint32_t c = *p++;
+        int more = c >= 0xF0 ? 3 : c >= 0xE0 ? 2 : c >= 0xC0 ? 1 : 0;
+        if (more) c &= 0x3F >> more;
+        else if (c >= 0x80) c = 0xFFFD;
+        for (; more && (*p & 0xC0) == 0x80; more--) c = (c << 6) | (*p++ & 0x3F);
+        if (more) c = 0xFFFD;
+        if (c >= 0x10000) {
+            if (k + 2 >= size) break;
+            c -= 0x10000; out[k++] = 0xD800 | (c >> 10); out[k++] = 0xDC00 | (c & 0x3FF);
+        } else {
+            if (k + 1 >= size) break;
+            out[k++] = (WCHAR)c;
+        }
+    }
+    out[k] = 0;
+    return k;
+}
+
+/* A Windows path to a malloc'ed POSIX path: "\\?\UNC\" -> "//", "\\?\" and "\\.\" dropped, "\" -> "/". */
+static char *posix_path(const WCHAR *w) {
+    if (!w) return NULL;
+    char *s = utf8_from_utf16(w), *p = s;
+    if (!s) return NULL;
+    if (!strncasecmp(p, "\\\\?\\UNC\\", 8)) { p += 6; p[0] = p[1] = '/'; }
+    else if (!strncmp(p, "\\\\?\\", 4) || !strncmp(p, "\\\\.\\", 4)) p += 4;
+    for (char *q = p; *q; q++) if (*q == '\\') *q = '/';
+    memmove(s, p, strlen(p) + 1);
+    return s;
+}
+
+/* ---- errors ---- */
+
+static int parent_exists(const char *path) {
+    char *copy = strdup(path), *slash;
+    struct stat st;
+    if (!copy) return 1;
+    size_t n = strlen(copy);
+    while (n > 1 && copy[n - 1] == '/') copy[--n] = 0;
+    slash = strrchr(copy, '/');
+    int ok = !slash ? 1 : (slash == copy ? 1 : (*slash = 0, stat(copy, &st) == 0 && S_ISDIR(st.st_mode)));
+    free(copy);
+    return ok;
+}
+
+/* The Win32 code for the errno of a failed call on path. */
+static int win32_error(int e, const char *path) {
+    switch (e) {
+    case ENOENT: return path && !parent_exists(path) ? ERROR_PATH_NOT_FOUND : ERROR_FILE_NOT_FOUND;
+    case ENOTDIR: case ELOOP: return ERROR_PATH_NOT_FOUND;
+    case EACCES: case EPERM: case EROFS: case EISDIR: return ERROR_ACCESS_DENIED;
+    case EEXIST: return ERROR_ALREADY_EXISTS;
+    case ENOTEMPTY: return ERROR_DIR_NOT_EMPTY;
+    case ENAMETOOLONG: return ERROR_FILENAME_EXCED_RANGE;
+    case ENOSPC: case EDQUOT: return ERROR_DISK_FULL;
+    case EBUSY: case ETXTBSY: return ERROR_SHARING_VIOLATION;
+    case ENOMEM: return ERROR_NOT_ENOUGH_MEMORY;
+    case EINVAL: return ERROR_INVALID_PARAMETER;
+    default: return ERROR_GEN_FAILURE;
+    }
+}
+
+/* Frees path and sets the last error (errno) to code; returns 0 (FALSE). */
+static int fail(char *path, int code) { free(path); errno = code; return 0; }
+static int fail_errno(char *path) { int code = win32_error(errno, path); return fail(path, code); }
+static int succeed(char *path) { free(path); errno = 0; return 1; }
+
+/* ---- attributes ---- */
+
+static FILETIME filetime(struct timespec t) {
+    uint64_t v = (uint64_t)((int64_t)t.tv_sec * 10000000 + t.tv_nsec / 100 + 116444736000000000LL);
+    FILETIME f = { (uint32_t)v, (uint32_t)(v >> 32) };
+    return f;
+}
+
+/* Windows attributes, times and size of path (a symlink is a reparse point with its target's data). */
+static int file_data(const char *path, FILE_ATTR_DATA *d) {
+    struct stat st, target;
+    if (lstat(path, &st) != 0) return -1;
+    DWORD attr = (st.st_mode & S_IWUSR) ? 0 : FILE_ATTRIBUTE_READONLY; /* a link's own mode: never read-only */
+    if (S_ISLNK(st.st_mode)) {
+        attr |= FILE_ATTRIBUTE_REPARSE_POINT;
+        if (stat(path, &target) == 0) st = target;
+    }
+    if (S_ISDIR(st.st_mode)) attr |= FILE_ATTRIBUTE_DIRECTORY;
+    d->attr = attr ? attr : FILE_ATTRIBUTE_NORMAL;
+    struct timespec created = st.st_ctim.tv_sec < st.st_mtim.tv_sec ? st.st_ctim : st.st_mtim;
+    d->created = filetime(created);
+    d->accessed = filetime(st.st_atim);
+    d->written = filetime(st.st_mtim);
+    uint64_t size = S_ISDIR(st.st_mode) ? 0 : (uint64_t)st.st_size;
+    d->size_high = (DWORD)(size >> 32);
+    d->size_low = (DWORD)size;
+    return 0;
+}
+
+EXPORT DWORD GetFileAttributesW(const WCHAR *name) {
+    char *p = posix_path(name);
+    FILE_ATTR_DATA d;
+    if (!p) { errno = ERROR_INVALID_PARAMETER; return INVALID_FILE_ATTRIBUTES; }
+    if (file_data(p, &d) != 0) { fail_errno(p); return INVALID_FILE_ATTRIBUTES; }
+    succeed(p);
+    return d.attr;
+}
+
+EXPORT BOOL GetFileAttributesExW(const WCHAR *name, int level, FILE_ATTR_DATA *out) {
+    char *p = posix_path(name);
+    if (!p || level != 0 || !out) return fail(p, ERROR_INVALID_PARAMETER);
+    if (file_data(p, out) != 0) return fail_errno(p);
+    return succeed(p);
+}
+
+/* Only the read-only bit has a meaning here: it is the owner's write permission (a symlink has none). */
+EXPORT BOOL SetFileAttributesW(const WCHAR *name, DWORD attributes) {
+    char *p = posix_path(name);
+    struct stat st;
+    if (!p) return fail(p, ERROR_INVALID_PARAMETER);
+    if (lstat(p, &st) != 0) return fail_errno(p);
+    if (S_ISLNK(st.st_mode)) return succeed(p);
+    mode_t mode = (attributes & FILE_ATTRIBUTE_READONLY) ? (st.st_mode & ~S_IWUSR) : (st.st_mode | S_IWUSR);
+    if (chmod(p, mode & 07777) != 0) return fail_errno(p);
+    return succeed(p);
+}
+
+/* ---- files and directories ---- */
+
+/* The program walks up to a drive root to make missing parents; POSIX roots are not drive roots, so the
+   stand-in makes the missing parents itself, as that walk would. */
+EXPORT BOOL CreateDirectoryW(const WCHAR *name, void *security) {
+    char *p = posix_path(name);
+    (void)security;
+    if (!p) return fail(p, ERROR_INVALID_PARAMETER);
+    if (mkdir(p, 0777) == 0) return succeed(p);
+    if (errno != ENOENT) return fail_errno(p);
+    for (char *s = strchr(p + 1, '/'); s; s = strchr(s + 1, '/')) {
+        *s = 0;
+        mkdir(p, 0777);
+        *s = '/';
+    }
+    if (mkdir(p, 0777) != 0) return fail_errno(p);
+    return succeed(p);
+}
+
+/* Windows refuses to remove a read-only directory; a symlink (reparse point) is removed as one entry. */
+EXPORT BOOL RemoveDirectoryW(const WCHAR *name) {
+    char *p = posix_path(name);
+    struct stat st;
+    if (!p) return fail(p, ERROR_INVALID_PARAMETER);
+    if (lstat(p, &st) != 0) return fail_errno(p);
+    if (S_ISLNK(st.st_mode)) return unlink(p) == 0 ? succeed(p) : fail_errno(p);
+    if (!S_ISDIR(st.st_mode)) return fail(p, ERROR_DIRECTORY);
+    if (!(st.st_mode & S_IWUSR)) return fail(p, ERROR_ACCESS_DENIED);
+    if (rmdir(p) != 0) return errno == EEXIST ? fail(p, ERROR_DIR_NOT_EMPTY) : fail_errno(p);
+    return succeed(p);
+}
+
+/* Windows refuses to delete a directory or a read-only file (ERROR_ACCESS_DENIED). */
+EXPORT BOOL DeleteFileW(const WCHAR *name) {
+    char *p = posix_path(name);
+    struct stat st;
+    if (!p) return fail(p, ERROR_INVALID_PARAMETER);
+    if (lstat(p, &st) != 0) return fail_errno(p);
+    if (S_ISDIR(st.st_mode) || (S_ISREG(st.st_mode) && !(st.st_mode & S_IWUSR))) return fail(p, ERROR_ACCESS_DENIED);
+    if (unlink(p) != 0) return fail_errno(p);
+    return succeed(p);
+}
+
+/* Copies contents, permissions and the access/write times, as CopyFile keeps the attributes and times. */
+EXPORT BOOL CopyFileW(const WCHAR *from, const WCHAR *to, BOOL fail_if_exists) {
+    char *src = posix_path(from), *dst = posix_path(to), buf[65536];
+    struct stat st, dst_st;
+    int in = -1, out = -1, code = 0;
+    if (!src || !dst) { code = ERROR_INVALID_PARAMETER; goto done; }
+    if ((in = open(src, O_RDONLY)) < 0 || fstat(in, &st) != 0) { code = win32_error(errno, src); goto done; }
+    if (S_ISDIR(st.st_mode)) { code = ERROR_ACCESS_DENIED; goto done; }
+    if (stat(dst, &dst_st) == 0) {
+        if (fail_if_exists) { code = ERROR_FILE_EXISTS; goto done; }
+        if (S_ISDIR(dst_st.st_mode)) { code = ERROR_ACCESS_DENIED; goto done; }
+        if (dst_st.st_dev == st.st_dev && dst_st.st_ino == st.st_ino) { code = ERROR_SHARING_VIOLATION; goto done; }
+    }
+    out = open(dst, O_WRONLY | O_CREAT | (fail_if_exists ? O_EXCL : O_TRUNC), st.st_mode & 0777);
+    if (out < 0) { code = errno == EEXIST ? ERROR_FILE_EXISTS : win32_error(errno, dst); goto done; }
+    for (;;) {
+        ssize_t n = read(in, buf, sizeof buf), w = 0;
+        if (n < 0 && errno == EINTR) continue;
+        if (n < 0) { code = win32_error(errno, src); goto done; }
+        if (n == 0) break;
+        while (w < n) {
+            ssize_t k = write(out, buf + w, (size_t)(n - w));
+            if (k < 0 && errno == EINTR) continue;
+            if (k < 0) { code = win32_error(errno, dst); goto done; }
+            w += k;
+        }
+    }
+    struct timespec times[2] = { st.st_atim, st.st_mtim };
+    fchmod(out, st.st_mode & 0777);
+    futimens(out, times);
+done:
+    if (in >= 0) close(in);
+    if (out >= 0 && close(out) != 0 && !code) code = win32_error(errno, dst);
+    free(src);
+    free(dst);
+    errno = code;
+    return code == 0;
+}
+
+/* ---- FindFirstFileW / FindNextFileW / FindClose ---- */
+
+typedef struct { DIR *dir; char *path; char *pattern; } FIND_STATE;
+
+/* Fills out with the next entry of the search whose name matches; 0 at the end. */
+static int find_next(FIND_STATE *f, FIND_DATAW *out) {
+    struct dirent *e;
+    while ((e = readdir(f->dir)) != NULL) {
+        if (fnmatch(f->pattern, e->d_name, FNM_CASEFOLD) != 0) continue;
+        size_t len = strlen(f->path) + strlen(e->d_name) + 2;
+        char *full = malloc(len);
+        if (!full) continue;
+        snprintf(full, len, "%s/%s", f->path, e->d_name);
+        int ok = file_data(full, &out->a) == 0;
+        free(full);
+        if (!ok) continue;
+        out->reserved0 = out->reserved1 = 0;
+        utf16_from_utf8(e->d_name, out->name, 260);
+        out->alt_name[0] = 0;
+        return 1;
+    }
+    return 0;
+}
+
+static void find_free(FIND_STATE *f) {
+    if (f->dir) closedir(f->dir);
+    free(f->path);
+    free(f);
+}
+
+/* spec is "dir\pattern" with * and ? wildcards ("*.*" matches every name, as on Windows). */
+EXPORT void *FindFirstFileW(const WCHAR *spec, FIND_DATAW *out) {
+    char *p = posix_path(spec), *slash;
+    FIND_STATE *f = p ? calloc(1, sizeof *f) : NULL;
+    if (!f) { fail(p, ERROR_INVALID_PARAMETER); return INVALID_HANDLE_VALUE; }
+    slash = strrchr(p, '/');
+    if (!slash) { f->path = strdup("."); f->pattern = p; }
+    else { *slash = 0; f->path = strdup(*p ? p : "/"); f->pattern = slash + 1; }
+    f->pattern = strdup(strcmp(f->pattern, "*.*") == 0 ? "*" : f->pattern);
+    free(p);
+    if (!f->path || !f->pattern) { free(f->pattern); find_free(f); errno = ERROR_NOT_ENOUGH_MEMORY; return INVALID_HANDLE_VALUE; }
+    f->dir = opendir(f->path);
+    if (!f->dir) {
+        int code = errno == ENOENT ? ERROR_PATH_NOT_FOUND : win32_error(errno, f->path);
+        free(f->pattern); find_free(f); errno = code;
+        return INVALID_HANDLE_VALUE;
+    }
+    if (!find_next(f, out)) { free(f->pattern); find_free(f); errno = ERROR_FILE_NOT_FOUND; return INVALID_HANDLE_VALUE; }
+    errno = 0;
+    return f;
+}
+
+EXPORT BOOL FindNextFileW(void *handle, FIND_DATAW *out) {
+    if (!handle || handle == INVALID_HANDLE_VALUE) { errno = ERROR_INVALID_HANDLE; return 0; }
+    if (!find_next((FIND_STATE *)handle, out)) { errno = ERROR_NO_MORE_FILES; return 0; }
+    errno = 0;
+    return 1;
+}
+
+EXPORT BOOL FindClose(void *handle) {
+    if (!handle || handle == INVALID_HANDLE_VALUE) { errno = ERROR_INVALID_HANDLE; return 0; }
+    FIND_STATE *f = handle;
+    free(f->pattern);
+    find_free(f);
+    errno = 0;
+    return 1;
+}
+
+/* ---- process and modules ---- */
+
+#define MODULE_HANDLE ((void *)(intptr_t)0x400000)
+EXPORT DWORD GetCurrentThreadId(void) { return (DWORD)syscall(SYS_gettid); }
+/* Every module name is "loaded": the program only asks for its own module. */
+EXPORT void *GetModuleHandleW(const WCHAR *name) { (void)name; return MODULE_HANDLE; }
+EXPORT void *GetModuleHandleA(const char *name) { (void)name; return MODULE_HANDLE; }
+EXPORT void *GetModuleHandle(const char *name) { (void)name; return MODULE_HANDLE; } /* CharSet.Auto = UTF-8 on Mono/Linux */
+
+/* ---- user32: the program's one window ---- */
+
+#define WINDOW_HANDLE ((void *)(intptr_t)0x10010)
+static pthread_mutex_t window_lock = PTHREAD_MUTEX_INITIALIZER;
+static char *window_title; /* UTF-8; NULL until a title is set */
+
+/* With no title set yet (the host has not named the window), any title finds the one window. */
+static void *find_window(const char *title) {
+    pthread_mutex_lock(&window_lock);
+    int found = !title || !window_title || strcmp(title, window_title) == 0;
+    pthread_mutex_unlock(&window_lock);
+    return found ? WINDOW_HANDLE : NULL;
+}
+
+static BOOL set_window_text(void *hwnd, char *title) {
+    if (hwnd != WINDOW_HANDLE || !title) { free(title); return 0; }
+    pthread_mutex_lock(&window_lock);
+    free(window_title);
+    window_title = title;
+    pthread_mutex_unlock(&window_lock);
+    return 1;
+}
+
+EXPORT void *FindWindowA(const char *cls, const char *title) { (void)cls; return find_window(title); }
+EXPORT void *FindWindow(const char *cls, const char *title) { (void)cls; return find_window(title); }
+EXPORT void *FindWindowW(const WCHAR *cls, const WCHAR *title) {
+    char *t = title ? utf8_from_utf16(title) : NULL;
+    void *h = find_window(t);
+    (void)cls;
+    free(t);
+    return h;
+}
+EXPORT BOOL SetWindowTextA(void *hwnd, const char *s) { return set_window_text(hwnd, strdup(s ? s : "")); }
+EXPORT BOOL SetWindowText(void *hwnd, const char *s) { return set_window_text(hwnd, strdup(s ? s : "")); }
+EXPORT BOOL SetWindowTextW(void *hwnd, const WCHAR *s) {
+    static const WCHAR empty[1] = { 0 };
+    return set_window_text(hwnd, utf8_from_utf16(s ? s : empty));
+}
+EXPORT void *GetActiveWindow(void) { return WINDOW_HANDLE; }
+
+/* For the player: the window title as UTF-16 into buf (size units, NUL-terminated), like GetWindowTextW;
+ * returns the units copied. */
+EXPORT int winstub_get_window_title(WCHAR *buf, int size) {
+    if (!buf || size <= 0) return 0;
+    pthread_mutex_lock(&window_lock);
+    int n = (int)utf16_from_utf8(window_title ? window_title : "", buf, (size_t)size);
+    pthread_mutex_unlock(&window_lock);
+    return n;
+}

@@ -1,0 +1,33 @@
+// The start: stands in for the Unity player's own part. It sets the application settings, builds the main
+// scene and runs the player loop with the console input until the program quits.
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+    [DllImport("winstub", CharSet = CharSet.Unicode)]
+    static extern int winstub_get_window_title(StringBuilder buffer, int size);
+
+    /// <summary>The player settings of the build, and the window title that `show` prints.</summary>
+    public static void Settings()
+    {
+        Application.companyName = "DefaultCompany";
+        Application.productName = "Program";
+        Application.version = "1.0";
+        PlayerConsole.WindowTitle = () =>
+        {
+            var title = new StringBuilder(1024);
+            return winstub_get_window_title(title, title.Capacity) > 0 ? title.ToString() : Application.productName;
+        };
+    }
+
+    public static int Main(string[] args)
+    {
+        Settings();
+        SceneLoader.Load(MainScene.Build);
+        PlayerConsole.Loop(Console.In);
+        return 0;
+    }
+}
