@@ -1987,14 +1987,14 @@ public class GrayOutButtons : MonoBehaviour
 		// With nothing selected, the choice applies to the current image only.
 		if (ImageSelector.currentlySelected.Count > 0)
 		{
-			foreach (var imageDrariTec in ImageSelector.currentlySelected)
+			foreach (var selectedDrariTec in ImageSelector.currentlySelected)
 			{
-				imageDrariTec.audioBackgroundFile = path;
-				imageDrariTec.audioBackgroundClip = null;
+				selectedDrariTec.audioBackgroundFile = path;
+				selectedDrariTec.audioBackgroundClip = null;
 				if (!string.IsNullOrEmpty(path))
 				{
 					// Each selected image starts its own load coroutine for the same path.
-					StartCoroutine(soundLoader.loadClip(path, imageDrariTec, true));
+					StartCoroutine(soundLoader.loadClip(path, selectedDrariTec, true));
 				}
 			}
 		}

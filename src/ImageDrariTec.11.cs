@@ -584,13 +584,6 @@ public partial class ImageDrariTec : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Frees the item's texture when the component is destroyed, so unloading a gallery item does
-	/// not keep its image in memory.
-	/// </summary>
-	void OnDestroy(){
-		ReleaseImageTexture ();
-	}
-	/// <summary>
 	/// True for the two mono layouts checked here. All other formats count as not mono.
 	/// </summary>
 	public bool IsMonoLayout()

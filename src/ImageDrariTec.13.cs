@@ -117,4 +117,216 @@ public partial class ImageDrariTec : MonoBehaviour
 			this.imageEnvironment = ImageDrariTec.ImageEnvironment.HotAirBalloonsOnlyEgo;
 		}
 	}
+
+	/// <summary>
+	/// Only the formats listed here return false. Unknown and every format not named return true.
+	/// </summary>
+	public bool IsFormatUnsupported()
+    {
+        if (imageFormat == ImageFormat.Unknown)
+            return true;
+        if (imageFormat == ImageFormat.VR_180_stereo_fisheye_left_right)
+            return false;
+        if (imageFormat == ImageFormat.VR_180_stereo_fisheye_top_down)
+            return true;
+        if (imageFormat == ImageFormat.VR_180_stereo_top_down)
+            return false;
+        if (imageFormat == ImageFormat.VR_180_stereo_left_right)
+            return false;
+
+        if (imageFormat == ImageFormat.Regular_mono)
+            return false;
+
+        if (imageFormat == ImageFormat.VR_180_stereo_fisheye_INSP_left_right)
+            return true;
+
+		if (imageFormat == ImageFormat.VR_180_stereo_fisheye_two_files)
+			return false;
+
+        return true;
+    }
+
+	/// <summary>
+	/// Returns false only for these five formats; every other format counts as full frame.
+	/// </summary>
+	public bool IsFullFrameFormat()
+	{
+		if (imageFormat == ImageFormat.VR_360_stereo_top_down
+			|| imageFormat == ImageFormat.VR_360_mono
+			|| imageFormat == ImageFormat.VR_360_mono_cubemap
+			|| imageFormat == ImageFormat.VR_360_mono_fisheye_top_down
+			|| imageFormat == ImageFormat.Cylinder_stereo_top_down_half)
+			return false;
+
+		return true;
+	}
+
+    /// <summary>
+    /// Matches names without regard to case, e.g. "vr_360_mono" sets VR_360_mono. A name that
+    /// matches nothing leaves imageFormat unchanged, and a null format throws when Equals is called
+    /// on it.
+    /// </summary>
+    public void SetImageFormat(string format)
+    {
+		if (format.Equals("Regular_mono", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Regular_mono;
+			return;
+		}
+		if (format.Equals("VR_180_mono", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_mono;
+			return;
+		}
+		if (format.Equals("VR_180_mono_fisheye", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_mono_fisheye;
+			return;
+		}
+		if (format.Equals("VR_180_stereo_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_stereo_left_right;
+			return;
+		}
+		if (format.Equals("VR_180_stereo_top_down", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_stereo_top_down;
+			return;
+		}
+		if (format.Equals("VR_180_stereo_fisheye_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_stereo_fisheye_left_right;
+			return;
+		}
+		if (format.Equals("VR_180_stereo_fisheye_top_down", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_stereo_fisheye_top_down;
+			return;
+		}
+		if (format.Equals("VR_180_stereo_fisheye_INSP_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_stereo_fisheye_INSP_left_right;
+			return;
+		}
+		if (format.Equals("VR_180_stereo_VR_DOT_JPG_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_stereo_VR_DOT_JPG_left_right;
+			return;
+		}
+		if (format.Equals("VR_180_stereo_fisheye_two_files", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_stereo_fisheye_two_files;
+			return;
+		}
+		if (format.Equals("VR_360_mono", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_mono;
+			return;
+		}
+		if (format.Equals("VR_360_mono_cubemap", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_mono_cubemap;
+			return;
+		}
+		if (format.Equals("VR_360_mono_fisheye_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_mono_fisheye_left_right;
+			return;
+		}
+		if (format.Equals("VR_360_mono_fisheye_top_down", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_mono_fisheye_top_down;
+			return;
+		}
+		if (format.Equals("VR_360_mono_INSP_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_mono_INSP_left_right;
+			return;
+		}
+		if (format.Equals("VR_360_stereo_VR_DOT_JPG_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_stereo_VR_DOT_JPG_left_right;
+			return;
+		}
+		if (format.Equals("VR_360_mono_fisheye_two_files", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_mono_fisheye_two_files;
+			return;
+		}
+		if (format.Equals("VR_360_stereo_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_stereo_left_right;
+			return;
+		}
+		if (format.Equals("VR_360_stereo_top_down", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_stereo_top_down;
+			return;
+		}
+		if (format.Equals("VR_360_stereo_cubemap", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_360_stereo_cubemap;
+			return;
+		}
+		if (format.Equals("VR_180_stereo_left_right_canon52", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.VR_180_stereo_left_right_canon52;
+			return;
+		}
+		if (format.Equals("Regular_3D", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Regular_3D;
+			return;
+		}
+		if (format.Equals("Regular_3D_half", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Regular_3D_half;
+			return;
+		}
+		if (format.Equals("Cylinder_mono", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Cylinder_mono;
+			return;
+		}
+		if (format.Equals("Cylinder_stereo_left_right", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Cylinder_stereo_left_right;
+			return;
+		}
+		if (format.Equals("Cylinder_stereo_left_right_half", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Cylinder_stereo_left_right_half;
+			return;
+		}
+		if (format.Equals("Cylinder_stereo_top_down", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Cylinder_stereo_top_down;
+			return;
+		}
+		if (format.Equals("Cylinder_stereo_top_down_half", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Cylinder_stereo_top_down_half;
+			return;
+		}
+		if (format.Equals("Regular_3D_top_down", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Regular_3D_top_down;
+			return;
+		}
+		if (format.Equals("Regular_3D_top_down_half", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Regular_3D_top_down_half;
+			return;
+		}
+		if (format.Equals("Regular_3D_anaglyph", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Regular_3D_anaglyph;
+			return;
+		}
+		if (format.Equals("Unknown", System.StringComparison.OrdinalIgnoreCase))
+		{
+			this.imageFormat = ImageFormat.Unknown;
+			return;
+		}
+	}
 }

@@ -108,9 +108,9 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
           // An all-zero Rect selects the short form with a level. Any other area is written as x y
           // width height instead of a level.
           if (phobiaElement.area == new Rect())
-            contents = contents + "phobia " + phobiaElement.name + " " + phobiaElement.level.ToString() + "\n";
+            contents = contents + "phobia " + phobiaElement.phobiaName + " " + phobiaElement.intensity.ToString() + "\n";
           else
-            contents = contents + "phobia " + phobiaElement.name + " " + phobiaElement.area.x.ToString() + " " + phobiaElement.area.y.ToString() + " " + phobiaElement.area.width.ToString() + " " + phobiaElement.area.height.ToString() + "\n";
+            contents = contents + "phobia " + phobiaElement.phobiaName + " " + phobiaElement.area.x.ToString() + " " + phobiaElement.area.y.ToString() + " " + phobiaElement.area.width.ToString() + " " + phobiaElement.area.height.ToString() + "\n";
         }
       }
       // This trims the field itself, not only the written text, so a save also changes
@@ -151,7 +151,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         contents = contents + "compassDirection " + this.compassDirection.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
       if ((double) this.startRotationOffsetFor360 != 0.0)
         contents = contents + "startRotationOffsetFor360 " + this.startRotationOffsetFor360.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
-      if (this.blendMode != ImageDrariTec.BlendMode.none)
+      if (this.blendMode != ImageDrariTec.BlendMode.None)
         contents = contents + "blendMode " + this.blendMode.ToString() + "\n";
       if ((double) this.blendTime != 0.0)
         contents = contents + "blendTime " + this.blendTime.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
@@ -271,7 +271,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         contents = contents + "autoSwitchNextCountdownSet " + this.autoSwitchNextCountdownSet.ToString() + "\n";
       if ((double) this.cylinderPanoramaHorizontalDegrees != 0.0)
         contents = contents + "cylinderPanoramaHorizontalDegrees " + this.cylinderPanoramaHorizontalDegrees.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
-      if (this.imageRotation != ImageDrariTec.ImageRotation.Unknown)
+      if (this.imageRotation != ImageDrariTec.ImageRotation.None)
         contents = contents + "imageRotation " + this.imageRotation.ToString() + "\n";
       // Paths of 260 characters or more get the Windows extended-length prefix so the open does
       // not fail on the classic path limit. A 300-character path becomes 304 characters. A path

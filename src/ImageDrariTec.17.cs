@@ -40,7 +40,10 @@ public partial class ImageDrariTec : MonoBehaviour
         Automatic,
         Egypt,
         UnderwaterNoAnimals,
-        HotAirBalloonsOnlyEgo
+        HotAirBalloonsOnlyEgo,
+        Black,
+        White,
+        DimWhite
     }
 
     public enum BlendMode

@@ -18,7 +18,7 @@ public partial class ImageDrariTec : MonoBehaviour
 
 	private void RefreshImageInfo()
 	{
-		ReleaseImage2();
+		ReleaseImageTexture();
 	}
 
 	public void ReleaseImage3()
@@ -38,17 +38,17 @@ public partial class ImageDrariTec : MonoBehaviour
 
 	private void HandleDisable()
 	{
-		ResetImageTexture();
+		ReleaseImageTexture();
 	}
 
 	private void HandleDestroy()
 	{
-		ReleaseImage3();
+		ReleaseImageTexture();
 	}
 
 	private void HandleQuit()
 	{
-		ReleaseImage3();
+		ReleaseImageTexture();
 	}
 
 	private string BuildCameraDescription()

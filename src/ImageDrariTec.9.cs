@@ -81,7 +81,7 @@ public partial class ImageDrariTec : MonoBehaviour {
 
 	private void Cleanup()
 	{
-		ReleaseImage3();
+		ReleaseImageTexture();
 	}
 
 }

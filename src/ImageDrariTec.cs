@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Design;
 using UnityEngine;
 using UnityEngine.UI;
@@ -44,7 +45,7 @@ public partial class ImageDrariTec : MonoBehaviour {
   public ImageFormat imageFormat = ImageFormat.VR_180_mono_fisheye;
 
   // Top menu filter item:
-  public ImageFilter imageFilter = ImageFilter.Filter_1_Regular_photo;
+  public ImageFilter imageFilter = ImageFilter.None;
   public ImageEnvironment imageEnvironment = ImageEnvironment.Unknown;
   const int ThumbnailSizeLimit = 300;
   const int FrameRateLimit = 60;
@@ -58,7 +59,7 @@ public partial class ImageDrariTec : MonoBehaviour {
   public float startRotationOffsetFor360 = 0;
   // The blendMode is used when the end of one panorama that wraps 360 degrees is attached to another image. The Blend mode defines the ransition between one image and another.
 
-  public BlendMode blendMode = BlendMode.BlendImages;
+  public BlendMode blendMode = BlendMode.Blend;
   public float blendTime = 0.4f;  // seconds
   public float blendOffset;
   public bool swapLeftRight = false;
@@ -109,8 +110,108 @@ public partial class ImageDrariTec : MonoBehaviour {
 
   // DrariTec public variables and support functions
 
-  public ImageRotation imageRotation = ImageRotation.ImageRotation_None;
+  public ImageRotation imageRotation = ImageRotation.None;
   public bool allowMoreAliasing = false;
+
+  public string imageName = ""; // image name (for lists and titles)  
+  public string originalURL = ""; // original URL
+  public string imageURL = ""; // image URL
+  public string depthImageURL = ""; // depth image url
+  public string imageThumbURL = ""; // the draritec image thumb
+  public string imageThumbMediumURL = ""; // the draritec image thumb medium
+
+
+  // Audio file options:
+  // - background audio file local path (or blank: "")
+  public string audioBackgroundFile = "";
+  // - store original background audio filename
+  public string audioBackgroundFileOriginal = "";
+  public bool loopAudioBackground = true;
+  // - voice over audio file local path (or blank: "")
+  public string audioVoiceOverFile = "";
+  /// <summary>
+  /// Volumes are scale factors applied to the audio. The defaults keep the voice-over louder than
+  /// the background music.
+  /// </summary>
+  public float scaleAudioBackgroundVolume = 0.1f;
+  public float scaleAudioVoiceOverVolume = 0.2f;
+
+
+  // DrariTec image information
+  public Vector2 imageResolution = new Vector2(0f, 0f);
+  public Color imageEnvironmentEffectColor = new Color(1f, 1f, 1f);
+
+  public string description = "";
+  public string metaData = "";
+  public string copyright = "";
+
+
+  // Blue store information        
+  public bool showGPS = true;
+  public bool showExif = true;
+  public bool showDate = true;
+  public bool showTime = true;
+
+  // jpg metadata
+  public string jpegDateTime = "empty";
+  public string jpegDateTimeOriginal = "empty";
+
+  public string aesPassword = "";
+  public string aesInitVector = "";
+
+
+  // jpg/video gps metadata
+  public Vector3 gpsLongLatAltitude = new Vector3(0f, 0f, 0f);
+  public Vector3 gpsLatLongAltitude = new Vector3(0f, 0f, 0f);
+
+
+  // Local UI settings (blend)
+  public float blendScale = 1f;
+  public List<IconItem> icons = new List<IconItem>();
+
+
+  /// <summary>
+  /// -1 marks a capture time part as unknown. Each part is checked against -1 before it is
+  /// written.
+  /// </summary>
+  public int captureTimeSecond = -1;
+  public int captureTimeMinute = -1;
+  public int captureTimeHour = -1;
+  public int captureTimeDay = -1;
+  public int captureTimeMonth = -1;
+  public int captureTimeYear = -1;
+
+
+  public string jpegCameraMake = "";
+  public string jpegCameraModel = "";
+  public string jpegLensModel = "";
+  public string jpegExposureTime = "";
+  public string jpegFNumber = "";
+  public string jpegISO = "";
+  public string jpegFocalLength = "";
+  public string jpegGPSLatitudeRef = "";
+  public string jpegGPSLongitudeRef = "";
+  public string jpegGPSDate = "";
+  public string jpegGPSTime = "";
+
+  public string jpegSoftware = "empty";
+  public string jpegOrientation = "empty";
+  public string jpegExposureOffset = "empty";
+
+
+  // xmp metadata values
+  public string jpegXmpStereoMode = "";
+  public string jpegXmpProjectionType = "";
+
+
+  // metadata field specialty values
+  public string heicMainCameraView = "";
+
+  public bool imageTimelineActive = true;  // timeline display (local image player)
+  public bool lowerMusicDuringVoiceover = true;
+  public List<PhobiaElement> phobiaElements = new List<PhobiaElement>();
+  public List<string> backgroundPhobiaElements = new List<string>();
+  public List<string> voiceOverPhobiaElements = new List<string>();
 
 
   /// <summary>
@@ -144,5 +245,11 @@ public partial class ImageDrariTec : MonoBehaviour {
     ownsImageTexture = ownsTexture;
   }
 
-
+  /// <summary>
+  /// Frees the item's texture when the component is destroyed, so unloading a gallery item does
+  /// not keep its image in memory.
+  /// </summary>
+  void OnDestroy(){
+    ReleaseImageTexture ();
+  }
 }

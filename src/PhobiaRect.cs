@@ -168,7 +168,7 @@ public class PhobiaRect : MonoBehaviour
         {
             // Elements whose rect equals Rect.zero are skipped, so an empty entry is never the one
             // removed.
-            if (!matchingElements[elementIndex].LJLAFKHNNCI.Equals(Rect.zero))
+            if (!matchingElements[elementIndex].area.Equals(Rect.zero))
             {
                 LocalGallery.currentImageDrariTec.phobiaElements.Remove(matchingElements[elementIndex]);
                 break;
@@ -403,7 +403,7 @@ public class PhobiaRect : MonoBehaviour
 
         internal bool MatchesPhobiaType(PhobiaElement element)
         {
-            return string.Equals(element.OHIENGJMLEA, phobiaRectType.ToString(), StringComparison.OrdinalIgnoreCase);
+            return string.Equals(element.phobiaName, phobiaRectType.ToString(), StringComparison.OrdinalIgnoreCase);
         }
         public PhobiaTypeFilter()
         {

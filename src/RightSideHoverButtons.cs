@@ -233,7 +233,7 @@ public class RightSideHoverButtons : MonoBehaviour, IPointerEnterHandler, IPoint
         }
 
         Image specialImageEnvironmentIcon = hoverPanel.transform.Find("Effects/Special effect/Icon").GetComponentInChildren<Image>();
-        if (imageDrariTec.imageEnvironment == ImageDrariTec.ImageEnvironment.None) {
+        if (imageDrariTec.imageEnvironment == ImageDrariTec.ImageEnvironment.Unknown) {
             specialImageEnvironmentIcon.color = Color.grey;
         }
         else {

@@ -2,7 +2,8 @@
  * Built with gcc into libwinstub.so by Assembly-CSharp.csproj; Assembly-CSharp.dll.config maps the three
  * DLL names to it for Mono. kernel32: the file functions FileHelper/LongPathDirectory call, done with POSIX
  * calls (Windows paths with a \\?\ prefix and \ separators are understood). user32: one process-global
- * window (fixed handle, a title string). Under Mono on Linux, CharSet.Unicode strings are UTF-16 and
+ * window (fixed handle, a title string). user32/shell32: the drop hook (one WH_GETMESSAGE hook; the player's
+ * `drop` calls winstub_drop_files, which hands WM_DROPFILES to it). Under Mono on Linux, CharSet.Unicode strings are UTF-16 and
  * Marshal.GetLastWin32Error() reads errno saved after the call, so errno is set to the Win32 error code. */
 #define _GNU_SOURCE
 #include <dirent.h>
@@ -16,6 +17,7 @@
 #include <string.h>
 #include <sys/stat.h>
 #include <sys/syscall.h>
+#include <time.h>
 #include <unistd.h>
 
 #define EXPORT __attribute__((visibility("default")))
@@ -29,7 +31,8 @@ typedef struct { FILE_ATTR_DATA a; DWORD reserved0, reserved1; WCHAR name[260]; 
 enum { ERROR_FILE_NOT_FOUND = 2, ERROR_PATH_NOT_FOUND = 3, ERROR_ACCESS_DENIED = 5, ERROR_INVALID_HANDLE = 6,
        ERROR_NOT_ENOUGH_MEMORY = 8, ERROR_NO_MORE_FILES = 18, ERROR_GEN_FAILURE = 31, ERROR_SHARING_VIOLATION = 32,
        ERROR_FILE_EXISTS = 80, ERROR_INVALID_PARAMETER = 87, ERROR_DISK_FULL = 112, ERROR_DIR_NOT_EMPTY = 145,
-       ERROR_ALREADY_EXISTS = 183, ERROR_FILENAME_EXCED_RANGE = 206, ERROR_DIRECTORY = 267 };
+       ERROR_ALREADY_EXISTS = 183, ERROR_FILENAME_EXCED_RANGE = 206, ERROR_DIRECTORY = 267,
+       ERROR_INVALID_HOOK_HANDLE = 1404 };
 #define INVALID_FILE_ATTRIBUTES 0xFFFFFFFFu
 #define FILE_ATTRIBUTE_READONLY 1u
 #define FILE_ATTRIBUTE_DIRECTORY 16u
@@ -395,4 +398,129 @@ EXPORT int winstub_get_window_title(WCHAR *buf, int size) {
     int n = (int)utf16_from_utf8(window_title ? window_title : "", buf, (size_t)size);
     pthread_mutex_unlock(&window_lock);
     return n;
+}
+
+/* ---- user32/shell32: the drop hook ---- */
+
+#define WH_GETMESSAGE 3
+#define WM_DROPFILES 0x0233
+#define HC_ACTION 0
+#define PM_REMOVE 1
+#define HOOK_HANDLE ((void *)(intptr_t)0x20010)
+#define DROP_MAGIC 0x50524F44u
+typedef struct { int32_t x, y; } POINT;
+typedef struct { void *hwnd; uint32_t message; uintptr_t wParam; intptr_t lParam; DWORD time; POINT pt; } MSG;
+typedef intptr_t (*HOOKPROC)(int code, uintptr_t wParam, MSG *msg);
+/* An HDROP: the dropped names (UTF-16) and the drop point (client coordinates). */
+typedef struct { uint32_t magic; POINT pt; unsigned count; WCHAR **names; } DROP;
+
+static HOOKPROC message_hook; /* the WH_GETMESSAGE hook procedure; NULL when none is installed */
+static BOOL window_accepts_files;
+
+/* One hook, for WH_GETMESSAGE (the one the program installs); a second call replaces the procedure. */
+EXPORT void *SetWindowsHookEx(int type, HOOKPROC proc, void *module, DWORD thread) {
+    (void)module; (void)thread;
+    if (type != WH_GETMESSAGE || !proc) { errno = ERROR_INVALID_PARAMETER; return NULL; }
+    pthread_mutex_lock(&window_lock);
+    message_hook = proc;
+    pthread_mutex_unlock(&window_lock);
+    errno = 0;
+    return HOOK_HANDLE;
+}
+
+/* There is no other hook in the chain. */
+EXPORT intptr_t CallNextHookEx(void *hook, int code, uintptr_t wParam, MSG *msg) {
+    (void)hook; (void)code; (void)wParam; (void)msg;
+    return 0;
+}
+
+EXPORT BOOL UnhookWindowsHookEx(void *hook) {
+    pthread_mutex_lock(&window_lock);
+    int ok = hook == HOOK_HANDLE && message_hook;
+    if (ok) message_hook = NULL;
+    pthread_mutex_unlock(&window_lock);
+    errno = ok ? 0 : ERROR_INVALID_HOOK_HANDLE;
+    return ok;
+}
+
+EXPORT void DragAcceptFiles(void *hwnd, BOOL accept) {
+    if (hwnd != WINDOW_HANDLE) return;
+    pthread_mutex_lock(&window_lock);
+    window_accepts_files = accept != 0;
+    pthread_mutex_unlock(&window_lock);
+}
+
+static DROP *drop_from(void *hdrop) {
+    DROP *d = hdrop;
+    return d && d->magic == DROP_MAGIC ? d : NULL;
+}
+
+/* index 0xFFFFFFFF: the number of files; buf NULL: the name's length without the NUL; else the name copied into
+ * buf (size units, NUL-terminated, cut to fit) and the units copied. */
+EXPORT unsigned DragQueryFileW(void *hdrop, unsigned index, WCHAR *buf, unsigned size) {
+    DROP *d = drop_from(hdrop);
+    if (!d) return 0;
+    if (index == 0xFFFFFFFFu) return d->count;
+    if (index >= d->count) return 0;
+    const WCHAR *name = d->names[index];
+    unsigned n = 0;
+    while (name[n]) n++;
+    if (!buf) return n;
+    if (!size) return 0;
+    if (n > size - 1) n = size - 1;
+    memcpy(buf, name, n * sizeof *buf);
+    buf[n] = 0;
+    return n;
+}
+
+EXPORT BOOL DragQueryPoint(void *hdrop, POINT *pt) {
+    DROP *d = drop_from(hdrop);
+    if (!d || !pt) return 0;
+    *pt = d->pt;
+    return 1; /* the drop is in the client area */
+}
+
+static void drop_free(DROP *d) {
+    for (unsigned i = 0; i < d->count; i++) free(d->names[i]);
+    free(d->names);
+    d->magic = 0;
+    free(d);
+}
+
+EXPORT void DragFinish(void *hdrop) {
+    DROP *d = drop_from(hdrop);
+    if (d) drop_free(d);
+}
+
+/* For the player: files dropped on the window at (x, y). paths is UTF-8, '|' between paths (empty parts are
+ * skipped). Builds an HDROP and hands WM_DROPFILES to the installed hook on this thread, as the message loop
+ * would when it takes the message; the hook frees the HDROP with DragFinish. Returns 1 when delivered, 0 when
+ * no hook is installed or the window does not accept files. */
+EXPORT int winstub_drop_files(const char *paths, int x, int y) {
+    pthread_mutex_lock(&window_lock);
+    HOOKPROC hook = window_accepts_files ? message_hook : NULL;
+    pthread_mutex_unlock(&window_lock);
+    if (!hook) return 0;
+    DROP *d = calloc(1, sizeof *d);
+    size_t len = strlen(paths ? paths : "");
+    char *copy = malloc(len + 1), *part, *save = NULL;
+    if (!d || !copy || !(d->names = calloc(len / 2 + 1, sizeof *d->names))) { free(copy); free(d); return 0; }
+    memcpy(copy, paths ? paths : "", len + 1);
+    for (part = strtok_r(copy, "|", &save); part; part = strtok_r(NULL, "|", &save)) {
+        size_t units = strlen(part) + 1; /* UTF-16 never needs more units than UTF-8 bytes */
+        WCHAR *name = malloc(units * sizeof *name);
+        if (!name) continue;
+        utf16_from_utf8(part, name, units);
+        d->names[d->count++] = name;
+    }
+    free(copy);
+    d->magic = DROP_MAGIC;
+    d->pt.x = x;
+    d->pt.y = y;
+    struct timespec now;
+    clock_gettime(CLOCK_MONOTONIC, &now);
+    MSG msg = { WINDOW_HANDLE, WM_DROPFILES, (uintptr_t)d, 0,
+                (DWORD)((uint64_t)now.tv_sec * 1000 + now.tv_nsec / 1000000), { x, y } };
+    hook(HC_ACTION, PM_REMOVE, &msg);
+    return 1;
 }

@@ -9,6 +9,8 @@ public static class Program
 {
     [DllImport("winstub", CharSet = CharSet.Unicode)]
     static extern int winstub_get_window_title(StringBuilder buffer, int size);
+    [DllImport("winstub", CharSet = CharSet.Ansi)] // UTF-8 on Mono/Linux
+    static extern int winstub_drop_files(string paths, int x, int y);
 
     /// <summary>The player settings of the build, and the window title that `show` prints.</summary>
     public static void Settings()
@@ -20,6 +22,14 @@ public static class Program
         {
             var title = new StringBuilder(1024);
             return winstub_get_window_title(title, title.Capacity) > 0 ? title.ToString() : Application.productName;
+        };
+        // drop <path>…: space separated, a path with spaces in double quotes (as the console splits arguments).
+        PlayerConsole.Commands["drop"] = rest =>
+        {
+            var paths = new System.Collections.Generic.List<string>();
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(rest, "(?:\"[^\"]*\"?|[^\\s\"])+"))
+                paths.Add(m.Value.Replace("\"", ""));
+            if (winstub_drop_files(string.Join("|", paths), 0, 0) == 0) Console.WriteLine("Drop not accepted (no drop hook installed)");
         };
     }
 

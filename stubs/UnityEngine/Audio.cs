@@ -98,6 +98,44 @@ namespace UnityEngine
         public void UnPause() { if (paused) Play(); }
     }
 
+    /// <summary>Decodes a sound file into an AudioClip (wav: plain PCM).</summary>
+    public static class AudioDecoder
+    {
+        public static AudioClip Decode(string path)
+        {
+            var bytes = System.IO.File.ReadAllBytes(path);
+            var clip = Decode(bytes);
+            if (clip != null) clip.name = System.IO.Path.GetFileNameWithoutExtension(path);
+            return clip;
+        }
+
+        public static AudioClip Decode(byte[] b)
+        {
+            if (b.Length < 12 || System.Text.Encoding.ASCII.GetString(b, 0, 4) != "RIFF" || System.Text.Encoding.ASCII.GetString(b, 8, 4) != "WAVE") return null;
+            int channels = 1, rate = 44100, bits = 16, pos = 12;
+            while (pos + 8 <= b.Length)
+            {
+                string id = System.Text.Encoding.ASCII.GetString(b, pos, 4);
+                int size = BitConverter.ToInt32(b, pos + 4);
+                if (id == "fmt ") { channels = BitConverter.ToInt16(b, pos + 10); rate = BitConverter.ToInt32(b, pos + 12); bits = BitConverter.ToInt16(b, pos + 22); }
+                else if (id == "data")
+                {
+                    int bytesPer = bits / 8, count = Math.Min(size, b.Length - pos - 8) / bytesPer;
+                    var data = new float[count];
+                    for (int i = 0; i < count; i++)
+                    {
+                        int o = pos + 8 + i * bytesPer;
+                        data[i] = bits == 8 ? (b[o] - 128) / 128f : bits == 16 ? BitConverter.ToInt16(b, o) / 32768f
+                            : bits == 32 ? BitConverter.ToInt32(b, o) / 2147483648f : ((b[o] | b[o + 1] << 8 | (sbyte)b[o + 2] << 16) / 8388608f);
+                    }
+                    return new AudioClip { samples = count / Math.Max(1, channels), channels = channels, frequency = rate, data = data };
+                }
+                pos += 8 + size + (size & 1);
+            }
+            return null;
+        }
+    }
+
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;

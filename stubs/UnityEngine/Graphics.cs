@@ -31,7 +31,19 @@ namespace UnityEngine
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { Init(width, height, textureFormat); }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) { Init(width, height, textureFormat); }
-        void Init(int w, int h, TextureFormat f) { width = w; height = h; format = f; pixels = new Color32[Math.Max(0, w * h)]; }
+        void Init(int width, int height, TextureFormat f) { w = width; h = height; format = f; pixels = new Color32[Math.Max(0, width * height)]; }
+
+        /// <summary>Reads the screen into the texture: nothing is rendered here, so the screen reads as black.</summary>
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                    SetPixel(destX + x, destY + y, Color.black);
+        }
+
+        int w, h;
+        public override int width { get => w; set { if (pixels != null && value != w) Init(value, h, format); else w = value; } }
+        public override int height { get => h; set { if (pixels != null && value != h) Init(w, value, format); else h = value; } }
 
         public bool Reinitialize(int w, int h) { Init(w, h, format); return true; }
         public bool Reinitialize(int w, int h, TextureFormat f, bool hasMipMap) { Init(w, h, f); return true; }
@@ -67,6 +79,12 @@ namespace UnityEngine
             var bytes = new byte[size];
             System.Runtime.InteropServices.Marshal.Copy(data, bytes, 0, size);
             LoadRawTextureData(bytes);
+        }
+        public void SetPixelData(byte[] data, int mipLevel, int sourceDataStartIndex = 0)
+        {
+            var part = new byte[Math.Max(0, data.Length - sourceDataStartIndex)];
+            Array.Copy(data, sourceDataStartIndex, part, 0, part.Length);
+            LoadRawTextureData(part);
         }
         static int BytesPerPixel(TextureFormat f) => f == TextureFormat.RGB24 ? 3 : f == TextureFormat.Alpha8 || f == TextureFormat.R8 ? 1 : 4;
         static void WritePixel(byte[] d, int o, Color32 c, TextureFormat f)

@@ -48,6 +48,21 @@ namespace UnityEngine.Networking
         }
     }
 
+    public class DownloadHandlerAudioClip : DownloadHandler
+    {
+        AudioClip clip;
+        public DownloadHandlerAudioClip(string url, AudioType audioType) { }
+        public bool streamAudio { get; set; }
+        public bool compressed { get; set; }
+        public AudioClip audioClip => clip ?? (clip = AudioDecoder.Decode(GetData()));
+        public static AudioClip GetContent(UnityWebRequest www) => ((DownloadHandlerAudioClip)www.downloadHandler).audioClip;
+    }
+    public static class UnityWebRequestMultimedia
+    {
+        public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) =>
+            new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAudioClip(uri, audioType), null);
+    }
+
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }

@@ -346,6 +346,7 @@ namespace UnityEngine
     {
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
+        public static int globalTextureMipmapLimit { get; set; }
         public static int GetQualityLevel() => 0;
         public static void SetQualityLevel(int index) { }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }

@@ -118,6 +118,7 @@ namespace UnityEngine.UI
 
         protected virtual void OnEnable() { if (!all.Contains(this)) all.Add(this); }
         protected virtual void OnDisable() { all.Remove(this); }
+        protected virtual void OnDestroy() { }
         protected virtual void Awake() { if (targetGraphic == null) targetGraphic = GetComponent<Graphic>(); }
         public virtual bool IsInteractable() => interactableValue;
         public virtual void Select()
@@ -407,6 +408,16 @@ namespace UnityEngine.UI
     public class Outline : Shadow { }
     public class CanvasScaler : UIBehaviour { }
     public class GraphicRaycaster : BaseRaycaster { }
+    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
+    public interface ICanvasElement
+    {
+        void Rebuild(CanvasUpdate executing);
+        Transform transform { get; }
+        void LayoutComplete();
+        void GraphicUpdateComplete();
+        bool IsDestroyed();
+    }
+
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }

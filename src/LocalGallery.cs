@@ -1,0 +1,138 @@
+using System;
+using System.Collections;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The timeline: creates one thumbnail per imported file under timelineContent, tracks the current
+/// item and shows it in the preview when its thumbnail is clicked.
+/// </summary>
+public class LocalGallery : MonoBehaviour
+{
+    /// <summary>
+    /// The item shown in the preview, whose properties the panel edits.
+    /// </summary>
+    public static ImageDrariTec currentImageDrariTec = null;
+    public static readonly string[] supportedVideoExtensions = new string[] { ".mp4", ".mkv" };
+    /// <summary>
+    /// Thumbnails whose picture is still loading; the export buttons wait for it to reach 0.
+    /// </summary>
+    public static int numLoadingImages = 0;
+    /// <summary>
+    /// Set when an import starts with nothing loading; ExportButton logs the load time and resets it.
+    /// </summary>
+    public static float timeProjectLoadingStarted = 0.0f;
+
+    public Button timelinePrefab;
+    public GameObject timelineContent;
+    public SelectionManager selectionManager;
+    public GrayOutButtons grayOutButtons;
+    public TMP_InputField displayImageName;
+    public RawImage rawImage;
+    public GameObject importWarningScreen;
+
+    public static bool isVideo(string fileName)
+    {
+        if (string.IsNullOrEmpty(fileName))
+            return false;
+        foreach (string extension in supportedVideoExtensions)
+        {
+            if (fileName.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Adds a thumbnail for every file, at the end of the timeline or right after the selected
+    /// thumbnail. Each thumbnail becomes interactable once its picture is loaded; the first one
+    /// loaded is shown when nothing is shown yet.
+    /// </summary>
+    public void CreateTimelineThumbnails(string[] files, bool insertAfterSelection)
+    {
+        if (numLoadingImages == 0)
+            timeProjectLoadingStarted = Time.realtimeSinceStartup;
+
+        int insertIndex = -1;
+        if (insertAfterSelection && selectionManager.currentSelectedGameObject)
+            insertIndex = selectionManager.currentSelectedGameObject.transform.GetSiblingIndex() + 1;
+
+        foreach (string file in files)
+        {
+            Button thumb = Instantiate(timelinePrefab, timelineContent.transform);
+            if (insertIndex >= 0)
+                thumb.transform.SetSiblingIndex(insertIndex++);
+            thumb.gameObject.SetActive(true);
+            thumb.interactable = false;
+            ImageDrariTec imageDrariTec = thumb.GetComponent<ImageDrariTec>();
+            imageDrariTec.imageURL = file;
+            numLoadingImages++;
+            StartCoroutine(LoadThumbnail(thumb, imageDrariTec, file));
+        }
+    }
+
+    IEnumerator LoadThumbnail(Button thumb, ImageDrariTec imageDrariTec, string file)
+    {
+        Texture2D texture = null;
+        bool loaded = false;
+        if (!FileHelper.Exists(file))
+        {
+            Debug.LogError("CreateTimelineThumbnails. File not found: " + file);
+        }
+        else if (isVideo(file))
+        {
+            loaded = true;
+        }
+        else
+        {
+            yield return ImageLoader.loadImageIntoTextureSimple(result => texture = result, file, imageDrariTec);
+            // A failed load hands back the non-readable placeholder texture.
+            loaded = texture != null && texture.isReadable;
+        }
+        numLoadingImages--;
+
+        if (!thumb)
+        {
+            if (texture != null) Destroy(texture);
+            yield break;
+        }
+        if (!loaded)
+        {
+            ProjectManager.errorWhileImportingFiles = true;
+            if (texture != null) Destroy(texture);
+            yield break;
+        }
+
+        if (texture != null)
+        {
+            imageDrariTec.SetImageAndReleaseOld(texture, true);
+            foreach (RawImage picture in thumb.GetComponentsInChildren<RawImage>(true))
+            {
+                if (picture.gameObject.name == "Image")
+                    picture.texture = texture;
+            }
+        }
+        thumb.interactable = true;
+
+        if (currentImageDrariTec == null)
+            thumb.GetComponent<ImageSelector>().OnClickDown();
+    }
+
+    /// <summary>
+    /// Makes the clicked thumbnail's item the current one: shows its picture and path, marks the
+    /// thumbnail selected and fills the property panel with the item's values.
+    /// </summary>
+    public void clickedButton(Button button, string url)
+    {
+        if (!button)
+            return;
+        ImageDrariTec imageDrariTec = button.GetComponent<ImageDrariTec>();
+        currentImageDrariTec = imageDrariTec;
+        selectionManager.selectClickedObject(button.gameObject);
+        displayImageName.text = url;
+        rawImage.texture = imageDrariTec.image;
+        rawImage.enabled = imageDrariTec.image != null;
+        grayOutButtons.UpdateImageDrariTecAfterImageSwitch();
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-ins for namespaces of packages that are not here (DESIGN §4) and that the scripts only import: the files
+// below name no type, extension method or member of them, so each is an empty namespace declaration.
+//   SFB, SimpleFileBrowser (file dialog packs; the dialogs come from Crosstales.FB) — ThumbnailButtons
+//   SRF — ThumbnailButtons, ImageDrariTec.5
+//   SRDebugger — ImageDrariTec.5, ImageDrariTec.6 (SRDebugManager also calls SRDebug: that is the SRDebugger stand-in's)
+//   ExifLibrary — ImageDrariTec, .6, .17, ImageDrariTecClase_partial0, MetadataInspector.5, .6
+//   (EnoxSoftware.vrModeForOpenCVWithMovie360, imported by MetadataInspector, is declared with the OpenCVForUnity stand-in.)
+//   Extensions — ImageDrariTec.7
+//   System.Windows.Forms — ImageDrariTec.5 (the build does not reference the Windows Forms library)
+
+namespace SFB { }
+namespace SimpleFileBrowser { }
+namespace SRF { }
+namespace SRDebugger { }
+namespace ExifLibrary { }
+namespace Extensions { }
+namespace System.Windows.Forms { }
