@@ -3,4 +3,4 @@
 set -e
 cd "$(dirname "$0")"
 source ./tools/setup.sh
-MONO_IOMAP=all exec mono stubs/Player/bin/Debug/Player.exe "$@"
+MONO_IOMAP=all exec mono --debug stubs/Player/bin/Debug/Player.exe "$@"

@@ -6,9 +6,11 @@ using UnityEngine;
 public sealed class PlayerRun : IDisposable
 {
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
+    readonly Action beforeStart;
 
-    public PlayerRun()
+    public PlayerRun(Action beforeStart = null)
     {
+        this.beforeStart = beforeStart;
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("PLAYER_DATA_PATH", DataPath);
         Start();
@@ -18,8 +20,37 @@ public sealed class PlayerRun : IDisposable
     public void Start()
     {
         Program.Settings();
-        SceneLoader.Load(MainScene.Build);
+        SceneLoader.Load(scene => { beforeStart?.Invoke(); MainScene.Build(scene); });
         PlayerConsole.Run("wait 0.05");
+    }
+
+    /// <summary>A test image in the data folder (the engine stand-in's encoder writes it).</summary>
+    public string Image(string name, int width, int height)
+    {
+        var texture = new Texture2D(width, height);
+        for (int y = 0; y < height; y++)
+            for (int x = 0; x < width; x++)
+                texture.SetPixel(x, y, new Color((float)x / width, (float)y / height, 0.5f));
+        string path = Path.Combine(DataPath, name);
+        File.WriteAllBytes(path, name.EndsWith(".png") ? texture.EncodeToPNG() : texture.EncodeToJPG(90));
+        return path;
+    }
+
+    /// <summary>Runs Player.exe as ./start.sh does, with arguments and console commands; returns what it printed.</summary>
+    public string Process(string[] args, params string[] commands)
+    {
+        var info = new System.Diagnostics.ProcessStartInfo("mono", "--debug \"" + typeof(Program).Assembly.Location + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
+        { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        info.EnvironmentVariables["MONO_IOMAP"] = "all";
+        info.EnvironmentVariables["PLAYER_DATA_PATH"] = DataPath;
+        using (var p = System.Diagnostics.Process.Start(info))
+        {
+            foreach (var c in commands) p.StandardInput.WriteLine(c);
+            p.StandardInput.WriteLine("quit");
+            string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+            p.WaitForExit(60000);
+            return output;
+        }
     }
 
     public static void Run(params string[] commands) => PlayerConsole.Run(commands);
@@ -28,6 +59,7 @@ public sealed class PlayerRun : IDisposable
     public void Dispose()
     {
         Engine.Reset();
+        LocalGallery.currentImageDrariTec = null;
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
 }

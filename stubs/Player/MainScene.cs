@@ -1,13 +1,113 @@
 // The main scene, written as code (no Unity scene or prefab files): its objects and components, and the links
-// that the scene loader's fill rule cannot know.
+// that the scene loader's fill rule cannot know. Every other serialized field is filled by that rule.
+using System.Reflection;
+using Brabefen.UI.MenuStripUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class MainScene
 {
+    /// <summary>The menus next to File, named exactly as MenuHandler.GetMenuClickInfoFile's cases.</summary>
+    const string ToolsMenu = "Android Debug Bridge (ADB)...\nimmerConverter for 3D Canon...";
+    const string HelpMenu = "Report a bug...\nAbout immerGenerator...";
+
     public static void Build(SceneBuilder scene)
     {
-        scene.Add("Managers", typeof(GlobalConfig), typeof(WindowsManager), typeof(GlobalAudioSource));
-        scene.Add("UI/DebugLog", typeof(TextMeshProUGUI), typeof(DebugLogToScreen));
+        scene.Add("Managers", typeof(Startup), typeof(GlobalConfig), typeof(WindowsManager), typeof(GlobalAudioSource));
+        Menus(scene);
+        var debugLog = scene.Add("UI/DebugLog", typeof(TextMeshProUGUI), typeof(DebugLogToScreen));
+        scene.Add("Support", typeof(Screenshotter), typeof(SupportEmailChecker)).GetComponent<Screenshotter>().debugTextGameObject = debugLog;
+
+        // The timeline: its content holds the thumbnails and sorts them.
+        scene.Add("UI/timelineContent", typeof(ThumbnailSorter));
+        scene.Add("UI/Timeline", typeof(ScrollRect), typeof(ScrollRectToggler));
+        scene.Add("UI/ExportButton", typeof(Button), typeof(ExportButton));
+        Thumbnail(scene);
+        foreach (var path in new[] { "Resolution/Number", "Status/Text" })
+            scene.Add("UI/hoverPanel/" + path, typeof(TextMeshProUGUI));
+        foreach (var path in new[] { "Status/Light", "Effects/GPS/Icon", "Effects/Special effect/Icon", "Effects/Audio Background/Icon", "Effects/Audio Voiceover/Icon", "Effects/Time and date/Icon" })
+            scene.Add("UI/hoverPanel/" + path, typeof(Image));
+
+        // The property panel: the effect colour opens the colour picker; the Dropbox export shows its status.
+        var effectColor = scene.Add("UI/environmentEffectColor", typeof(Image), typeof(ColorPickerUtil.ColorPickingButton));
+        effectColor.GetComponent<ColorPickerUtil.ColorPickingButton>().targetGraphic = effectColor.GetComponent<Image>();
+        ColorPicker(scene);
+        scene.Add("UI/exportToDropboxStatus/Light", typeof(Image));
+        scene.Add("UI/exportToDropboxStatus/Text", typeof(TextMeshProUGUI));
+    }
+
+    /// <summary>
+    /// The timeline thumbnail that LocalGallery clones: state images, the picture, the drop indicators at
+    /// child indices 9 and 10 and the hover area at 11. It waits inactive in the scene.
+    /// </summary>
+    static void Thumbnail(SceneBuilder scene)
+    {
+        var thumb = scene.Add("Templates/Thumbnail", typeof(Button), typeof(ImageDrariTec), typeof(ImageSelector), typeof(ThumbnailButtons), typeof(RightSideHoverButtons));
+        foreach (var state in new[] { "Selected", "Normal", "Disabled", "Highlighted", "Light icon" })
+            scene.Add("Templates/Thumbnail/" + state, typeof(Image));
+        scene.Add("Templates/Thumbnail/Image", typeof(RawImage));
+        scene.Add("Templates/Thumbnail/Name", typeof(TextMeshProUGUI));
+        var status = scene.Add("Templates/Thumbnail/Status", typeof(Button));
+        scene.Add("Templates/Thumbnail/Close", typeof(Button));
+        scene.Add("Templates/Thumbnail/leftIndicator", typeof(RawImage));
+        scene.Add("Templates/Thumbnail/rightIndicator", typeof(RawImage));
+        scene.Add("Templates/Thumbnail/HoverArea", typeof(RectTransform));
+        thumb.GetComponent<ThumbnailButtons>().statusButton = status.GetComponent<Button>();
+        scene.Get<LocalGallery>().timelinePrefab = thumb.GetComponent<Button>();
+        thumb.SetActive(false);
+    }
+
+    /// <summary>The colour picker pop-up: its area and bar draw on their RawImage and move an indicator each.</summary>
+    static void ColorPicker(SceneBuilder scene)
+    {
+        var picker = scene.Add("UI/ColorPicker", typeof(ColorPickerUtil.ColorPicker)).GetComponent<ColorPickerUtil.ColorPicker>();
+        picker.pickArea = scene.Add("UI/ColorPicker/PickArea", typeof(RawImage), typeof(ColorPickerUtil.PickArea)).GetComponent<ColorPickerUtil.PickArea>();
+        picker.pickBar = scene.Add("UI/ColorPicker/PickBar", typeof(RawImage), typeof(ColorPickerUtil.PickBar)).GetComponent<ColorPickerUtil.PickBar>();
+        Link(picker.pickArea, "indicator", scene.Add("UI/ColorPicker/PickArea/Indicator", typeof(Image)).transform);
+        Link(picker.pickArea, "indicatorImage", scene.Add("UI/ColorPicker/PickArea/Indicator").GetComponent<Image>());
+        Link(picker.pickBar, "indicator", scene.Add("UI/ColorPicker/PickBar/Indicator", typeof(Image)).transform);
+        picker.gameObject.SetActive(false);
+    }
+
+    /// <summary>Sets a serialized field, private ones included, as the scene file would.</summary>
+    static void Link(object component, string field, object value) =>
+        component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
+
+    /// <summary>The menu bar: File (from ProjectManager.GetFileMenu), Tools and Help, with the menu strip templates.</summary>
+    static void Menus(SceneBuilder scene)
+    {
+        var theme = ScriptableObject.CreateInstance<MenuStripTheme>();
+        var menuTemplate = scene.Asset(scene.Add("Templates/menuTemplate", typeof(RectTransform), typeof(MenuStripUI)));
+        var menuItemTemplate = scene.Asset(scene.Add("Templates/menuItemTemplate", typeof(RectTransform)));
+        var barItemTemplate = scene.Asset(scene.Add("Templates/menuBarItemTemplate", typeof(TextMeshProUGUI), typeof(MenuBarItemUI)));
+
+        // The bar starts before ProjectManager, which rebuilds it when a project opens at start.
+        var bar = scene.Add("UI/MenuBar", typeof(Image), typeof(MenuBarUI)).GetComponent<MenuBarUI>();
+        var projectManager = scene.Get<ProjectManager>();
+        var fileMenu = (string)typeof(ProjectManager).GetMethod("GetFileMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(projectManager, new object[] { true });
+        bar.theme = theme;
+        bar.menuTemplate = menuTemplate;
+        bar.menuItemTemplate = menuItemTemplate;
+        bar.menuBarItemTemplate = barItemTemplate;
+        bar.background = bar.GetComponent<Image>();
+        bar.content = (RectTransform)scene.Add("UI/header", typeof(RectTransform)).transform;
+        bar.canvasTransform = (RectTransform)scene.Add("UI/menuBarContent", typeof(RectTransform)).transform;
+        bar.menuBarData = new[] { Menu("File", fileMenu), Menu("Tools", ToolsMenu), Menu("Help", HelpMenu) };
+        projectManager.uiStrip = bar;
+
+        var events = scene.Add("MenuStripEventSystem", typeof(MenuStripEventSystem)).GetComponent<MenuStripEventSystem>();
+        events.theme = theme;
+        events.menuTemplate = menuTemplate;
+        events.menuItemTemplate = menuItemTemplate;
+        events.canvasTransform = bar.canvasTransform;
+        events.MenuClick.AddListener(scene.Get<MenuHandler>().GetMenuClickInfoFile);
+    }
+
+    static MenuBarData Menu(string name, string items)
+    {
+        var data = new MenuBarData { name = name, key = name, itemText = items };
+        data.itemData.Add(new MenuStripItemData { name = name });
+        return data;
     }
 }

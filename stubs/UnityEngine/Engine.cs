@@ -57,6 +57,15 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { roots.Add(go); }
 
+        /// <summary>Takes an object out of the scene: an asset (a prefab) that is only instantiated, never run itself.</summary>
+        internal static void RemoveFromScene(GameObject go)
+        {
+            roots.Remove(go);
+            var list = new List<MonoBehaviour>();
+            CollectBehaviours(go.transform, list);
+            foreach (var b in list) behaviours.Remove(b);
+        }
+
         internal static void ComponentAdded(Component c)
         {
             if (c is MonoBehaviour mb)

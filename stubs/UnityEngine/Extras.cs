@@ -61,7 +61,7 @@ namespace UnityEngine
             {
                 var set = Environment.GetEnvironmentVariable("PLAYER_RESOURCES");
                 if (!string.IsNullOrEmpty(set)) return set;
-                for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+                for (var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(Resources).Assembly.Location)); dir != null; dir = dir.Parent)
                     if (Directory.Exists(Path.Combine(dir.FullName, "src", "Resources"))) return Path.Combine(dir.FullName, "src", "Resources");
                 return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
             }
@@ -69,6 +69,7 @@ namespace UnityEngine
 
         static string Find(string path)
         {
+            if (string.IsNullOrEmpty(path)) return null;
             var dir = Path.Combine(Folder, Path.GetDirectoryName(path) ?? "");
             if (!Directory.Exists(dir)) return null;
             var name = Path.GetFileName(path);

@@ -114,10 +114,14 @@ namespace UnityEngine
             lock (gate)
             {
                 Console.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text);
-                if (type == LogType.Exception && stack.Length > 0) Console.WriteLine(stack);
+                if (type == LogType.Exception && stack.Length > 0) Console.WriteLine(stack = ScriptFrames(stack));
             }
             if (unityLogger.logEnabled) Application.RaiseLog(text, stack, type);
         }
+
+        /// <summary>The stack as Unity shows it: the script frames, without the engine's reflection calls.</summary>
+        static string ScriptFrames(string stack) =>
+            string.Join("\n", stack.Split('\n').TakeWhile(l => !l.Contains("System.Reflection.") && !l.Contains("(wrapper managed-to-native)")));
 
         public static void Log(object message) => Write(LogType.Log, message, null);
         public static void Log(object message, Object context) => Write(LogType.Log, message, null);

@@ -301,7 +301,7 @@ namespace UnityEngine
             if (target == null)
             {
                 Console.WriteLine("Window: " + WindowTitle());
-                foreach (var go in Engine.AllGameObjects().Where(g => g.activeInHierarchy))
+                foreach (var go in Engine.AllGameObjects().Where(g => g.activeInHierarchy && !InsideField(g)))
                 {
                     var state = State(go);
                     if (state != null) Console.WriteLine(Engine.PathOf(go) + ": " + state);
@@ -318,6 +318,14 @@ namespace UnityEngine
             }
             foreach (Transform child in obj.transform)
                 Console.WriteLine("  child " + child.name + (child.gameObject.activeSelf ? "" : " (inactive)") + (State(child.gameObject) is string st ? ": " + st : ""));
+        }
+
+        /// <summary>The text and placeholder inside an input field or dropdown (the field itself shows the value).</summary>
+        static bool InsideField(GameObject go)
+        {
+            for (var t = go.transform.parent; t != null; t = t.parent)
+                if (t.GetComponent<TMP_InputField>() || t.GetComponent<TMP_Dropdown>() || t.GetComponent<InputField>() || t.GetComponent<Dropdown>()) return true;
+            return false;
         }
 
         static string State(GameObject go)

@@ -31,6 +31,16 @@ namespace UnityEngine
                 if (parent != null) go.transform.SetParent(parent.transform, false);
             }
             foreach (var t in components) if (go.GetComponent(t) == null) go.AddComponent(t);
+            SceneLoader.DefaultControl(go);
+            return go;
+        }
+
+        /// <summary>An asset (a prefab) outside the scene: it never runs itself, and only its clones join the scene.</summary>
+        public GameObject Asset(GameObject go)
+        {
+            go.transform.SetParent(null, false);
+            Engine.RemoveFromScene(go);
+            SceneLoader.assets.Add(go);
             return go;
         }
 
@@ -41,6 +51,7 @@ namespace UnityEngine
     public static class SceneLoader
     {
         static readonly Assembly engine = typeof(Engine).Assembly;
+        internal static readonly List<GameObject> assets = new List<GameObject>();
 
         /// <summary>Loads a fresh scene: build, fill the serialized fields, then Awake/OnEnable in execution order.</summary>
         public static void Load(Action<SceneBuilder> build)
@@ -49,10 +60,14 @@ namespace UnityEngine
             Application.ResetHandlers();
             PlayerPrefs.Reload();
             Engine.BeginSceneLoad();
+            assets.Clear();
             try
             {
                 build(new SceneBuilder());
                 Fill();
+                foreach (var asset in assets)
+                    foreach (var b in asset.GetComponentsInChildren<MonoBehaviour>(true).Where(b => IsProjectBehaviour(b.GetType())))
+                        FillFields(b, false);
             }
             finally { Engine.EndSceneLoad(); }
         }
@@ -72,11 +87,12 @@ namespace UnityEngine
             {
                 var todo = Object.FindObjectsOfType<MonoBehaviour>(true).Where(b => IsProjectBehaviour(b.GetType()) && !done.Contains(b)).ToList();
                 if (todo.Count == 0) break;
-                foreach (var b in todo) { done.Add(b); FillFields(b); }
+                foreach (var b in todo) { done.Add(b); FillFields(b, true); }
             }
         }
 
-        static void FillFields(MonoBehaviour b)
+        /// <summary>Fills the null serialized fields; an asset (withSceneObjects false) gets no scene objects.</summary>
+        static void FillFields(MonoBehaviour b, bool withSceneObjects)
         {
             for (var t = b.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -84,6 +100,7 @@ namespace UnityEngine
                     if (!Engine.IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true) || f.IsInitOnly) continue;
                     var value = f.GetValue(b);
                     if (value is Object o ? (bool)o : value != null) continue;
+                    if (!withSceneObjects && typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     var filled = ValueFor(f.Name, f.FieldType);
                     if (filled != null) f.SetValue(b, filled);
                 }
@@ -134,7 +151,60 @@ namespace UnityEngine
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(ui.transform, false);
             if (component != null && !typeof(Transform).IsAssignableFrom(component)) go.AddComponent(component);
+            DefaultControl(go);
             return go;
+        }
+
+        /// <summary>The children a control gets when it is made from the editor's UI menu (fill, handle, text, label…).</summary>
+        internal static void DefaultControl(GameObject go)
+        {
+            GameObject Child(string path, Type type)
+            {
+                var parent = go.transform;
+                GameObject c = null;
+                foreach (var part in path.Split('/'))
+                {
+                    c = parent.Find(part)?.gameObject ?? new GameObject(part, typeof(RectTransform));
+                    c.transform.SetParent(parent, false);
+                    parent = c.transform;
+                }
+                if (type != null && c.GetComponent(type) == null) c.AddComponent(type);
+                return c;
+            }
+            switch (go.GetComponent<UI.Selectable>())
+            {
+                case UI.Slider slider when slider.fillRect == null:
+                    slider.fillRect = (RectTransform)Child("Fill Area/Fill", typeof(UI.Image)).transform;
+                    slider.handleRect = (RectTransform)Child("Handle Slide Area/Handle", typeof(UI.Image)).transform;
+                    slider.targetGraphic = slider.handleRect.GetComponent<UI.Image>();
+                    break;
+                case UI.Scrollbar bar when bar.handleRect == null:
+                    bar.handleRect = (RectTransform)Child("Sliding Area/Handle", typeof(UI.Image)).transform;
+                    break;
+                case UI.Toggle toggle when toggle.graphic == null:
+                    toggle.graphic = Child("Background/Checkmark", typeof(UI.Image)).GetComponent<UI.Image>();
+                    break;
+                case TMPro.TMP_InputField field when field.textComponent == null:
+                    field.placeholder = Child("Text Area/Placeholder", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+                    field.textComponent = Child("Text Area/Text", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+                    break;
+                case TMPro.TMP_Dropdown dropdown when dropdown.captionText == null:
+                    dropdown.captionText = Child("Label", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+                    dropdown.template = (RectTransform)Child("Template", null).transform;
+                    dropdown.template.gameObject.SetActive(false);
+                    break;
+                case UI.Dropdown dropdown when dropdown.captionText == null:
+                    dropdown.captionText = Child("Label", typeof(UI.Text)).GetComponent<UI.Text>();
+                    break;
+                case UI.InputField field when field.textComponent == null:
+                    field.textComponent = Child("Text", typeof(UI.Text)).GetComponent<UI.Text>();
+                    break;
+            }
+            if (go.GetComponent<UI.ScrollRect>() is UI.ScrollRect scroll && scroll.content == null)
+            {
+                scroll.viewport = (RectTransform)Child("Viewport", null).transform;
+                scroll.content = (RectTransform)Child("Viewport/Content", null).transform;
+            }
         }
     }
 }
