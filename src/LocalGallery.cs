@@ -65,6 +65,8 @@ public class LocalGallery : MonoBehaviour
                 thumb.transform.SetSiblingIndex(insertIndex++);
             thumb.gameObject.SetActive(true);
             thumb.interactable = false;
+            GameObject thumbObject = thumb.gameObject;
+            thumb.GetComponent<ThumbnailButtons>().statusButton.onClick.AddListener(() => selectionManager.ClickedStatusButton(thumbObject));
             ImageDrariTec imageDrariTec = thumb.GetComponent<ImageDrariTec>();
             imageDrariTec.imageURL = file;
             numLoadingImages++;

@@ -12,8 +12,20 @@ public static class MainScene
     const string ToolsMenu = "Android Debug Bridge (ADB)...\nimmerConverter for 3D Canon...";
     const string HelpMenu = "Report a bug...\nAbout immerGenerator...";
 
+    /// <summary>Pop-ups, dialogs, messages and marks that the scene holds hidden until the program shows them.</summary>
+    static readonly string[] hiddenAtStart = {
+        "aboutScreen", "reportBugScreen", "dualFisheyeScreen", "fileNotFoundScreen", "importWarningScreen", "exportScreen",
+        "sendGalleryDialogue", "newVersionPopUp", "saveBeforeClosingDialogue", "saveBeforeClosingProjectDialogue",
+        "saveBeforeDragOpenOtherProjectDialogue", "saveBeforeNewProjectDialogue", "saveBeforeOpenLastProjectDialogue",
+        "saveBeforeOpenOtherProjectDialogue", "secondScreen", "acceptTermsMessage", "emailErrorMessage", "errorMessage",
+        "incompleteSubmissionMessage", "successMessage", "soundDenied", "soundLogSent", "dropboxFolderWarning",
+        "exportSummaryIcon", "exportToDropboxIcon", "exportToProjectIcon", "noteForSavingTheProject",
+        "captureDateAscCheck", "captureDateDescCheck", "dateAscCheck", "dateDescCheck", "nameAscCheck", "nameDescCheck" };
+
     public static void Build(SceneBuilder scene)
     {
+        foreach (var name in hiddenAtStart)
+            scene.Add("UI/" + name).SetActive(false);
         scene.Add("Managers", typeof(Startup), typeof(GlobalConfig), typeof(WindowsManager), typeof(GlobalAudioSource));
         Menus(scene);
         var debugLog = scene.Add("UI/DebugLog", typeof(TextMeshProUGUI), typeof(DebugLogToScreen));

@@ -11,6 +11,10 @@ public static class Program
     static extern int winstub_get_window_title(StringBuilder buffer, int size);
     [DllImport("winstub", CharSet = CharSet.Ansi)] // UTF-8 on Mono/Linux
     static extern int winstub_drop_files(string paths, int x, int y);
+    [DllImport("winstub")]
+    static extern IntPtr GetActiveWindow();
+    [DllImport("winstub", CharSet = CharSet.Unicode)]
+    static extern bool SetWindowTextW(IntPtr window, string title);
 
     /// <summary>The player settings of the build, and the window title that `show` prints.</summary>
     public static void Settings()
@@ -18,6 +22,8 @@ public static class Program
         Application.companyName = "DefaultCompany";
         Application.productName = "Program";
         Application.version = "1.0";
+        // The player opens its window titled with the product name.
+        SetWindowTextW(GetActiveWindow(), Application.productName);
         PlayerConsole.WindowTitle = () =>
         {
             var title = new StringBuilder(1024);

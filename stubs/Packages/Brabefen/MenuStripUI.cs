@@ -135,7 +135,7 @@ namespace Brabefen.UI.MenuStripUI
             if (!row.data.isDisable && row.data.childItems != null && row.data.childItems.Count > 0) OpenSubMenu(row);
         }
 
-        /// <summary>A left click on a row: a row with nested rows opens them; any other row closes every menu and raises the click event.</summary>
+        /// <summary>A left press on a row: a row with nested rows opens them; any other row closes every menu and raises the click event.</summary>
         internal void RowClicked(MenuStripItemUI row)
         {
             var item = row.data;
@@ -202,7 +202,7 @@ namespace Brabefen.UI.MenuStripUI
     /// One row of a MenuStripUI (the pack's row behaviour): shows the item and hands the pointer's enter, leave and
     /// click on to its menu.
     /// </summary>
-    public class MenuStripItemUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
+    public class MenuStripItemUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler
     {
         [System.NonSerialized] public MenuStripItemData data;
         [System.NonSerialized] public MenuStripUI menu;
@@ -285,7 +285,9 @@ namespace Brabefen.UI.MenuStripUI
             if (!menu.IsSubMenuOpenFor(this)) Highlight(false);
         }
 
-        void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
+        // A row acts on the press: MenuBarItemUI closes every open menu on a mouse press, before the release
+        // that would make it a click.
+        void IPointerDownHandler.OnPointerDown(PointerEventData eventData)
         {
             if (menu == null || eventData.button != PointerEventData.InputButton.Left) return;
             menu.RowClicked(this);

@@ -73,9 +73,11 @@ namespace UnityEngine
             var list = new List<string>();
             var sb = new StringBuilder();
             bool quoted = false, any = false;
-            foreach (char c in line)
+            for (int i = 0; i < line.Length; i++)
             {
+                char c = line[i];
                 if (c == '"') { quoted = !quoted; any = true; continue; }
+                if (quoted && c == '\\' && i + 1 < line.Length && line[i + 1] == 't') { sb.Append('\t'); i++; continue; }
                 if (char.IsWhiteSpace(c) && !quoted) { if (any) list.Add(sb.ToString()); sb.Clear(); any = false; continue; }
                 sb.Append(c); any = true;
             }
@@ -186,6 +188,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A press in one frame (the EventSystem goes first, then the scripts' Update), the release and click in the next.</summary>
         static void Click(List<string> args)
         {
             var go = Find(args[0]);
@@ -196,13 +199,14 @@ namespace UnityEngine
             if (es != null) es.pointerOver = go;
             var data = Pointer(go, right);
             Input.PressMouse(right ? 1 : 0);
-            releaseMouse = true;
             var press = ExecuteEvents.GetEventHandler<IPointerDownHandler>(go) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             if (es != null && ExecuteEvents.GetEventHandler<ISelectHandler>(go) != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
             data.pointerPress = press;
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            Engine.Frame();
+            Input.ReleaseMouse(right ? 1 : 0);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
-            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            if (go.activeInHierarchy) ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
         }
 
         static void Hover(List<string> args, bool enter)

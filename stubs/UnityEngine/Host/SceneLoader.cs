@@ -57,6 +57,7 @@ namespace UnityEngine
         public static void Load(Action<SceneBuilder> build)
         {
             Engine.Reset();
+            Statics.Reset();
             Application.ResetHandlers();
             PlayerPrefs.Reload();
             Engine.BeginSceneLoad();

@@ -30,10 +30,10 @@ namespace Brabefen.UI.MenuStripUI
 
         private RectTransform tempRectTransform;
 
-        private void Start()
+        private void Awake()
         {
-            // The singleton is assigned in Start, not Awake, so other scripts that read it in
-            // their own Awake see null.
+            // The singleton is assigned in Awake, before any Start, so the menu bar registers its
+            // drop-downs whatever order the scripts start in.
             instance = this;
 
             MakeMenuStripUITest();
