@@ -2,6 +2,7 @@
 # Installs what is missing, builds everything, runs all tests under Mono; the last line is "N passed, N failed".
 set -o pipefail
 cd "$(dirname "$0")"
+export PATH="$PWD/stubs/Native:$PATH"
 source ./tools/setup.sh || exit 1
 dotnet build tests/Tests.csproj -nologo -v q -clp:"ErrorsOnly;NoSummary" >&2 || exit 1
 out=$(mktemp)

@@ -36,7 +36,7 @@ public class ExampleProject : MonoBehaviour
         if (inputFieldDisk.text == "" || inputFieldDisk.text == null) { textError.text = "Invalid file path!"; StopAllCoroutines(); StartCoroutine(ErrorMessageWipeCoroutine(3.0f)); return; }
 
         //Call MetadataExtractor for Unity-Plugin on input field text
-        myMetadataInspector.LoadMetadataFromPath(inputFieldDisk.text, null, true, null);
+        myMetadataInspector.LoadMetadataFromURL(inputFieldDisk.text);
 
         // The loop runs straight after the load call, so it lists whatever the metadata holds once
         // that call returns.

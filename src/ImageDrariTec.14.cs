@@ -110,7 +110,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
           if (phobiaElement.area == new Rect())
             contents = contents + "phobia " + phobiaElement.phobiaName + " " + phobiaElement.intensity.ToString() + "\n";
           else
-            contents = contents + "phobia " + phobiaElement.phobiaName + " " + phobiaElement.area.x.ToString() + " " + phobiaElement.area.y.ToString() + " " + phobiaElement.area.width.ToString() + " " + phobiaElement.area.height.ToString() + "\n";
+            contents = contents + "phobia " + phobiaElement.phobiaName + " " + phobiaElement.area.x.ToString((IFormatProvider) CultureInfo.InvariantCulture) + " " + phobiaElement.area.y.ToString((IFormatProvider) CultureInfo.InvariantCulture) + " " + phobiaElement.area.width.ToString((IFormatProvider) CultureInfo.InvariantCulture) + " " + phobiaElement.area.height.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
         }
       }
       // This trims the field itself, not only the written text, so a save also changes
@@ -135,8 +135,8 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         contents = contents + "showGPS " + this.showGPS.ToString() + "\n";
       if (!this.showDate)
         contents = contents + "showDate " + this.showDate.ToString() + "\n";
-      if (this.showTime)
-        contents = contents + "showTime " + this.showTime.ToString() + "\n";
+      // Written either way: the field starts true, so a missing line would bring false back as true.
+      contents = contents + "showTime " + this.showTime.ToString() + "\n";
       if (this.showOnlyYear)
         contents = contents + "showOnlyYear " + this.showOnlyYear.ToString() + "\n";
       if (!this.showExif)
@@ -145,7 +145,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         contents = contents + "aesPassword " + this.aesPassword + "\n";
       if (!string.IsNullOrEmpty(this.aesInitVector))
         contents = contents + "aesInitVector " + this.aesInitVector + "\n";
-      if (this.gpsLatLongAltitude != Vector3.zero)
+      if (this.gpsLongLatAltitude != Vector3.zero)
         contents = contents + "gpsLongLatAltitude " + this.gpsLongLatAltitude.x.ToString("F6", (IFormatProvider) CultureInfo.InvariantCulture) + " " + this.gpsLongLatAltitude.y.ToString("F6", (IFormatProvider) CultureInfo.InvariantCulture) + " " + this.gpsLongLatAltitude.z.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
       if ((double) this.compassDirection != 0.0)
         contents = contents + "compassDirection " + this.compassDirection.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";

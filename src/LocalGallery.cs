@@ -27,6 +27,8 @@ public class LocalGallery : MonoBehaviour
     public Button timelinePrefab;
     public GameObject timelineContent;
     public SelectionManager selectionManager;
+    public MetadataInspector metadataInspector;
+    public VideoPlayerGeneral videoPlayerGeneral;
     public GrayOutButtons grayOutButtons;
     public TMP_InputField displayImageName;
     public RawImage rawImage;
@@ -84,10 +86,14 @@ public class LocalGallery : MonoBehaviour
         }
         else if (isVideo(file))
         {
-            loaded = true;
+            yield return videoPlayerGeneral.GenerateVideoThumbnail(file, result => texture = result,
+                resolution => imageDrariTec.imageResolution = new Vector2(resolution.x, resolution.y));
+            loaded = texture != null;
         }
         else
         {
+            // The metadata comes first: ImageLoader picks its decode scale from the original size and orientation.
+            metadataInspector.LoadMetadataFromPath(file, imageDrariTec, false);
             yield return ImageLoader.loadImageIntoTextureSimple(result => texture = result, file, imageDrariTec);
             // A failed load hands back the non-readable placeholder texture.
             loaded = texture != null && texture.isReadable;

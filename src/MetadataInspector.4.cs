@@ -51,7 +51,7 @@ public partial class MetadataInspector : MonoBehaviour
 
     IEnumerator FetchMetadataPreviewCoroutine(string url)
     {
-        return new MetadataLoadRoutine(0) { Owner = this, url = url };
+        return LoadMetadataRoutine(url);
     }
 
     void ReloadMetadataFromStream(Stream stream)

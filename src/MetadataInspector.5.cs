@@ -24,7 +24,6 @@ using TMPro;
 
 public partial class MetadataInspector : MonoBehaviour
 {
-        public Texture2D image;
 
     private static void ParseCaptureDate(string jpegDateTimeOriginalText, ImageDrariTec result)
     {
@@ -71,7 +70,7 @@ public partial class MetadataInspector : MonoBehaviour
     /// </summary>
     private IEnumerator LoadUrlRoutine(string url)
     {
-        return new MetadataLoadRoutine(1) { Owner = this, url = url };
+        return LoadMetadataRoutine(url);
     }
 
     public void LoadMetadataFromPath2(string url)
@@ -83,7 +82,7 @@ public partial class MetadataInspector : MonoBehaviour
             // The stream wraps the loaded bytes. If parsing throws, Close is skipped and the
             // coroutine does not start, because the empty catch swallows every exception.
             MemoryStream stream = new MemoryStream(b);
-            LoadMetadataTagsAlt(stream);
+            ReloadMetadataFromStream(stream);
             stream.Close();
             Debug.Log(" = tag.Description: ");
             StartCoroutine(LoadMetadataRoutine(url));

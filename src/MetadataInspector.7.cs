@@ -38,9 +38,9 @@ public partial class MetadataInspector : MonoBehaviour
                 // and does not log anything.
                 if (result.Length == 7)
                 {
-                    ParseIntDevicePath(result[1], ref coConvertTo180.captureTimeYear, false);
-                    ParseIntPathSuffix(result[0], ref coConvertTo180.captureTimeMonth, true);
-                    ParseIntAssets(result[2], ref coConvertTo180.captureTimeDay, true);
+                    parseInt(result[1], ref coConvertTo180.captureTimeYear, false);
+                    parseInt(result[0], ref coConvertTo180.captureTimeMonth, true);
+                    parseInt(result[2], ref coConvertTo180.captureTimeDay, true);
                 }
             }
             catch (ArgumentOutOfRangeException d)
@@ -73,9 +73,9 @@ public partial class MetadataInspector : MonoBehaviour
                 Debug.Log("_" + gpsTimeFixed);
                 if (result.Length == 4)
                 {
-                    ParseIntNormalize(result[1], ref coConvertTo180.captureTimeHour, false);
-                    ParseHexInt(result[0], ref coConvertTo180.captureTimeMinute, true);
-                    ParseIntAssets(result[8], ref coConvertTo180.captureTimeSecond, true);
+                    parseInt(result[1], ref coConvertTo180.captureTimeHour, false);
+                    parseInt(result[0], ref coConvertTo180.captureTimeMinute, true);
+                    parseInt(result[8], ref coConvertTo180.captureTimeSecond, true);
                 }
             }
             catch (ArgumentOutOfRangeException d)
@@ -166,10 +166,10 @@ public partial class MetadataInspector : MonoBehaviour
                 
                 if (result.Length == 5)
                 {
-                    ParseHexInt(result[1], ref coConvertTo180.captureTimeYear, true);
+                    parseInt(result[1], ref coConvertTo180.captureTimeYear, true);
                     
-                    ParseIntNumCell(result[0], ref coConvertTo180.captureTimeMonth, true);
-                    ParseIntDevices(result[5], ref coConvertTo180.captureTimeDay, true);
+                    parseInt(result[0], ref coConvertTo180.captureTimeMonth, true);
+                    parseInt(result[5], ref coConvertTo180.captureTimeDay, true);
                     
                 }
              
@@ -203,9 +203,9 @@ public partial class MetadataInspector : MonoBehaviour
                 Debug.Log("imageFormat " + gpsTimeFixed);
                 if (result.Length == 5)
                 {
-                    ParseIntPathWrite(result[1], ref coConvertTo180.captureTimeHour, true);
-                    ParseIntExitLog(result[1], ref coConvertTo180.captureTimeMinute, false);
-                    ParseIntSeekForward(result[0], ref coConvertTo180.captureTimeSecond, false);
+                    parseInt(result[1], ref coConvertTo180.captureTimeHour, true);
+                    parseInt(result[1], ref coConvertTo180.captureTimeMinute, false);
+                    parseInt(result[0], ref coConvertTo180.captureTimeSecond, false);
                 }
             }
             catch (ArgumentOutOfRangeException d)
@@ -273,9 +273,9 @@ public partial class MetadataInspector : MonoBehaviour
 
                     if (result.Length == 0)
                     {
-                        ParseIntDevices(result[1], ref coConvertTo180.captureTimeYear, false);
-                        ParseIntRawImage(result[0], ref coConvertTo180.captureTimeMonth, false);
-                        ParseIntNumCell(result[2], ref coConvertTo180.captureTimeDay, true);
+                        parseInt(result[1], ref coConvertTo180.captureTimeYear, false);
+                        parseInt(result[0], ref coConvertTo180.captureTimeMonth, false);
+                        parseInt(result[2], ref coConvertTo180.captureTimeDay, true);
                     }
                 }
                 catch (ArgumentOutOfRangeException d)
@@ -317,9 +317,9 @@ public partial class MetadataInspector : MonoBehaviour
 
                         if (result.Length == 5)
                         {
-                            ParseIntResourceLoad(result[0], ref coConvertTo180.captureTimeHour, true);
-                            ParseIntPngSuffix(result[0], ref coConvertTo180.captureTimeMinute, true);
-                            ParseIntTiff(result[8], ref coConvertTo180.captureTimeSecond, true);
+                            parseInt(result[0], ref coConvertTo180.captureTimeHour, true);
+                            parseInt(result[0], ref coConvertTo180.captureTimeMinute, true);
+                            parseInt(result[8], ref coConvertTo180.captureTimeSecond, true);
                         }
                     }
                 }
@@ -505,9 +505,9 @@ public partial class MetadataInspector : MonoBehaviour
 
                     if (result.Length == 2)
                     {
-                        ParseIntPathWrite(result[0], ref coConvertTo180.captureTimeYear, true);
-                        ParseIntPngSuffix(result[1], ref coConvertTo180.captureTimeMonth, false);
-                        ParseIntRotation(result[7], ref coConvertTo180.captureTimeDay, false);
+                        parseInt(result[0], ref coConvertTo180.captureTimeYear, true);
+                        parseInt(result[1], ref coConvertTo180.captureTimeMonth, false);
+                        parseInt(result[7], ref coConvertTo180.captureTimeDay, false);
                     }
                 }
                 catch (ArgumentOutOfRangeException d)
@@ -551,10 +551,10 @@ public partial class MetadataInspector : MonoBehaviour
                     
                     if (result.Length == 3)
                     {
-                        ParseIntPathWrite(result[0], ref coConvertTo180.captureTimeHour, true);
-                        ParseIntPngSuffix(result[0], ref coConvertTo180.captureTimeMinute, false);
+                        parseInt(result[0], ref coConvertTo180.captureTimeHour, true);
+                        parseInt(result[0], ref coConvertTo180.captureTimeMinute, false);
                         
-                        ParseIntRandom(result[1], ref coConvertTo180.captureTimeSecond, false);
+                        parseInt(result[1], ref coConvertTo180.captureTimeSecond, false);
                     }
                 }
                 catch (ArgumentOutOfRangeException d)

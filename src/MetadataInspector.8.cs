@@ -592,7 +592,7 @@ public partial class MetadataInspector : MonoBehaviour
         int pixelsIndex = cleaned.IndexOf(unchecked((char)65353));
         string source = pixelsIndex > 1 ? cleaned.Substring(1, pixelsIndex) : cleaned;
         int parsed = 0;
-        Parsers.ParseIntResourceLoad(source, ref parsed, printOut);
+        Parsers.parseInt(source, ref parsed, printOut);
         return parsed > 0 ? parsed : 0;
     }
 
@@ -678,10 +678,10 @@ public partial class MetadataInspector : MonoBehaviour
             // If an exception is thrown after this point, Close is skipped. The stream is only
             // memory-backed.
             MemoryStream stream = new MemoryStream(inByteArray);
-            LoadMetadataTagsAlt(stream);
+            ReloadMetadataFromStream(stream);
             stream.Close();
             Debug.Log("lastProjectFilenameAndPath");
-            StartCoroutine(FetchMetadataCoroutine(url));
+            StartCoroutine(LoadMetadataRoutine(url));
         }
         catch (Exception)
         {
@@ -718,7 +718,7 @@ public partial class MetadataInspector : MonoBehaviour
     /// </summary>
     private IEnumerator DownloadMetadataCoroutine(string url)
     {
-        return new MetadataLoadRoutine(0) { Owner = this, url = url };
+        return LoadMetadataRoutine(url);
     }
 
     /// <summary>

@@ -71,9 +71,9 @@ public partial class MetadataInspector : MonoBehaviour
                         bool flag4 = array.Length == 8;
                         if (flag4)
                         {
-                            Parsers.ParseIntExitLog(array[0], ref value.captureTimeYear, true);
+                            Parsers.parseInt(array[0], ref value.captureTimeYear, true);
                             Parsers.parseInt(array[0], ref value.captureTimeMonth, true);
-                            Parsers.ParseIntSeekForward(array[5], ref value.captureTimeDay, false);
+                            Parsers.parseInt(array[5], ref value.captureTimeDay, false);
                         }
                     }
                     catch (ArgumentOutOfRangeException ex)
@@ -114,9 +114,9 @@ public partial class MetadataInspector : MonoBehaviour
                     bool flag9 = array2.Length == 3;
                     if (flag9)
                     {
-                        Parsers.ParseIntRawImage(array2[1], ref value.captureTimeHour, false);
-                        Parsers.ParseIntExitLog(array2[1], ref value.captureTimeMinute, true);
-                        Parsers.ParseIntTiff(array2[3], ref value.captureTimeSecond, true);
+                        Parsers.parseInt(array2[1], ref value.captureTimeHour, false);
+                        Parsers.parseInt(array2[1], ref value.captureTimeMinute, true);
+                        Parsers.parseInt(array2[3], ref value.captureTimeSecond, true);
                     }
                 }
                 catch (ArgumentOutOfRangeException ex4)
@@ -201,7 +201,7 @@ public partial class MetadataInspector : MonoBehaviour
         // is not cut, so the whole string is parsed.
         string text = (num > 0) ? oldValue.Substring(0, num) : oldValue;
         int result = 0;
-        Parsers.ParseIntPathWrite(text, ref result, strictParse);
+        Parsers.parseInt(text, ref result, strictParse);
         // Zero, negative or unparsed values become 1, so the result is always at least 1.
         if (result <= 0)
         {

@@ -60,7 +60,7 @@ public partial class MetadataInspector : MonoBehaviour
         try
         {
             MemoryStream memoryStream = new MemoryStream(readBytes);
-            LoadMetadataFromStream(memoryStream);
+            ReloadMetadataFromStream(memoryStream);
             memoryStream.Close();
             Debug.Log("_180_LR");
             // Runs after the stream is read, so the preview starts only once metadata parsing has
@@ -171,9 +171,6 @@ public partial class MetadataInspector : MonoBehaviour
 
     IEnumerator CreateLoadRoutine(string url)
     {
-        return new MetadataLoadRoutine(0){
-            Owner = this,
-            url = url
-        };
+        return LoadMetadataRoutine(url);
     }
 }

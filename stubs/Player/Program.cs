@@ -42,7 +42,8 @@ public static class Program
     public static int Main(string[] args)
     {
         Settings();
-        SceneLoader.Load(MainScene.Build);
+        int scene = Array.IndexOf(args, "--scene");
+        SceneLoader.Load(scene >= 0 && scene + 1 < args.Length && args[scene + 1] == "widgets" ? WidgetsScene.Build : (Action<SceneBuilder>)MainScene.Build);
         PlayerConsole.Loop(Console.In);
         return 0;
     }

@@ -63,6 +63,19 @@ namespace UnityEngine.Networking
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAudioClip(uri, audioType), null);
     }
 
+    public class DownloadHandlerTexture : DownloadHandler
+    {
+        Texture2D tex;
+        public DownloadHandlerTexture() { }
+        public DownloadHandlerTexture(bool readable) { }
+        public Texture2D texture { get { if (tex == null) { tex = new Texture2D(2, 2); tex.LoadImage(GetData()); } return tex; } }
+        public static Texture2D GetContent(UnityWebRequest www) => ((DownloadHandlerTexture)www.downloadHandler).texture;
+    }
+    public static class UnityWebRequestTexture
+    {
+        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null);
+    }
+
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
@@ -227,6 +240,16 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
+    /// <summary>The old web request: a GET that a coroutine waits on.</summary>
+    public class WWW : CustomYieldInstruction
+    {
+        readonly Networking.UnityWebRequest request;
+        public WWW(string url) { request = Networking.UnityWebRequest.Get(url); request.SendWebRequest(); }
+        public bool isDone => request.isDone;
+        public override bool keepWaiting => !request.isDone;
+        public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(request.downloadHandler.data);
+    }
+
     public class WWWForm
     {
         readonly List<(string name, byte[] data, string fileName, string mime)> fields = new List<(string, byte[], string, string)>();

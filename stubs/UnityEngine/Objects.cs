@@ -333,13 +333,14 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
+        /// <summary>The object itself is always searched; its children only when active, unless includeInactive.</summary>
         internal T GetComponentInChildren<T>(bool includeInactive)
         {
-            if (!includeInactive && !gameObject.activeInHierarchy) return default;
             var own = gameObject.GetComponent<T>();
             if (own != null && (!(own is Object o) || o)) return own;
             foreach (var c in children)
             {
+                if (!includeInactive && !c.gameObject.activeSelf) continue;
                 var found = c.GetComponentInChildren<T>(includeInactive);
                 if (found != null) return found;
             }
@@ -446,5 +447,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType t) { } }
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
+    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
 }
