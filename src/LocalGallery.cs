@@ -105,13 +105,7 @@ public class LocalGallery : MonoBehaviour
             if (texture != null) Destroy(texture);
             yield break;
         }
-        if (!loaded)
-        {
-            ProjectManager.errorWhileImportingFiles = true;
-            if (texture != null) Destroy(texture);
-            yield break;
-        }
-
+        // A file that fails to decode keeps the placeholder picture and stays unusable.
         if (texture != null)
         {
             imageDrariTec.SetImageAndReleaseOld(texture, true);
@@ -120,6 +114,11 @@ public class LocalGallery : MonoBehaviour
                 if (picture.gameObject.name == "Image")
                     picture.texture = texture;
             }
+        }
+        if (!loaded)
+        {
+            ProjectManager.errorWhileImportingFiles = true;
+            yield break;
         }
         thumb.interactable = true;
 

@@ -141,4 +141,20 @@ public class ProjectTests
             Assert.Equal("other.immerGallery", Title());
         }
     }
+
+    [Fact]
+    public void AFileThatFailsToDecodeKeepsThePlaceholderAndShowsTheImportWarning()
+    {
+        using (var run = new PlayerRun())
+        {
+            string good = run.Image("good.jpg", 40, 30), bad = Path.Combine(run.DataPath, "bad.jpg");
+            File.WriteAllText(bad, "not a picture");
+            PlayerRun.Run("drop " + bad + " " + good, "wait 0.5");
+            var thumbs = Engine.FindByPath("UI/timelineContent").GetComponentsInChildren<UnityEngine.UI.Button>().Where(b => b.name == "Thumbnail(Clone)").ToArray();
+            Assert.Equal(new[] { false, true }, thumbs.Select(b => b.interactable));
+            Assert.Equal(2, thumbs[0].GetComponent<ImageDrariTec>().image.width);
+            Assert.Equal(good, LocalGallery.currentImageDrariTec.imageURL);
+            Assert.True(Active("UI/importWarningScreen"));
+        }
+    }
 }
