@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class MainScene
+public static partial class MainScene
 {
     /// <summary>The menus next to File, named exactly as MenuHandler.GetMenuClickInfoFile's cases.</summary>
     const string ToolsMenu = "Android Debug Bridge (ADB)...\nimmerConverter for 3D Canon...";
@@ -47,7 +47,20 @@ public static class MainScene
         ColorPicker(scene);
         scene.Add("UI/exportToDropboxStatus/Light", typeof(Image));
         scene.Add("UI/exportToDropboxStatus/Text", typeof(TextMeshProUGUI));
+
+        // The parts of the scene kept in the other MainScene.*.cs files.
+        Panel(scene);
+        FieldHelpers(scene);
+        Audio(scene);
+        Exports(scene);
+        Online(scene);
     }
+
+    static partial void Panel(SceneBuilder scene);
+    static partial void FieldHelpers(SceneBuilder scene);
+    static partial void Audio(SceneBuilder scene);
+    static partial void Exports(SceneBuilder scene);
+    static partial void Online(SceneBuilder scene);
 
     /// <summary>
     /// The timeline thumbnail that LocalGallery clones: state images, the picture, the drop indicators at
