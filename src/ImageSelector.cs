@@ -691,7 +691,9 @@ public void OnEndDrag(PointerEventData eventData)
 
         }
 
-        localGallery.clickedButton(gameObject.GetComponent<UnityEngine.UI.Button>(), gameObject.GetComponent<ImageDrariTec>().imageURL.Replace("\\", "/"));
+        // A Ctrl-click that deselects this thumbnail shows one that stays selected.
+        ImageDrariTec shown = selected ? gameObject.GetComponent<ImageDrariTec>() : currentlySelected.First();
+        localGallery.clickedButton(shown.GetComponent<UnityEngine.UI.Button>(), shown.imageURL.Replace("\\", "/"));
 
 
         // shiftPressed is static and is reset after every click so a later plain click is not

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -71,6 +72,7 @@ public class LocalGallery : MonoBehaviour
             thumb.GetComponent<ThumbnailButtons>().statusButton.onClick.AddListener(() => selectionManager.ClickedStatusButton(thumbObject));
             ImageDrariTec imageDrariTec = thumb.GetComponent<ImageDrariTec>();
             imageDrariTec.imageURL = file;
+            imageDrariTec.imageName = Path.GetFileNameWithoutExtension(file);
             numLoadingImages++;
             StartCoroutine(LoadThumbnail(thumb, imageDrariTec, file));
         }
@@ -121,6 +123,12 @@ public class LocalGallery : MonoBehaviour
             yield break;
         }
         thumb.interactable = true;
+        // An item saved inactive comes back inactive.
+        if (!imageDrariTec.imageTimelineActive)
+        {
+            selectionManager.ClickedStatusButton(thumb.gameObject);
+            yield break;
+        }
 
         if (currentImageDrariTec == null)
             thumb.GetComponent<ImageSelector>().OnClickDown();

@@ -32,7 +32,7 @@ public static partial class MainScene
         scene.Add("Support", typeof(Screenshotter), typeof(SupportEmailChecker)).GetComponent<Screenshotter>().debugTextGameObject = debugLog;
 
         // The timeline: its content holds the thumbnails and sorts them.
-        scene.Add("UI/timelineContent", typeof(ThumbnailSorter));
+        scene.Add("UI/timelineContent", typeof(ThumbnailSorter), typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>().spacing = 10;
         scene.Add("UI/Timeline", typeof(ScrollRect), typeof(ScrollRectToggler));
         scene.Add("UI/ExportButton", typeof(Button), typeof(ExportButton));
         Thumbnail(scene);
@@ -70,13 +70,13 @@ public static partial class MainScene
     {
         var thumb = scene.Add("Templates/Thumbnail", typeof(Button), typeof(ImageDrariTec), typeof(ImageSelector), typeof(ThumbnailButtons), typeof(RightSideHoverButtons));
         foreach (var state in new[] { "Selected", "Normal", "Disabled", "Highlighted", "Light icon" })
-            scene.Add("Templates/Thumbnail/" + state, typeof(Image));
+            scene.Add("Templates/Thumbnail/" + state, typeof(Image)).GetComponent<Image>().enabled = state == "Normal" || state == "Light icon";
         scene.Add("Templates/Thumbnail/Image", typeof(RawImage));
         scene.Add("Templates/Thumbnail/Name", typeof(TextMeshProUGUI));
         var status = scene.Add("Templates/Thumbnail/Status", typeof(Button));
-        scene.Add("Templates/Thumbnail/Close", typeof(Button));
-        scene.Add("Templates/Thumbnail/leftIndicator", typeof(RawImage));
-        scene.Add("Templates/Thumbnail/rightIndicator", typeof(RawImage));
+        scene.Add("Templates/Thumbnail/Close", typeof(Button)).GetComponent<Button>().onClick.AddListener(thumb.GetComponent<ThumbnailButtons>().CloseImage);
+        scene.Add("Templates/Thumbnail/leftIndicator", typeof(RawImage)).GetComponent<RawImage>().enabled = false;
+        scene.Add("Templates/Thumbnail/rightIndicator", typeof(RawImage)).GetComponent<RawImage>().enabled = false;
         scene.Add("Templates/Thumbnail/HoverArea", typeof(RectTransform));
         thumb.GetComponent<ThumbnailButtons>().statusButton = status.GetComponent<Button>();
         scene.Get<LocalGallery>().timelinePrefab = thumb.GetComponent<Button>();

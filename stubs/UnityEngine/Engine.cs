@@ -183,6 +183,7 @@ namespace UnityEngine
             RunInvokes();
             StepCoroutines(false);
             ForEachActive("LateUpdate");
+            UI.LayoutRebuilder.RebuildMarked();
             StepCoroutines(true);
             RunDestroyQueue();
             Input.EndFrame();
@@ -349,20 +350,22 @@ namespace UnityEngine
                 .SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).Cast<Object>();
         }
 
-        /// <summary>Finds an object by path from a root ("UI/nameInputField") or by name, "#n" for the n-th match.</summary>
+        /// <summary>Finds an object by path from a root ("UI/nameInputField") or by name, "#n" for the n-th match
+        /// ("Thumbnail(Clone)#2", "Thumbnail(Clone)#2/Close").</summary>
         public static GameObject FindByPath(string spec, bool includeInactive = true)
         {
+            int slash = spec.IndexOf('/');
+            string first = slash < 0 ? spec : spec.Substring(0, slash), rest = slash < 0 ? null : spec.Substring(slash + 1);
             int index = 1;
-            int hash = spec.LastIndexOf('#');
-            if (hash > 0 && int.TryParse(spec.Substring(hash + 1), out var n)) { index = n; spec = spec.Substring(0, hash); }
-            IEnumerable<GameObject> matches;
-            if (spec.Contains("/"))
+            int hash = first.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(first.Substring(hash + 1), out var n)) { index = n; first = first.Substring(0, hash); }
+            IEnumerable<GameObject> matches = roots.Where(r => r.name == first);
+            if (rest != null) matches = matches.Select(r => r.transform.Find(rest)?.gameObject).Where(g => g != null);
+            if (!matches.Any())
             {
-                var parts = spec.Split(new[] { '/' }, 2);
-                matches = roots.Where(r => r.name == parts[0]).Select(r => r.transform.Find(parts[1])?.gameObject).Where(g => g != null);
-                if (!matches.Any()) matches = AllGameObjects().Select(g => g.transform.Find(spec)?.gameObject).Where(g => g != null);
+                matches = AllGameObjects().Where(g => g.name == first);
+                if (rest != null) matches = matches.Select(g => g.transform.Find(rest)?.gameObject).Where(g => g != null);
             }
-            else matches = AllGameObjects().Where(g => g.name == spec);
             return matches.Where(g => includeInactive || g.activeInHierarchy).Skip(index - 1).FirstOrDefault();
         }
 

@@ -114,6 +114,7 @@ namespace UnityEngine
             if (activeSelfValue == value) return;
             bool wasActive = activeInHierarchy;
             activeSelfValue = value;
+            UI.LayoutRebuilder.MarkLayoutForRebuild(transform.parent as RectTransform);
             if (wasActive != activeInHierarchy) Engine.HierarchyActiveChanged(this, !wasActive);
         }
 
@@ -280,11 +281,14 @@ namespace UnityEngine
         {
             if (p == parentValue) return;
             bool wasActive = gameObject.activeInHierarchy;
+            var old = parentValue;
             if (parentValue != null) parentValue.children.Remove(this);
             else Engine.roots.Remove(gameObject);
             parentValue = p;
             if (p != null) p.children.Add(this);
             else Engine.roots.Add(gameObject);
+            UI.LayoutRebuilder.MarkLayoutForRebuild(old as RectTransform);
+            UI.LayoutRebuilder.MarkLayoutForRebuild(p as RectTransform);
             if (wasActive != gameObject.activeInHierarchy) Engine.HierarchyActiveChanged(gameObject, !wasActive);
         }
 
@@ -305,6 +309,7 @@ namespace UnityEngine
             var list = parentValue.children;
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+            UI.LayoutRebuilder.MarkLayoutForRebuild(parentValue as RectTransform);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);

@@ -383,18 +383,32 @@ namespace UnityEngine.UI
         public virtual void CalculateLayoutInputVertical() { }
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
-        protected void SetDirty() { }
+        protected void SetDirty() => LayoutRebuilder.MarkLayoutForRebuild(transform as RectTransform);
     }
+    /// <summary>Places the active children one after another from the start edge, each at its own size (no stretching).</summary>
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
+        protected void Arrange(bool horizontal)
+        {
+            float along = horizontal ? padding.left : -padding.top;
+            foreach (Transform child in transform)
+            {
+                var rt = child as RectTransform;
+                if (rt == null || !child.gameObject.activeSelf || child.GetComponent<LayoutElement>() is LayoutElement e && e.ignoreLayout) continue;
+                var size = rt.sizeDelta;
+                var p = rt.anchoredPosition;
+                if (horizontal) { rt.anchoredPosition = new Vector2(along + size.x * rt.pivot.x, p.y); along += size.x + spacing; }
+                else { rt.anchoredPosition = new Vector2(p.x, along - size.y * (1 - rt.pivot.y)); along -= size.y + spacing; }
+            }
+        }
         public bool childForceExpandWidth { get; set; } = true;
         public bool childForceExpandHeight { get; set; } = true;
         public bool childControlWidth { get; set; } = true;
         public bool childControlHeight { get; set; } = true;
     }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { public override void SetLayoutHorizontal() => Arrange(true); }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { public override void SetLayoutVertical() => Arrange(false); }
     public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize { get; set; } = new Vector2(100, 100); public Vector2 spacing { get; set; } }
     public class ContentSizeFitter : UIBehaviour
     {
@@ -418,10 +432,26 @@ namespace UnityEngine.UI
         bool IsDestroyed();
     }
 
+    /// <summary>Layout groups place their children when marked (a child added, removed, moved or shown) at the end of the frame, or at once when forced.</summary>
     public static class LayoutRebuilder
     {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
+        static readonly HashSet<RectTransform> dirty = new HashSet<RectTransform>();
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
+        {
+            if (layoutRoot == null) return;
+            foreach (var group in layoutRoot.GetComponentsInChildren<LayoutGroup>(true))
+            {
+                group.SetLayoutHorizontal();
+                group.SetLayoutVertical();
+            }
+        }
+        public static void MarkLayoutForRebuild(RectTransform rect) { if (rect != null && rect.GetComponent<LayoutGroup>() != null) dirty.Add(rect); }
+        internal static void RebuildMarked()
+        {
+            foreach (var rect in dirty.ToArray())
+                if (rect) { rect.GetComponent<LayoutGroup>().SetLayoutHorizontal(); rect.GetComponent<LayoutGroup>().SetLayoutVertical(); }
+            dirty.Clear();
+        }
     }
     public static class LayoutUtility
     {

@@ -135,7 +135,7 @@ namespace UnityEngine
             var parts = args[0].Split('.');
             var type = FindType(parts[0]);
             if (type == null) { Console.WriteLine("No component type: " + parts[0]); return; }
-            var target = Object.FindObjectOfType(type, true);
+            var target = Object.FindObjectOfType(type, false) ?? Object.FindObjectOfType(type, true);
             if (target == null) { Console.WriteLine("No object with " + parts[0] + " in the scene"); return; }
             var values = args.Skip(1).ToList();
             var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
