@@ -145,4 +145,21 @@ public class TimelineTests
             Assert.False(Engine.FindByPath("UI/hoverPanel").activeSelf);
         }
     }
+
+    [Fact]
+    public void TheTimelineScrollsByArrowsAndAtItsEdgesWhileThumbnailsAreDragged()
+    {
+        using (var run = Gallery())
+        {
+            PlayerRun.Run("drop " + string.Join(" ", Enumerable.Range(1, 8).Select(i => run.Image("more" + i + ".jpg", 8, 8))), "wait 0.5");
+            var bar = PlayerRun.Ui<Scrollbar>("UI/timelineScroll");
+            PlayerRun.Run("call SliderArrowButton.IncrementSlider");
+            Assert.InRange(bar.value, 0.01f, 0.5f);
+            float stepped = bar.value;
+            ImageSelector.draggingThumbnails = true;
+            PlayerRun.Run("call ScrollableListController.MoveRight", "wait 0.3", "call ScrollableListController.StopMoving");
+            ImageSelector.draggingThumbnails = false;
+            Assert.True(bar.value > stepped);
+        }
+    }
 }

@@ -32,8 +32,16 @@ public static partial class MainScene
         scene.Add("Support", typeof(Screenshotter), typeof(SupportEmailChecker)).GetComponent<Screenshotter>().debugTextGameObject = debugLog;
 
         // The timeline: its content holds the thumbnails and sorts them.
-        scene.Add("UI/timelineContent", typeof(ThumbnailSorter), typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>().spacing = 10;
-        scene.Add("UI/Timeline", typeof(ScrollRect), typeof(ScrollRectToggler));
+        var content = scene.Add("UI/timelineContent", typeof(ThumbnailSorter), typeof(HorizontalLayoutGroup), typeof(ContentSizeFitter));
+        content.GetComponent<HorizontalLayoutGroup>().spacing = 10;
+        content.GetComponent<ContentSizeFitter>().horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+        var timeline = scene.Add("UI/Timeline", typeof(ScrollRect), typeof(ScrollRectToggler)).GetComponent<ScrollRect>();
+        timeline.content = (RectTransform)content.transform;
+        timeline.horizontalScrollbar = scene.Add("UI/timelineScroll", typeof(Scrollbar)).GetComponent<Scrollbar>();
+        // The arrows beside the timeline and the edges that scroll it while thumbnails are dragged.
+        var arrows = scene.Add("UI/Timeline/Arrows", typeof(SliderArrowButton), typeof(ScrollableListController));
+        arrows.GetComponent<SliderArrowButton>().slider = arrows.GetComponent<ScrollableListController>().slider = timeline.horizontalScrollbar;
+        arrows.GetComponent<SliderArrowButton>().itemScrollRect = arrows.GetComponent<ScrollableListController>().scrollrect = timeline;
         scene.Add("UI/ExportButton", typeof(Button), typeof(ExportButton));
         Thumbnail(scene);
         foreach (var path in new[] { "Resolution/Number", "Status/Text" })

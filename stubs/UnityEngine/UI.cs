@@ -401,6 +401,13 @@ namespace UnityEngine.UI
                 if (horizontal) { rt.anchoredPosition = new Vector2(along + size.x * rt.pivot.x, p.y); along += size.x + spacing; }
                 else { rt.anchoredPosition = new Vector2(p.x, along - size.y * (1 - rt.pivot.y)); along -= size.y + spacing; }
             }
+            // A content size fitter set to the preferred size makes the group as long as its children.
+            var fitter = GetComponent<ContentSizeFitter>();
+            var own = (RectTransform)transform;
+            if (horizontal && fitter != null && fitter.horizontalFit == ContentSizeFitter.FitMode.PreferredSize)
+                own.sizeDelta = new Vector2(Math.Max(0, along - spacing) + padding.right, own.sizeDelta.y);
+            if (!horizontal && fitter != null && fitter.verticalFit == ContentSizeFitter.FitMode.PreferredSize)
+                own.sizeDelta = new Vector2(own.sizeDelta.x, Math.Max(0, -along - spacing) + padding.bottom);
         }
         public bool childForceExpandWidth { get; set; } = true;
         public bool childForceExpandHeight { get; set; } = true;
