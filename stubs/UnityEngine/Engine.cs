@@ -184,6 +184,7 @@ namespace UnityEngine
             StepCoroutines(false);
             ForEachActive("LateUpdate");
             UI.LayoutRebuilder.RebuildMarked();
+            UI.Graphic.RebuildMeshes();
             StepCoroutines(true);
             RunDestroyQueue();
             Input.EndFrame();

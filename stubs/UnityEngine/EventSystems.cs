@@ -10,6 +10,8 @@ namespace UnityEngine.EventSystems
     {
         public virtual bool IsActive() => isActiveAndEnabled;
         public bool IsDestroyed() => destroyed;
+        protected virtual void Awake() { }
+        protected virtual void Start() { }
     }
 
     public class BaseEventData

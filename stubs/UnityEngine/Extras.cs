@@ -94,6 +94,13 @@ namespace UnityEngine
                 return s;
             }
             if (type == typeof(AudioClip)) return AudioDecoder.Decode(file);
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                var asset = ScriptableObject.CreateInstance(type);
+                asset.name = Path.GetFileNameWithoutExtension(file);
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), asset);
+                return asset;
+            }
             if (type == typeof(TextAsset) || type == typeof(Object)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
             return null;
         }
@@ -111,7 +118,10 @@ namespace UnityEngine
         public bool GetBool(string name) => false;
         public void SetBool(string name, bool value) { }
         public void SetTrigger(string name) { }
-        public void Play(string stateName) { }
+        /// <summary>The state last played (no controller here: an animator starts in none).</summary>
+        internal string state = "";
+        public void Play(string stateName) => state = stateName;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state);
     }
 }
 

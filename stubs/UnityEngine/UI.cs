@@ -15,8 +15,31 @@ namespace UnityEngine.UI
         public virtual Material material { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
+        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
+        protected virtual void OnEnable() => SetAllDirty();
+        public virtual void SetAllDirty() => SetVerticesDirty();
+        /// <summary>Marks the mesh for the rebuild before drawing; only a graphic whose script builds its own mesh (overrides OnPopulateMesh) has one here.</summary>
+        public virtual void SetVerticesDirty()
+        {
+            if (GetType().GetMethod("OnPopulateMesh", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(VertexHelper) }, null).DeclaringType != typeof(Graphic))
+                dirtyMeshes.Add(this);
+        }
+        protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
+        static readonly HashSet<Graphic> dirtyMeshes = new HashSet<Graphic>();
+        /// <summary>The canvas update before drawing: each marked graphic builds its mesh into its CanvasRenderer.</summary>
+        internal static void RebuildMeshes()
+        {
+            foreach (var g in dirtyMeshes.ToArray())
+                if (g && g.isActiveAndEnabled)
+                {
+                    var vh = new VertexHelper();
+                    g.OnPopulateMesh(vh);
+                    var mesh = new Mesh { name = g.name };
+                    vh.FillMesh(mesh);
+                    g.canvasRenderer.SetMesh(mesh);
+                }
+            dirtyMeshes.Clear();
+        }
         public virtual void SetLayoutDirty() { }
         public virtual void SetNativeSize() { }
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
@@ -119,7 +142,7 @@ namespace UnityEngine.UI
         protected virtual void OnEnable() { if (!all.Contains(this)) all.Add(this); }
         protected virtual void OnDisable() { all.Remove(this); }
         protected virtual void OnDestroy() { }
-        protected virtual void Awake() { if (targetGraphic == null) targetGraphic = GetComponent<Graphic>(); }
+        protected override void Awake() { if (targetGraphic == null) targetGraphic = GetComponent<Graphic>(); }
         public virtual bool IsInteractable() => interactableValue;
         public virtual void Select()
         {
@@ -363,7 +386,7 @@ namespace UnityEngine.UI
         public override void OnDeselect(BaseEventData eventData) { isFocused = false; base.OnDeselect(eventData); }
     }
 
-    public class LayoutElement : UIBehaviour
+    public class LayoutElement : UIBehaviour, ILayoutIgnorer
     {
         public bool ignoreLayout { get; set; }
         public float minWidth { get; set; } = -1;
@@ -384,6 +407,13 @@ namespace UnityEngine.UI
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
         protected void SetDirty() => LayoutRebuilder.MarkLayoutForRebuild(transform as RectTransform);
+        protected DrivenRectTransformTracker m_Tracker;
+        protected void SetProperty<T>(ref T currentValue, T newValue)
+        {
+            if (Equals(currentValue, newValue)) return;
+            currentValue = newValue;
+            SetDirty();
+        }
     }
     /// <summary>Places the active children one after another from the start edge, each at its own size (no stretching).</summary>
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
@@ -477,5 +507,12 @@ namespace UnityEngine
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
-    public class CanvasRenderer : Component { public void SetAlpha(float alpha) { } public float GetAlpha() => 1f; }
+    public class CanvasRenderer : Component
+    {
+        Mesh mesh;
+        public void SetAlpha(float alpha) { }
+        public float GetAlpha() => 1f;
+        public void SetMesh(Mesh mesh) => this.mesh = mesh;
+        public Mesh GetMesh() => mesh;
+    }
 }

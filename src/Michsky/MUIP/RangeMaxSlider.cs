@@ -55,7 +55,7 @@ namespace Michsky.MUIP
             // Rejects the move without calling base.Set when it would put this handle at or below
             // the lower handle, so the handles never cross.
             if (realValue <= minSlider.value)
-                return;
+            { realValue = (maxValue - this.value) + minValue; return; }
 
             if (label != null)
                 label.text = realValue.ToString(numberFormat);

@@ -85,6 +85,13 @@ namespace UnityEngine
             return list;
         }
 
+        /// <summary>What follows the first argument (which may be quoted), without the spaces between.</summary>
+        static string AfterFirstToken(string rest)
+        {
+            int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) + 1 : rest.IndexOfAny(new[] { ' ', '\t' });
+            return end <= 0 || end >= rest.Length ? "" : rest.Substring(end).TrimStart();
+        }
+
         public static void Execute(string line)
         {
             line = line.Trim();
@@ -102,7 +109,7 @@ namespace UnityEngine
                     case "hover": Hover(args, true); break;
                     case "leave": Hover(args, false); break;
                     case "drag": Drag(args); break;
-                    case "type": TypeText(args[0], rest.Substring(rest.IndexOf(args[0], StringComparison.Ordinal) + args[0].Length).TrimStart().Trim('"')); break;
+                    case "type": TypeText(args[0], AfterFirstToken(rest).Trim('"')); break;
                     case "set": Set(args[0], args.Count > 1 ? string.Join(" ", args.Skip(1)) : ""); break;
                     case "key": Key(args); break;
                     case "window": Screen.Resize(int.Parse(args[0]), int.Parse(args[1])); break;
@@ -315,13 +322,30 @@ namespace UnityEngine
             var obj = Find(target);
             if (obj == null) return;
             Console.WriteLine(Engine.PathOf(obj) + (obj.activeInHierarchy ? "" : " (inactive)") + ": " + (State(obj) ?? ""));
+            Console.WriteLine("  position " + obj.transform.localPosition + (obj.transform.localEulerAngles.z != 0 ? " rotation " + obj.transform.localEulerAngles.z.ToString("F1", CultureInfo.InvariantCulture) : ""));
             foreach (var c in obj.GetComponents<Component>())
             {
                 if (c is Selectable s) Console.WriteLine("  " + c.GetType().Name + " interactable=" + s.interactable);
-                else if (!(c is Transform)) Console.WriteLine("  " + c.GetType().Name);
+                else if (!(c is Transform)) Console.WriteLine("  " + c.GetType().Name + Detail(c));
             }
             foreach (Transform child in obj.transform)
                 Console.WriteLine("  child " + child.name + (child.gameObject.activeSelf ? "" : " (inactive)") + (State(child.gameObject) is string st ? ": " + st : ""));
+        }
+
+        /// <summary>What `show` adds after a component: an animator's state, a graphic's colour and sprite or font, a built mesh.</summary>
+        static string Detail(Component c)
+        {
+            string Html(Color color) => " color=#" + ColorUtility.ToHtmlStringRGBA(color);
+            switch (c)
+            {
+                case Animator a: return " state=" + (a.state == "" ? "none" : a.state) + (a.enabled ? "" : " (disabled)");
+                case Image i: return " sprite=" + (i.sprite ? i.sprite.name : "none") + Html(i.color) + (i.fillAmount < 1 ? " fill=" + i.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : "");
+                case TMP_Text t: return Html(t.color) + (t.font ? " font=" + t.font.name : "");
+                case Graphic g: return Html(g.color);
+                case CanvasRenderer r when r.GetMesh() is Mesh m:
+                    return " mesh vertices=" + m.vertexCount + " colours=" + string.Join(",", m.colors32.GroupBy(x => x).Select(x => "#" + ColorUtility.ToHtmlStringRGBA(x.Key) + ":" + x.Count()));
+                default: return "";
+            }
         }
 
         /// <summary>The text and placeholder inside an input field or dropdown (the field itself shows the value).</summary>
