@@ -817,11 +817,11 @@ public class GrayOutButtons : MonoBehaviour
 			imageDrariTec.gpsLatLongAltitude.x =value;
 		}
 		
-		// Only the longitude-first copy's z is written here, and the text is parsed as an int.
+		// Only the longitude-first copy's z is written here; the altitude is a float, as the field's listener reads it.
 		if (!imageDrariTec.gpsLongLatAltitude.z.ToString(CultureInfo.InvariantCulture).Equals(altitudeInputField.text))
 		{
-			int value = 0;
-			Parsers.parseInt(altitudeInputField.text, ref value, true);
+			float value = 0;
+			Parsers.parseFloat(altitudeInputField.text, ref value, "UpdateImageDrariTec gpsLongLatAltitude");
 			imageDrariTec.gpsLongLatAltitude.z = value;
 		}
 		
@@ -995,8 +995,9 @@ public class GrayOutButtons : MonoBehaviour
 		List<PhobiaElement> foundPhobiaElements = imageDrariTec.phobiaElements.FindAll(element => String.Equals(element.phobiaName, fearName, StringComparison.OrdinalIgnoreCase));
 		Debug.Log("setFearOffHighAndRectangle. Found imageDrariTec. foundPhobiaElements: " + foundPhobiaElements.Count);
 		// The dropdown is reset to its first entry (off) first, so an image with no matching
-		// element shows off instead of the previous image's setting.
-		dropdownManager.value = 0;
+		// element shows off instead of the previous image's setting. It is reset without notify, so the
+		// listener does not remove this image's elements of that name.
+		dropdownManager.SetValueWithoutNotify(0);
 		
 		foreach (PhobiaElement phobiaElement in foundPhobiaElements)
 		{
@@ -1821,11 +1822,11 @@ public class GrayOutButtons : MonoBehaviour
         }
         if (nameToBeChanged.Equals(ImageDrariTec.ImageFormat.Regular_3D_top_down.ToString()))
         {
-            return "Regular 3D FOV T/B";
+            return "Regular 3D T/B";
         }
         if (nameToBeChanged.Equals(ImageDrariTec.ImageFormat.Regular_3D_top_down_half.ToString()))
         {
-            return "Regular 3D half FOV T/B";
+            return "Regular 3D half T/B";
         }
         if (nameToBeChanged.Equals(ImageDrariTec.ImageFormat.Regular_3D_anaglyph.ToString()))
         {

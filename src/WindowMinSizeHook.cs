@@ -71,9 +71,21 @@ public static class WindowMinSizeHook
 
     public static void SetMinTrackSize(int width, int height)
     {
+        minWidth = width;
+        minHeight = height;
+        if (isHooked) return;
+        windowHandle = new HandleRef(null, GetActiveWindow());
+        wndProcDelegate = WndProc;
+        newWndProc = Marshal.GetFunctionPointerForDelegate(wndProcDelegate);
+        oldWndProc = SetWindowLongPtrSafe(windowHandle, GWL_WNDPROC, newWndProc);
+        isHooked = true;
     }
 
     public static void ClearMinTrackSize()
     {
+        if (!isHooked) return;
+        SetWindowLongPtrSafe(windowHandle, GWL_WNDPROC, oldWndProc);
+        minWidth = minHeight = InvalidValue;
+        isHooked = false;
     }
 }

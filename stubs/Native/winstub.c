@@ -2,7 +2,7 @@
  * Built with gcc into libwinstub.so by Assembly-CSharp.csproj; Assembly-CSharp.dll.config maps the three
  * DLL names to it for Mono. kernel32: the file functions FileHelper/LongPathDirectory call, done with POSIX
  * calls (Windows paths with a \\?\ prefix and \ separators are understood). user32: one process-global
- * window (fixed handle, a title string). user32/shell32: the drop hook (one WH_GETMESSAGE hook; the player's
+ * window (fixed handle, a title string, its place, style, show state and window procedure). user32/shell32: the drop hook (one WH_GETMESSAGE hook; the player's
  * `drop` calls winstub_drop_files, which hands WM_DROPFILES to it). Under Mono on Linux, CharSet.Unicode strings are UTF-16 and
  * Marshal.GetLastWin32Error() reads errno saved after the call, so errno is set to the Win32 error code. */
 #define _GNU_SOURCE
@@ -523,4 +523,130 @@ EXPORT int winstub_drop_files(const char *paths, int x, int y) {
                 (DWORD)((uint64_t)now.tv_sec * 1000 + now.tv_nsec / 1000000), { x, y } };
     hook(HC_ACTION, PM_REMOVE, &msg);
     return 1;
+}
+
+/* ---- user32: the window's place, style and show state, and its window procedure (WindowController,
+ * WindowMinSizeHook) ---- */
+
+#define GWLP_WNDPROC (-4)
+#define GWL_STYLE (-16)
+#define GWL_EXSTYLE (-20)
+#define GWLP_USERDATA (-21)
+#define WM_GETMINMAXINFO 0x0024
+#define WS_MAXIMIZE 0x01000000u
+#define WS_MINIMIZE 0x20000000u
+#define WS_VISIBLE 0x10000000u
+#define WS_OVERLAPPEDWINDOW 0x00CF0000u
+#define ERROR_INVALID_WINDOW_HANDLE 1400
+#define ERROR_INVALID_INDEX 1413
+typedef struct { int32_t left, top, right, bottom; } RECT;
+typedef struct { POINT reserved, max_size, max_position, min_track, max_track; } MINMAXINFO;
+typedef intptr_t (*WNDPROC)(void *hwnd, uint32_t msg, uintptr_t wParam, intptr_t lParam);
+
+/* The window handles no message itself. WM_GETMINMAXINFO: the sizes filled in by the caller stay. */
+EXPORT intptr_t DefWindowProcA(void *hwnd, uint32_t msg, uintptr_t wParam, intptr_t lParam) {
+    (void)hwnd; (void)msg; (void)wParam; (void)lParam;
+    return 0;
+}
+
+EXPORT intptr_t CallWindowProcA(WNDPROC proc, void *hwnd, uint32_t msg, uintptr_t wParam, intptr_t lParam) {
+    return proc ? proc(hwnd, msg, wParam, lParam) : 0;
+}
+
+/* The screen is 1920x1080 with a work area 1040 high (as the engine stand-in's display layout); the window starts
+ * framed, visible, filling the screen. normal_rect is the place a minimized or maximized window is restored to. */
+static RECT window_rect = { 0, 0, 1920, 1080 }, normal_rect = { 0, 0, 1920, 1080 };
+static uint32_t window_style = WS_OVERLAPPEDWINDOW | WS_VISIBLE, window_exstyle;
+static intptr_t window_userdata;
+static WNDPROC window_proc = DefWindowProcA;
+
+EXPORT BOOL GetWindowRect(void *hwnd, RECT *rect) {
+    if (hwnd != WINDOW_HANDLE || !rect) { errno = hwnd != WINDOW_HANDLE ? ERROR_INVALID_WINDOW_HANDLE : ERROR_INVALID_PARAMETER; return 0; }
+    pthread_mutex_lock(&window_lock);
+    *rect = window_rect;
+    pthread_mutex_unlock(&window_lock);
+    errno = 0;
+    return 1;
+}
+
+/* As a move or resize does: the window procedure is asked for WM_GETMINMAXINFO (the lock is not held while it
+ * runs: it may call back in), and the size is kept within the minimum and maximum tracking size it answers. */
+EXPORT BOOL MoveWindow(void *hwnd, int x, int y, int width, int height, BOOL repaint) {
+    (void)repaint;
+    if (hwnd != WINDOW_HANDLE) { errno = ERROR_INVALID_WINDOW_HANDLE; return 0; }
+    pthread_mutex_lock(&window_lock);
+    WNDPROC proc = window_proc;
+    pthread_mutex_unlock(&window_lock);
+    MINMAXINFO info = { { 0, 0 }, { 1920, 1040 }, { 0, 0 }, { 136, 39 }, { 32767, 32767 } };
+    proc(WINDOW_HANDLE, WM_GETMINMAXINFO, 0, (intptr_t)&info);
+    if (width < info.min_track.x) width = info.min_track.x;
+    if (height < info.min_track.y) height = info.min_track.y;
+    if (width > info.max_track.x) width = info.max_track.x;
+    if (height > info.max_track.y) height = info.max_track.y;
+    pthread_mutex_lock(&window_lock);
+    RECT r = { x, y, x + width, y + height };
+    window_rect = r;
+    if (!(window_style & (WS_MINIMIZE | WS_MAXIMIZE))) normal_rect = r;
+    pthread_mutex_unlock(&window_lock);
+    errno = 0;
+    return 1;
+}
+
+/* Returns whether the window was visible before. Hide 0; show normal/restore 1, 4, 9, 10 (back to the normal place);
+ * minimize 2, 6, 7, 11; maximize 3 (the work area); show as it is 5, 8. Other commands change nothing. */
+EXPORT BOOL ShowWindow(void *hwnd, int command) {
+    if (hwnd != WINDOW_HANDLE) { errno = ERROR_INVALID_WINDOW_HANDLE; return 0; }
+    pthread_mutex_lock(&window_lock);
+    BOOL was_visible = (window_style & WS_VISIBLE) != 0;
+    RECT work = { 0, 0, 1920, 1040 };
+    switch (command) {
+    case 0: window_style &= ~WS_VISIBLE; break;
+    case 1: case 4: case 9: case 10:
+        window_style = (window_style & ~(WS_MINIMIZE | WS_MAXIMIZE)) | WS_VISIBLE;
+        window_rect = normal_rect;
+        break;
+    case 2: case 6: case 7: case 11: window_style = (window_style & ~WS_MAXIMIZE) | WS_MINIMIZE | WS_VISIBLE; break;
+    case 3:
+        window_style = (window_style & ~WS_MINIMIZE) | WS_MAXIMIZE | WS_VISIBLE;
+        window_rect = work;
+        break;
+    case 5: case 8: window_style |= WS_VISIBLE; break;
+    default: break;
+    }
+    pthread_mutex_unlock(&window_lock);
+    errno = 0;
+    return was_visible;
+}
+
+/* The window's longs: style, extended style, user data, and (SetWindowLongPtr only) the window procedure. Any other
+ * index (positive ones are extra window bytes, of which this window has none) fails with ERROR_INVALID_INDEX. Returns
+ * the previous value. */
+static intptr_t set_window_long(void *hwnd, int index, intptr_t value, int pointer) {
+    intptr_t old;
+    if (hwnd != WINDOW_HANDLE) { errno = ERROR_INVALID_WINDOW_HANDLE; return 0; }
+    pthread_mutex_lock(&window_lock);
+    switch (index) {
+    case GWL_STYLE: old = (int32_t)window_style; window_style = (uint32_t)value; break;
+    case GWL_EXSTYLE: old = (int32_t)window_exstyle; window_exstyle = (uint32_t)value; break;
+    case GWLP_USERDATA: old = window_userdata; window_userdata = pointer ? value : (int32_t)value; break;
+    case GWLP_WNDPROC:
+        if (pointer && value) { old = (intptr_t)window_proc; window_proc = (WNDPROC)value; break; }
+        /* fall through: a 32-bit long cannot hold the procedure of a 64-bit process */
+    default: pthread_mutex_unlock(&window_lock); errno = ERROR_INVALID_INDEX; return 0;
+    }
+    pthread_mutex_unlock(&window_lock);
+    errno = 0;
+    return old;
+}
+
+EXPORT int32_t SetWindowLong(void *hwnd, int index, int32_t value) { return (int32_t)set_window_long(hwnd, index, value, 0); }
+EXPORT intptr_t SetWindowLongPtr(void *hwnd, int index, intptr_t value) { return set_window_long(hwnd, index, value, 1); }
+
+/* For the player and tests: the window's style bits (WS_VISIBLE, WS_MINIMIZE, WS_MAXIMIZE…), as GetWindowLong(GWL_STYLE)
+ * reads them. */
+EXPORT uint32_t winstub_get_window_style(void) {
+    pthread_mutex_lock(&window_lock);
+    uint32_t style = window_style;
+    pthread_mutex_unlock(&window_lock);
+    return style;
 }

@@ -22,6 +22,8 @@ public static class Program
         Application.companyName = "DefaultCompany";
         Application.productName = "Program";
         Application.version = "1.0";
+        // The scenes of the build, by build index (SceneManager.LoadScene).
+        UnityEngine.SceneManagement.SceneManager.BuildScenes = new Action<SceneBuilder>[] { MainScene.Build, WidgetsScene.Build };
         // The player opens its window titled with the product name.
         SetWindowTextW(GetActiveWindow(), Application.productName);
         PlayerConsole.WindowTitle = () =>

@@ -11,7 +11,10 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled;
         public bool IsDestroyed() => destroyed;
         protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
         protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
     }
 
     public class BaseEventData

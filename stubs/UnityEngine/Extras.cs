@@ -139,6 +139,15 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() => new Scene { name = "Main" };
+        /// <summary>The scenes of the build by index (the host sets them).</summary>
+        public static System.Action<SceneBuilder>[] BuildScenes = new System.Action<SceneBuilder>[0];
+        /// <summary>Loads the scene of that build index in place of the current one, between frames (as Unity does at the end of the frame).</summary>
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= BuildScenes.Length) { Debug.LogError("Scene with build index: " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings"); return; }
+            var build = BuildScenes[sceneBuildIndex];
+            Engine.BetweenFrames.Enqueue(() => SceneLoader.Load(build));
+        }
     }
 }
 

@@ -37,7 +37,7 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { held.Add(key); down.Add(key); }
         /// <summary>Host: a key goes up this frame.</summary>
         public static void ReleaseKey(KeyCode key) { if (held.Remove(key)) up.Add(key); }
-        public static void PressMouse(int button) { mouseHeld[button] = true; mouseDown[button] = true; }
+        public static void PressMouse(int button) { mouseHeld[button] = true; mouseDown[button] = true; mouseUp[button] = false; }
         public static void ReleaseMouse(int button) { if (mouseHeld[button]) { mouseHeld[button] = false; mouseUp[button] = true; } }
 
         internal static void EndFrame()

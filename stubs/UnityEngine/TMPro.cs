@@ -44,7 +44,9 @@ namespace TMPro
         TMP_TextInfo info;
         public virtual string text { get => m_text; set { m_text = value ?? ""; havePropertiesChanged = true; } }
         public void SetText(string sourceText) => text = sourceText;
-        public void SetText(string sourceText, float arg0) => text = string.Format(sourceText.Replace("{0}", "{0:0.##}"), arg0);
+        /// <summary>TMP's format: {0} the number as it is, {0:n} with n decimals.</summary>
+        public void SetText(string sourceText, float arg0) =>
+            text = System.Text.RegularExpressions.Regex.Replace(sourceText, @"\{0(?::(\d))?\}", m => arg0.ToString(m.Groups[1].Success ? "F" + m.Groups[1].Value : "0.##", System.Globalization.CultureInfo.InvariantCulture));
         public TMP_FontAsset font { get; set; }
         public float fontSize { get; set; } = 36;
         public float fontSizeMin { get; set; } = 18;
@@ -53,6 +55,8 @@ namespace TMPro
         public FontStyles fontStyle { get; set; }
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
         public bool enableWordWrapping { get; set; } = true;
+        public TextWrappingModes textWrappingMode { get; set; } = TextWrappingModes.Normal;
+        public bool autoSizeTextContainer { get; set; }
         public TextOverflowModes overflowMode { get; set; }
         public bool richText { get; set; } = true;
         public Vector4 margin { get; set; }

@@ -238,6 +238,7 @@ namespace UnityEngine
             if (EventSystem.current != null) EventSystem.current.pointerOver = go;
             Input.PressMouse(0);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            Engine.Frame();
             var dragTarget = ExecuteEvents.GetEventHandler<IDragHandler>(go);
             data.pointerDrag = dragTarget;
             ExecuteEvents.Execute(dragTarget, data, (IInitializePotentialDragHandler h, BaseEventData d) => h.OnInitializePotentialDrag((PointerEventData)d));

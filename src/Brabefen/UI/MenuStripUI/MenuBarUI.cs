@@ -88,6 +88,7 @@ namespace Brabefen.UI.MenuStripUI
                 mbUI.menuBarData = mbd;
                 mbUI.theme = theme;
                 mbUI.menuBarUI = this;
+                mbd.menuBarUI = go;
 
                 if (mbText != null)
                 {
@@ -111,7 +112,6 @@ namespace Brabefen.UI.MenuStripUI
                         manager.items = MenuStripParser.ParseMenuItemsFromCsvLines(mbd.itemText);
                     }
 
-                    mbd.menuBarUI = go;
                     mbd.menuStripUI = manager;
 
                     // The drop-down starts hidden and is only shown when its entry is used.

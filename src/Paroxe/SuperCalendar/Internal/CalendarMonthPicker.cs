@@ -7,7 +7,7 @@ namespace Paroxe.SuperCalendar.Internal
 
     public class CalendarMonthPicker : UIBehaviour, IYearPickerView
     {
-        public Calendar m_Calendar;
+        public SuperCalendar.Calendar m_Calendar;
 
         private CalendarCell[] _calendarCells;
 
