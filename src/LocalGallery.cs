@@ -148,6 +148,14 @@ public class LocalGallery : MonoBehaviour
         displayImageName.text = url;
         rawImage.texture = imageDrariTec.image;
         rawImage.enabled = imageDrariTec.image != null;
+        // The panel's fields write into every selected item when they change: while they are filled
+        // with this item's values, only this item is selected, so the others keep their own values.
+        ImageDrariTec[] selection = new ImageDrariTec[ImageSelector.currentlySelected.Count];
+        ImageSelector.currentlySelected.CopyTo(selection);
+        ImageSelector.currentlySelected.Clear();
+        ImageSelector.currentlySelected.Add(imageDrariTec);
         grayOutButtons.UpdateImageDrariTecAfterImageSwitch();
+        ImageSelector.currentlySelected.Clear();
+        ImageSelector.currentlySelected.UnionWith(selection);
     }
 }

@@ -33,6 +33,8 @@ public class TimelineTests
             PlayerRun.Run("click Thumbnail(Clone)#4 ctrl");
             Assert.Equal(new[] { "b", "d" }, Selected());
             Assert.Equal("d", Current());
+            PlayerRun.Run("wait 0.5");
+            Assert.Equal(new[] { "a", "b", "c", "d" }, Items().Select(i => i.imageName));
             PlayerRun.Run("click Thumbnail(Clone)#4 ctrl");
             Assert.Equal(new[] { "b" }, Selected());
             Assert.Equal("b", Current());
