@@ -1111,7 +1111,9 @@ public class ProjectManager : MonoBehaviour
         }
 
         string zipMessage = string.Empty;
-        if (zipToggle.isOn)
+        // Only the Quest export turns the notification off; its folder is pushed and then deleted, so
+        // it gets no zip inside and is not opened.
+        if (zipToggle.isOn && showNotification)
         {
             string compressedZipFileName = zipManager.CompressDirectory(outputFolder, projectName);
             long zipSizeInMegabytes = FileHelper.GetLength(compressedZipFileName) / 1024L / 1024L;
@@ -1123,7 +1125,7 @@ public class ProjectManager : MonoBehaviour
         if (showNotification)
             StartCoroutine(showMessageExportNotification(30f, numExportedImages, csvErrors));
 
-        if (openFolderToggle.isOn)
+        if (openFolderToggle.isOn && showNotification)
         {
             outputFolder = outputFolder.Replace("/", "\\");
             try

@@ -10,10 +10,10 @@ public class SettingsTests
     {
         using (var run = new PlayerRun())
         {
-            PlayerRun.Run("call GlobalConfig.setIncludeZipFiles true", "type nameInputField Alice", "quit");
+            PlayerRun.Run("call GlobalConfig.setIncludeZipFiles true", "type UI/Settings/userNameInputField Alice", "quit");
             Assert.Contains("IncludeZipFiles\tint\t1", File.ReadAllText(Path.Combine(run.DataPath, "PlayerPrefs.txt")));
             run.Start();
-            Assert.Equal("Alice", PlayerRun.Ui<TMP_InputField>("UI/nameInputField").text);
+            Assert.Equal("Alice", PlayerRun.Ui<TMP_InputField>("UI/Settings/userNameInputField").text);
             Assert.Equal("Alice", PlayerRun.Ui<TMP_InputField>("UI/sendGalleryAuthorInputField").text);
         }
     }
@@ -23,9 +23,9 @@ public class SettingsTests
     {
         using (var run = new PlayerRun())
         {
-            PlayerRun.Run("type nameInputField Bob");
+            PlayerRun.Run("type UI/Settings/userNameInputField Bob");
             PlayerPrefs.SetString("name", "changed elsewhere");
-            PlayerRun.Run("type nameInputField \"  Bob \"");
+            PlayerRun.Run("type UI/Settings/userNameInputField \"  Bob \"");
             Assert.Equal("changed elsewhere", PlayerPrefs.GetString("name"));
         }
     }

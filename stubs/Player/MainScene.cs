@@ -27,6 +27,8 @@ public static partial class MainScene
         foreach (var name in hiddenAtStart)
             scene.Add("UI/" + name).SetActive(false);
         scene.Add("Managers", typeof(Startup), typeof(GlobalConfig), typeof(WindowsManager), typeof(GlobalAudioSource));
+        // The settings' user name is a field of its own, apart from the panel's item name of the same field name.
+        scene.Get<GlobalConfig>().nameInputField = scene.Add("UI/Settings/userNameInputField", typeof(TMP_InputField)).GetComponent<TMP_InputField>();
         Menus(scene);
         var debugLog = scene.Add("UI/DebugLog", typeof(TextMeshProUGUI), typeof(DebugLogToScreen));
         scene.Add("Support", typeof(Screenshotter), typeof(SupportEmailChecker)).GetComponent<Screenshotter>().debugTextGameObject = debugLog;

@@ -1,0 +1,54 @@
+// The exports' part of the main scene: the Export button opens the export window, shows its status and starts the
+// headset poll; the window's buttons run the exports (the project folder and CSV ones wait for a saved project); the
+// export toggles start in their scene states and save themselves through GlobalConfig; the ADB dialog shares its path
+// field with the settings; the CSV form has its own name and description fields (not the item's) and icon options.
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static partial class MainScene
+{
+    static partial void Exports(SceneBuilder scene)
+    {
+        var projects = scene.Get<ProjectManager>();
+        var config = scene.Get<GlobalConfig>();
+        var adb = scene.Get<ADBManager>();
+        var csv = scene.Get<CsvManager>();
+        var panel = scene.Get<GrayOutButtons>();
+
+        var window = scene.Add("UI/exportScreen");
+        scene.Get<ExportButton>().GetComponent<Button>().onClick.AddListener(() =>
+            { window.SetActive(true); panel.HandleExportScreen(); adb.SetExportWindowOpen(true); });
+        scene.Add("UI/exportScreen/Close", typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>
+            { adb.SetExportWindowOpen(false); window.SetActive(false); });
+        BindExport(scene, "exportToProjectButton", projects.ExportToProjectFolder);
+        BindExport(scene, "exportToDropbox", projects.ExportToDropboxOrSaveProject);
+        BindExport(scene, "vrExportButton", projects.ExportToQuestOrSaveProject);
+        BindExport(scene, "exportCsvButton", csv.ExportCsv);
+
+        foreach (var (name, on, save) in new (string, bool, UnityAction<bool>)[] {
+            ("zipToggle", false, config.setIncludeZipFiles), ("renameToggle", true, config.setRenameImagePref),
+            ("hidePrefixToggle", true, config.setHidePrefixPref), ("trimOriginalPrefixToggle", false, config.setTrimOriginalPrefix),
+            ("deletionToggle", false, config.setDelPrevExports), ("openFolderToggle", true, config.setOpenFolderToggle),
+            ("dropboxZipToggle", false, config.setExportZipOnlyForDropbox), ("sendGalleryToggle", false, config.setOpenSendGalleryDialogue) })
+        {
+            var toggle = scene.Add("UI/" + name, typeof(Toggle)).GetComponent<Toggle>();
+            toggle.isOn = on;
+            toggle.onValueChanged.AddListener(save);
+        }
+
+        var dialog = scene.Add("UI/adbDialogue");
+        config.adbInputPath = adb.pathInputField = scene.Add("UI/adbDialogue/adbInputPath", typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+        dialog.SetActive(false);
+
+        csv.nameInputField = scene.Add("UI/galleryNameInputField", typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+        csv.descriptionInputField = scene.Add("UI/galleryDescriptionInputField", typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+        foreach (var icon in new[] { "icon1Dropdown", "icon2Dropdown", "icon3Dropdown" })
+            scene.Add("UI/" + icon, typeof(TMP_Dropdown)).GetComponent<TMP_Dropdown>().AddOptions(new[] { "None", "2D", "3D", "VR180", "VR360" }.ToList());
+    }
+
+    static void BindExport(SceneBuilder scene, string name, UnityAction action) =>
+        scene.Add("UI/" + name, typeof(Button)).GetComponent<Button>().onClick.AddListener(action);
+}
