@@ -79,6 +79,10 @@ public class AudioFileBrowser : MonoBehaviour
         }
 
         LocalGallery.currentImageDrariTec.audioVoiceOverFile = singleFile;
+        // As for the background: the old clip is dropped and stopped, so it is neither played nor
+        // kept under the new path when the new file loads late or not at all.
+        LocalGallery.currentImageDrariTec.audioVoiceOverClip = null;
+        audioPlaybackManager.VoiceoverAudioStop();
         // False tells the loader this clip is the voice-over, not the background.
         StartCoroutine(soundLoader.loadClip(singleFile, LocalGallery.currentImageDrariTec, false));
         Debug.Log("onOpenVoiceOverFilesComplete. VoiceOver Audio selection is " + singleFile);

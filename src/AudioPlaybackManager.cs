@@ -132,9 +132,9 @@ public class AudioPlaybackManager: MonoBehaviour
     // Method to clear the audio file path for the background audio
     public void ClearBackgroundAudio()
     {
-        // Does nothing when no file path is set, so the dropdown and readouts are left alone in
-        // that case.
-        if (LocalGallery.currentImageDrariTec.audioBackgroundFile != "")
+        // Does nothing when no image is shown or no file path is set, so the dropdown and readouts
+        // are left alone in that case.
+        if (LocalGallery.currentImageDrariTec != null && LocalGallery.currentImageDrariTec.audioBackgroundFile != "")
         {
             LocalGallery.currentImageDrariTec.audioBackgroundFile = "";
             LocalGallery.currentImageDrariTec.audioBackgroundClip = null;
@@ -227,7 +227,7 @@ public class AudioPlaybackManager: MonoBehaviour
     // Method to clear the audio file path for the voiceover audio
     public void ClearVoiceoverdAudio()
     {
-        if (LocalGallery.currentImageDrariTec.audioVoiceOverFile != "")
+        if (LocalGallery.currentImageDrariTec != null && LocalGallery.currentImageDrariTec.audioVoiceOverFile != "")
         {
             LocalGallery.currentImageDrariTec.audioVoiceOverFile = "";
             LocalGallery.currentImageDrariTec.audioVoiceOverClip = null;

@@ -179,7 +179,7 @@ public class GallerySubmitter : MonoBehaviour
 
     public bool IsValidEmail(string email)
     {
-        string pattern = "^[\\w-\\.]+@([\\w-]+\\.)+[\\w-]{2,4}$";
+        string pattern = "^[\\w-\\.+]+@([\\w-]+\\.)+[\\w-]{2,}$";
         return Regex.IsMatch(email, pattern);
     }
 

@@ -1929,6 +1929,10 @@ public class GrayOutButtons : MonoBehaviour
 		}
 		foreach (var imageDrariTec in ImageSelector.currentlySelected)
 		{
+			// As for the background, a changed path drops the old clip, so it is not played
+			// under the new path.
+			if (!imageDrariTec.audioVoiceOverFile.Equals(audioVoiceOverFile))
+				imageDrariTec.audioVoiceOverClip = null;
 			imageDrariTec.audioVoiceOverFile = audioVoiceOverFile;
 		}
 	}
@@ -1947,6 +1951,7 @@ public class GrayOutButtons : MonoBehaviour
 		foreach (var imageDrariTec in ImageSelector.currentlySelected)
 		{
 			imageDrariTec.audioVoiceOverFile = string.Empty;
+			imageDrariTec.audioVoiceOverClip = null;
 		}
 	}
 	

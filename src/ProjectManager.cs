@@ -163,6 +163,7 @@ public class ProjectManager : MonoBehaviour
         SetWindowText(myPtr, productTitle);
         ChangeSaveProjectButtonToNoDots(true);
         ClearSelection();
+        soundLoader.clearLoadedSounds();
         projectFileNameAndPath = string.Empty;
         smallImportScreen.SetActive(true);
         welcomeImportScreen.SetActive(true);

@@ -18,7 +18,8 @@ public class StartTests
             PlayerRun.Run("wait 0.1");
             Assert.Contains("Log Version: 1.0 12 2026-08-16", log);
             Assert.Contains("Log Garbage Collector is: Enabled", log);
-            Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+            // Without a web server the version check at start fails, and says so.
+            Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error") && !l.StartsWith("Error Version check request failed: "));
             Assert.Equal("Program 1.0", PlayerConsole.WindowTitle());
             Assert.Equal("Untitled.immerGallery", PlayerRun.Ui<TextMeshProUGUI>("UI/titleTextMesh").text);
             Assert.Contains("Program", PlayerRun.Ui<TextMeshProUGUI>("UI/aboutImmerGeneratorText").text);

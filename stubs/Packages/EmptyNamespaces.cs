@@ -2,7 +2,6 @@
 // below name no type, extension method or member of them, so each is an empty namespace declaration.
 //   SFB, SimpleFileBrowser (file dialog packs; the dialogs come from Crosstales.FB) — ThumbnailButtons
 //   SRF — ThumbnailButtons, ImageDrariTec.5
-//   SRDebugger — ImageDrariTec.5, ImageDrariTec.6 (SRDebugManager also calls SRDebug: that is the SRDebugger stand-in's)
 //   ExifLibrary — ImageDrariTec, .6, .17, ImageDrariTecClase_partial0, MetadataInspector.5, .6
 //   (EnoxSoftware.vrModeForOpenCVWithMovie360, imported by MetadataInspector, is declared with the OpenCVForUnity stand-in.)
 //   Extensions — ImageDrariTec.7
@@ -11,7 +10,6 @@
 namespace SFB { }
 namespace SimpleFileBrowser { }
 namespace SRF { }
-namespace SRDebugger { }
 namespace ExifLibrary { }
 namespace Extensions { }
 namespace System.Windows.Forms { }

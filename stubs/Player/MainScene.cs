@@ -51,10 +51,7 @@ public static partial class MainScene
         foreach (var path in new[] { "Status/Light", "Effects/GPS/Icon", "Effects/Special effect/Icon", "Effects/Audio Background/Icon", "Effects/Audio Voiceover/Icon", "Effects/Time and date/Icon" })
             scene.Add("UI/hoverPanel/" + path, typeof(Image));
 
-        // The property panel: the effect colour opens the colour picker; the Dropbox export shows its status.
-        var effectColor = scene.Add("UI/environmentEffectColor", typeof(Image), typeof(ColorPickerUtil.ColorPickingButton));
-        effectColor.GetComponent<ColorPickerUtil.ColorPickingButton>().targetGraphic = effectColor.GetComponent<Image>();
-        ColorPicker(scene);
+        // The property panel: the Dropbox export shows its status.
         scene.Add("UI/exportToDropboxStatus/Light", typeof(Image));
         scene.Add("UI/exportToDropboxStatus/Text", typeof(TextMeshProUGUI));
 
@@ -91,18 +88,6 @@ public static partial class MainScene
         thumb.GetComponent<ThumbnailButtons>().statusButton = status.GetComponent<Button>();
         scene.Get<LocalGallery>().timelinePrefab = thumb.GetComponent<Button>();
         thumb.SetActive(false);
-    }
-
-    /// <summary>The colour picker pop-up: its area and bar draw on their RawImage and move an indicator each.</summary>
-    static void ColorPicker(SceneBuilder scene)
-    {
-        var picker = scene.Add("UI/ColorPicker", typeof(ColorPickerUtil.ColorPicker)).GetComponent<ColorPickerUtil.ColorPicker>();
-        picker.pickArea = scene.Add("UI/ColorPicker/PickArea", typeof(RawImage), typeof(ColorPickerUtil.PickArea)).GetComponent<ColorPickerUtil.PickArea>();
-        picker.pickBar = scene.Add("UI/ColorPicker/PickBar", typeof(RawImage), typeof(ColorPickerUtil.PickBar)).GetComponent<ColorPickerUtil.PickBar>();
-        Link(picker.pickArea, "indicator", scene.Add("UI/ColorPicker/PickArea/Indicator", typeof(Image)).transform);
-        Link(picker.pickArea, "indicatorImage", scene.Add("UI/ColorPicker/PickArea/Indicator").GetComponent<Image>());
-        Link(picker.pickBar, "indicator", scene.Add("UI/ColorPicker/PickBar/Indicator", typeof(Image)).transform);
-        picker.gameObject.SetActive(false);
     }
 
     /// <summary>Sets a serialized field, private ones included, as the scene file would.</summary>

@@ -48,6 +48,8 @@ namespace UnityEngine.Networking
         }
     }
 
+    /// <summary>The downloaded sound decoded into a clip (AudioDecoder: wav, ogg, mp3, told apart by their bytes, as
+    /// FMOD tells them apart); null, with the decoder's error logged, for bytes that are no sound.</summary>
     public class DownloadHandlerAudioClip : DownloadHandler
     {
         AudioClip clip;

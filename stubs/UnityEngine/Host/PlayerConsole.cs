@@ -43,7 +43,8 @@ namespace UnityEngine
                 while (Time.realtimeSinceStartupAsDouble >= waitUntil && !Engine.QuitRequested && lines.TryTake(out var line))
                     Execute(line);
                 Frame();
-                double sleep = 1.0 / 60 - (frameClock.Elapsed.TotalSeconds - frameStart);
+                double frameTime = QualitySettings.vSyncCount == 0 && Application.targetFrameRate > 0 ? 1.0 / Application.targetFrameRate : 1.0 / 60;
+                double sleep = frameTime - (frameClock.Elapsed.TotalSeconds - frameStart);
                 if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
             }
         }
@@ -113,6 +114,7 @@ namespace UnityEngine
                     case "set": Set(args[0], args.Count > 1 ? string.Join(" ", args.Skip(1)) : ""); break;
                     case "key": Key(args); break;
                     case "window": Screen.Resize(int.Parse(args[0]), int.Parse(args[1])); break;
+                    case "focus": Application.SetFocus(args.Count == 0 || args[0] != "off"); break;
                     case "wait": waitUntil = Time.realtimeSinceStartupAsDouble + double.Parse(args[0], CultureInfo.InvariantCulture); break;
                     case "show": Show(args.Count > 0 ? args[0] : null); break;
                     case "quit": Application.Quit(); break;
