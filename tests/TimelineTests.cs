@@ -50,6 +50,8 @@ public class TimelineTests
     {
         using (Gallery())
         {
+            PlayerRun.Run("click Thumbnail(Clone)#2", "click nameInputField", "key RightArrow", "wait 0.05");
+            Assert.Equal("b", Current());
             PlayerRun.Run("click Thumbnail(Clone)#2", "key RightArrow", "wait 0.05");
             Assert.Equal("c", Current());
             PlayerRun.Run("key LeftArrow", "wait 0.05", "key LeftArrow", "wait 0.05");
