@@ -166,4 +166,17 @@ public sealed class UtilityTests : IDisposable
             Assert.True(source.isPlaying && source.loop);
         }
     }
+
+    [System.Runtime.InteropServices.DllImport("winstub")]
+    static extern int winstub_vlc_unity_bit_depth();
+
+    [Fact]
+    public void TheVlcRenderingPluginCallsReachThePlugin()
+    {
+        Assert.NotEqual(System.IntPtr.Zero, VlcUnityInterop.GetRenderEventFunction());
+        Assert.True(VlcUnityInterop.SetUnityTextureVulkan(new System.IntPtr(1), new System.IntPtr(2)));
+        Assert.False(VlcUnityInterop.SetUnityTextureVulkan(new System.IntPtr(1), System.IntPtr.Zero));
+        VlcUnityInterop.SetBitDepthFormat(System.IntPtr.Zero, BitDepth.Bit16);
+        Assert.Equal(16, winstub_vlc_unity_bit_depth());
+    }
 }

@@ -4,7 +4,8 @@
  * calls (Windows paths with a \\?\ prefix and \ separators are understood). user32: one process-global
  * window (fixed handle, a title string, its place, style, show state and window procedure). user32/shell32: the drop hook (one WH_GETMESSAGE hook; the player's
  * `drop` calls winstub_drop_files, which hands WM_DROPFILES to it). Under Mono on Linux, CharSet.Unicode strings are UTF-16 and
- * Marshal.GetLastWin32Error() reads errno saved after the call, so errno is set to the Win32 error code. */
+ * Marshal.GetLastWin32Error() reads errno saved after the call, so errno is set to the Win32 error code.
+ * At the end: a plain stand-in for VLCUnityPlugin, the VLC for Unity rendering plugin. */
 #define _GNU_SOURCE
 #include <dirent.h>
 #include <errno.h>
@@ -650,3 +651,25 @@ EXPORT uint32_t winstub_get_window_style(void) {
     pthread_mutex_unlock(&window_lock);
     return style;
 }
+
+/* ---- VLCUnityPlugin: the VLC for Unity rendering plugin (VlcUnityInterop). A renderer is not rebuilt here: the
+ * plugin's calls are accepted and remembered, and its render event does nothing. ---- */
+
+static int vlc_unity_bit_depth = 8;
+
+static void vlc_unity_render_event(int event_id) { (void)event_id; }
+
+/* Binds a player to a texture: only a real player and texture can be bound. */
+EXPORT int libvlc_unity_set_unity_texture_vulkan(void *media_player, void *texture) {
+    return media_player != NULL && texture != NULL;
+}
+
+EXPORT void libvlc_unity_set_bit_depth_format(void *media_player, int bit_depth) {
+    (void)media_player;
+    vlc_unity_bit_depth = bit_depth;
+}
+
+/* For tests: the bit depth last set. */
+EXPORT int winstub_vlc_unity_bit_depth(void) { return vlc_unity_bit_depth; }
+
+EXPORT void *GetRenderEventFunc(void) { return (void *)vlc_unity_render_event; }
