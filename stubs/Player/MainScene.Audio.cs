@@ -27,19 +27,12 @@ public static partial class MainScene
             ("voiceover", browser.OpenVoiceOverAudioFile, playback.VoiceoverAudioPlay, playback.VoiceoverAudioStop,
                 playback.ClearVoiceoverdAudio, playback.AdjustVoiceoverVolume, playback.OnVoiceoverTimelineSliderValueChanged) })
         {
-            BindAudio(scene, track + "BrowseButton", browse);
-            BindAudio(scene, track + "PlayButton", play);
-            BindAudio(scene, track + "StopButton", stop).SetActive(false);
-            BindAudio(scene, track + "CloseButton", clear);
+            OnClick(scene, "UI/" + track + "BrowseButton", browse);
+            OnClick(scene, "UI/" + track + "PlayButton", play);
+            OnClick(scene, "UI/" + track + "StopButton", stop).SetActive(false);
+            OnClick(scene, "UI/" + track + "CloseButton", clear);
             scene.Add("UI/" + track + "VolumeSlider", typeof(Slider)).GetComponent<Slider>().onValueChanged.AddListener(_ => volume());
             scene.Add("UI/" + track + "TimelineSlider", typeof(Slider)).GetComponent<Slider>().onValueChanged.AddListener(_ => seek());
         }
-    }
-
-    static GameObject BindAudio(SceneBuilder scene, string name, UnityAction action)
-    {
-        var button = scene.Add("UI/" + name, typeof(Button));
-        button.GetComponent<Button>().onClick.AddListener(action);
-        return button;
     }
 }

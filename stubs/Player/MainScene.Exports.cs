@@ -21,12 +21,11 @@ public static partial class MainScene
         var window = scene.Add("UI/exportScreen");
         scene.Get<ExportButton>().GetComponent<Button>().onClick.AddListener(() =>
             { window.SetActive(true); panel.HandleExportScreen(); adb.SetExportWindowOpen(true); });
-        scene.Add("UI/exportScreen/Close", typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>
-            { adb.SetExportWindowOpen(false); window.SetActive(false); });
-        BindExport(scene, "exportToProjectButton", projects.ExportToProjectFolder);
-        BindExport(scene, "exportToDropbox", projects.ExportToDropboxOrSaveProject);
-        BindExport(scene, "vrExportButton", projects.ExportToQuestOrSaveProject);
-        BindExport(scene, "exportCsvButton", csv.ExportCsv);
+        OnClick(scene, "UI/exportScreen/Close", () => { adb.SetExportWindowOpen(false); window.SetActive(false); });
+        OnClick(scene, "UI/exportToProjectButton", projects.ExportToProjectFolder);
+        OnClick(scene, "UI/exportToDropbox", projects.ExportToDropboxOrSaveProject);
+        OnClick(scene, "UI/vrExportButton", projects.ExportToQuestOrSaveProject);
+        OnClick(scene, "UI/exportCsvButton", csv.ExportCsv);
 
         foreach (var (name, on, save) in new (string, bool, UnityAction<bool>)[] {
             ("zipToggle", false, config.setIncludeZipFiles), ("renameToggle", true, config.setRenameImagePref),
@@ -48,7 +47,4 @@ public static partial class MainScene
         foreach (var icon in new[] { "icon1Dropdown", "icon2Dropdown", "icon3Dropdown" })
             scene.Add("UI/" + icon, typeof(TMP_Dropdown)).GetComponent<TMP_Dropdown>().AddOptions(new[] { "None", "2D", "3D", "VR180", "VR360" }.ToList());
     }
-
-    static void BindExport(SceneBuilder scene, string name, UnityAction action) =>
-        scene.Add("UI/" + name, typeof(Button)).GetComponent<Button>().onClick.AddListener(action);
 }

@@ -139,12 +139,4 @@ public static partial class MainScene
     }
 
     static TMP_InputField Field(SceneBuilder scene, string name) => scene.Add("UI/" + name, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
-
-    /// <summary>A button (made if missing) whose click calls the action, as a scene binds it.</summary>
-    static GameObject OnClick(SceneBuilder scene, string path, UnityAction action)
-    {
-        var go = scene.Add(path, typeof(Button));
-        go.GetComponent<Button>().onClick.AddListener(action);
-        return go;
-    }
 }

@@ -29,7 +29,7 @@ public static partial class MainScene
         // The scene's bindings: the chosen effect unlocks the colour controls, the reset button restores the file's GPS.
         var panel = scene.Get<GrayOutButtons>();
         sfx.onValueChanged.AddListener(panel.SpecialEffectsDisableButton);
-        scene.Add("UI/resetGpsToImageMetadata", typeof(Button)).GetComponent<Button>().onClick.AddListener(panel.ResetGpsToImageMetadata);
+        OnClick(scene, "UI/resetGpsToImageMetadata", panel.ResetGpsToImageMetadata);
 
         // Slider ranges: the start rotation in degrees, the wall offset as the sidecar loader accepts it.
         var rotation = scene.Add("UI/startRotationSlider", typeof(Slider), typeof(StartRotationLine));

@@ -90,6 +90,14 @@ public static partial class MainScene
         thumb.SetActive(false);
     }
 
+    /// <summary>A button (made if missing) whose click calls the action, as a scene binds it.</summary>
+    static GameObject OnClick(SceneBuilder scene, string path, UnityEngine.Events.UnityAction action)
+    {
+        var go = scene.Add(path, typeof(Button));
+        go.GetComponent<Button>().onClick.AddListener(action);
+        return go;
+    }
+
     /// <summary>Sets a serialized field, private ones included, as the scene file would.</summary>
     static void Link(object component, string field, object value) =>
         component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
