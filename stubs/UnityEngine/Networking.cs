@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace UnityEngine.Networking
 {
@@ -146,7 +146,7 @@ namespace UnityEngine.Networking
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
             op.doneCheck = () => done;
             var target = MapUrl(url);
-            Task.Run(() => Run(target));
+            new Thread(() => Run(target)) { IsBackground = true, Name = "UnityWebRequest" }.Start();
             return op;
         }
 
