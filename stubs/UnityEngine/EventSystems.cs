@@ -176,12 +176,35 @@ namespace UnityEngine.EventSystems
         public static EventFunction<ISubmitHandler> submitHandler => (h, d) => h.OnSubmit(d);
     }
 
+    /// <summary>Invokes its entries whose eventID matches the event it receives, only while enabled (ExecuteEvents asks that).</summary>
     [Serializable]
-    public class EventTrigger : MonoBehaviour
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,
+        IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler, IScrollHandler, ISelectHandler,
+        IDeselectHandler, ISubmitHandler, ICancelHandler
     {
         [Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
         [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
         public List<Entry> triggers = new List<Entry>();
+
+        void Fire(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (var entry in triggers.ToArray())
+                if (entry.eventID == id) entry.callback?.Invoke(eventData);
+        }
+        public virtual void OnPointerEnter(PointerEventData eventData) => Fire(EventTriggerType.PointerEnter, eventData);
+        public virtual void OnPointerExit(PointerEventData eventData) => Fire(EventTriggerType.PointerExit, eventData);
+        public virtual void OnPointerDown(PointerEventData eventData) => Fire(EventTriggerType.PointerDown, eventData);
+        public virtual void OnPointerUp(PointerEventData eventData) => Fire(EventTriggerType.PointerUp, eventData);
+        public virtual void OnPointerClick(PointerEventData eventData) => Fire(EventTriggerType.PointerClick, eventData);
+        public virtual void OnBeginDrag(PointerEventData eventData) => Fire(EventTriggerType.BeginDrag, eventData);
+        public virtual void OnDrag(PointerEventData eventData) => Fire(EventTriggerType.Drag, eventData);
+        public virtual void OnEndDrag(PointerEventData eventData) => Fire(EventTriggerType.EndDrag, eventData);
+        public virtual void OnDrop(PointerEventData eventData) => Fire(EventTriggerType.Drop, eventData);
+        public virtual void OnScroll(PointerEventData eventData) => Fire(EventTriggerType.Scroll, eventData);
+        public virtual void OnSelect(BaseEventData eventData) => Fire(EventTriggerType.Select, eventData);
+        public virtual void OnDeselect(BaseEventData eventData) => Fire(EventTriggerType.Deselect, eventData);
+        public virtual void OnSubmit(BaseEventData eventData) => Fire(EventTriggerType.Submit, eventData);
+        public virtual void OnCancel(BaseEventData eventData) => Fire(EventTriggerType.Cancel, eventData);
     }
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
 }

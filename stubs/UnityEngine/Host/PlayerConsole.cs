@@ -113,6 +113,7 @@ namespace UnityEngine
                     case "type": TypeText(args[0], AfterFirstToken(rest).Trim('"')); break;
                     case "set": Set(args[0], args.Count > 1 ? string.Join(" ", args.Skip(1)) : ""); break;
                     case "key": Key(args); break;
+                    case "scroll": Input.mouseScrollDelta = new Vector2(0, float.Parse(args[0], CultureInfo.InvariantCulture)); break;
                     case "window": Screen.Resize(int.Parse(args[0]), int.Parse(args[1])); break;
                     case "focus": Application.SetFocus(args.Count == 0 || args[0] != "off"); break;
                     case "wait": waitUntil = Time.realtimeSinceStartupAsDouble + double.Parse(args[0], CultureInfo.InvariantCulture); break;
@@ -315,6 +316,7 @@ namespace UnityEngine
             if (target == null)
             {
                 Console.WriteLine("Window: " + WindowTitle());
+                if (EventSystem.current?.currentSelectedGameObject is GameObject selected) Console.WriteLine("Selected: " + Engine.PathOf(selected));
                 foreach (var go in Engine.AllGameObjects().Where(g => g.activeInHierarchy && !InsideField(g)))
                 {
                     var state = State(go);
@@ -370,6 +372,7 @@ namespace UnityEngine
                     case Text t: return t.text;
                     case Toggle t: return t.isOn ? "on" : "off";
                     case Slider s: return s.value.ToString(CultureInfo.InvariantCulture);
+                    case Scrollbar b: return b.value.ToString(CultureInfo.InvariantCulture);
                     case TMP_Dropdown d: return d.value >= 0 && d.value < d.options.Count ? d.options[d.value].text : "";
                     case Dropdown d: return d.value >= 0 && d.value < d.options.Count ? d.options[d.value].text : "";
                 }
