@@ -69,7 +69,12 @@ public class LocalGallery : MonoBehaviour
             thumb.gameObject.SetActive(true);
             thumb.interactable = false;
             GameObject thumbObject = thumb.gameObject;
-            thumb.GetComponent<ThumbnailButtons>().statusButton.onClick.AddListener(() => selectionManager.ClickedStatusButton(thumbObject));
+            // The status light turns the item inactive or active; its sidecar keeps that.
+            thumb.GetComponent<ThumbnailButtons>().statusButton.onClick.AddListener(() =>
+            {
+                selectionManager.ClickedStatusButton(thumbObject);
+                thumbObject.GetComponent<ImageDrariTec>().imageTimelineActive = thumbObject.GetComponent<Button>().interactable;
+            });
             ImageDrariTec imageDrariTec = thumb.GetComponent<ImageDrariTec>();
             imageDrariTec.imageURL = file;
             imageDrariTec.imageName = Path.GetFileNameWithoutExtension(file);
@@ -101,6 +106,10 @@ public class LocalGallery : MonoBehaviour
             loaded = texture != null && texture.isReadable;
         }
         numLoadingImages--;
+        // Once the last thumbnail of an opened project has loaded, edits count as changes again (after this frame,
+        // in which the opening still checks what changed while it ran).
+        if (numLoadingImages == 0 && ProjectManager.justOpenedAProject)
+            Invoke(nameof(EndOpeningProject), 0f);
 
         if (!thumb)
         {
@@ -132,6 +141,12 @@ public class LocalGallery : MonoBehaviour
 
         if (currentImageDrariTec == null)
             thumb.GetComponent<ImageSelector>().OnClickDown();
+    }
+
+    void EndOpeningProject()
+    {
+        ProjectManager.justOpenedAProject = false;
+        MenuHandler.somethingChangeDuringOpeningProject = false;
     }
 
     /// <summary>

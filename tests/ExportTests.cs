@@ -85,7 +85,7 @@ public class ExportTests
             PlayerRun.Run("drop " + beach + " " + sunset + " " + video, "wait 0.5");
             for (int i = 0; i < 100 && !PlayerRun.Ui<Button>("UI/ExportButton").interactable; i++) PlayerRun.Run("wait 0.1");
             PlayerRun.Run("click Thumbnail(Clone)#1", "type backgroundAudioPath " + wind, "set deletionToggle true", "set zipToggle true", "set sendGalleryToggle true", "click ExportButton");
-            string printed = Printed("call ProjectManager.ExportOrSaveProject", "choose " + project + ".immerGallery", "wait 0.3");
+            string printed = Printed("click fileMenuButton", "click fileMenuPanel/exportButtonFileMenu", "choose " + project + ".immerGallery", "wait 0.3");
 
             Assert.True(File.Exists(project + ".immerGallery"), printed);
             string folder = Directory.GetDirectories(Path.Combine(project, "Export")).Single();
@@ -97,6 +97,7 @@ public class ExportTests
             Assert.Equal("Export completed: 3 media files", Text("exportSummaryFiles"));
             Assert.True(Active("UI/sendGalleryDialogue"));
             Assert.False(Active("UI/exportScreen"));
+            Assert.False(Active("UI/fileMenuPanel"));
         }
     }
 
@@ -106,7 +107,7 @@ public class ExportTests
         using (var run = new PlayerRun())
         {
             string beach = run.Image("beach.jpg", 40, 30), target = Path.Combine(run.DataPath, "pc", "MyGallery");
-            string printed = Printed("drop " + beach, "wait 0.5", "call ProjectManager.ExportProjectToPC", "choose " + target, "wait 0.3");
+            string printed = Printed("drop " + beach, "wait 0.5", "click ExportButton", "click exportScreen/exportToPCButton", "choose " + target, "wait 0.3");
             Assert.Contains("DIALOG save: Save file", printed);
             Assert.Equal(new[] { "01 beach.jpg", "01 beach.jpg.caldeVel" }, Files(target));
             Assert.False(File.Exists(target + ".immerGallery"));
@@ -153,8 +154,8 @@ public class ExportTests
             string beach = run.Image("beach.jpg", 40, 30), project = Path.Combine(run.DataPath, "trip");
             string pictures = Path.Combine(run.DataPath, "quest", "storage", "emulated", "0", "Pictures"), exports = Path.Combine(project, "Export");
             PlayerRun.Run("drop " + beach, "wait 0.5", "call ProjectManager.SaveProject", "choose " + project, "wait 0.3", "set zipToggle true",
-                "click menuBarItemTemplate(Clone)#2", "click \"Android Debug Bridge (ADB)...\"", "type adbInputPath " + Path.GetFullPath(Adb),
-                "call ADBManager.CloseADBDialogue", "click ExportButton", "wait 1.3");
+                "click menuBarItemTemplate(Clone)#2", "click \"Android Debug Bridge (ADB)...\"", "choose " + Path.GetFullPath(Adb),
+                "click adbDialogue/browseButton", "click adbDialogue/Close", "click ExportButton", "wait 1.3");
             Assert.Equal("Meta Quest connected", Text("connectedDeviceText"));
             string printed = Printed("click vrExportButton", "wait 1");
             for (int i = 0; i < 50 && !Text("exportSummaryFiles").StartsWith("Meta Quest export "); i++) PlayerRun.Run("wait 0.1");
@@ -171,7 +172,7 @@ public class ExportTests
             Directory.CreateDirectory(Path.GetDirectoryName(slow));
             File.WriteAllText(slow, "#!/bin/sh\n[ \"$1\" = push ] && exec sleep 30\nexec \"" + Path.GetFullPath(Adb) + "\" \"$@\"\n");
             Mono.Unix.Native.Syscall.chmod(slow, Mono.Unix.Native.FilePermissions.ACCESSPERMS);
-            PlayerRun.Run("call ADBManager.OpenADBDialogue", "type adbInputPath " + slow, "call ADBManager.CloseADBDialogue", "click vrExportButton", "wait 0.5");
+            PlayerRun.Run("call ADBManager.OpenADBDialogue", "type adbInputPath " + slow, "click adbDialogue/Close", "click vrExportButton", "wait 0.5");
             Assert.Equal("Copying export to Meta Quest...", Text("exportSummaryFiles"));
             PlayerRun.Run("click exportScreen/Close", "wait 0.5");
             Assert.Equal("Meta Quest export was cancelled. Export again to retry.", Text("exportSummaryFiles"));
@@ -198,7 +199,7 @@ public class ExportTests
 
             PlayerRun.Run("call ProjectManager.OpenLastProject", "wait 0.5");
             Assert.Equal(("", ""), (Text("galleryNameInputField"), Text("authorInputField")));
-            PlayerRun.Run("call CsvManager.ImportCSV");
+            PlayerRun.Run("click importCsvButton");
             Assert.Equal(("Trip, 2024", "A \"quoted\" walk", "Alice", "VR180", "Trip"), (Text("galleryNameInputField"), Text("galleryDescriptionInputField"),
                 Text("authorInputField"), PlayerRun.Ui<TMP_Dropdown>("UI/icon2Dropdown").options[PlayerRun.Ui<TMP_Dropdown>("UI/icon2Dropdown").value].text, Text("shortTitleInputField")));
         }
@@ -305,16 +306,16 @@ public class ExportTests
             string old = header + "Older" + new string(',', 52) + "\nOldest" + new string(',', 52) + "\n";
             File.WriteAllText(chosen, old);
             PlayerRun.Run("drop " + run.Image("beach.jpg", 16, 8), "wait 0.5", "call ProjectManager.SaveProject", "choose " + project, "wait 0.3",
-                "type galleryNameInputField Newest", "choose " + chosen, "call CsvManager.setExistingCSVFileToAppend", "call CsvManager.ExportCsv");
+                "type galleryNameInputField Newest", "choose " + chosen, "click appendCsvButton", "click exportCsvButton");
             Assert.Equal(header + "Newest,,,,,,,,,None,None,None" + new string(',', 41) + "\nOlder" + new string(',', 52) + "\nOldest" + new string(',', 52) + "\n",
                 File.ReadAllText(csv));
             Assert.Equal(old, File.ReadAllText(chosen));
-            PlayerRun.Run("type galleryNameInputField \"\"", "call CsvManager.ImportCSV");
+            PlayerRun.Run("type galleryNameInputField \"\"", "click importCsvButton");
             Assert.Equal("Newest", Text("galleryNameInputField"));
 
             // A chosen file without its two header lines is not merged: nothing is written.
             File.WriteAllText(chosen, "Name");
-            PlayerRun.Run("type galleryNameInputField Other", "call CsvManager.ExportCsv");
+            PlayerRun.Run("type galleryNameInputField Other", "click exportCsvButton");
             Assert.StartsWith(header + "Newest,", File.ReadAllText(csv));
         }
     }

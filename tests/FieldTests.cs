@@ -99,12 +99,13 @@ public class FieldTests
     }
 
     [Fact]
-    public void TheNameFieldTakesOnlyFileNameCharactersAndTheWallOffsetShowsItsValue()
+    public void TheNameFieldTakesOnlyFileNameCharactersAnEmailGoesLowerCaseAndTheWallOffsetShowsItsValue()
     {
         using (Two())
         {
-            PlayerRun.Run("type UI/nameInputField \"Dawn: 5/6\"", "set imageFormatDropdown \"Regular 2D\"", "set cinemaWallSlider 1.25");
+            PlayerRun.Run("type UI/nameInputField \"Dawn: 5/6\"", "set imageFormatDropdown \"Regular 2D\"", "set cinemaWallSlider 1.25", "type inputFieldEmail Ann@Example.COM");
             Assert.Equal("Dawn 56", Items()[0].imageName);
+            Assert.Equal("ann@example.com", PlayerRun.Ui<TMP_InputField>("UI/inputFieldEmail").text);
             Assert.Equal("1.3", PlayerRun.Ui<TextMeshProUGUI>("UI/sliderValue").text);
         }
     }

@@ -298,13 +298,13 @@ public class ItemTests
     {
         using (var run = new PlayerRun())
         {
-            string a = run.Image("a.jpg", 40, 30), path = Environment.GetEnvironmentVariable("PATH"), output;
+            string a = run.Image("a.jpg", 40, 30), b = run.Image("b.jpg", 40, 30), path = Environment.GetEnvironmentVariable("PATH"), output;
             // As start.sh runs it: stubs/Native on the PATH, where explorer.exe prints what it was asked to show.
             Environment.SetEnvironmentVariable("PATH", NativeFolder() + ":" + path);
-            try { output = run.Process(new string[0], "drop " + a, "wait 0.5", "call ImageDrariTec.ShowInExplorerOnClick", "wait 0.3",
-                "quit", "call ProjectManager.CloseWithoutSaving"); }
+            try { output = run.Process(new string[0], "drop " + a + " " + b, "wait 0.5", "click Thumbnail(Clone)#2/ShowInExplorer", "wait 0.3",
+                "quit", "click saveBeforeClosingDialogue/DontSave"); }
             finally { Environment.SetEnvironmentVariable("PATH", path); }
-            Assert.Contains("explorer: /select," + a, output.Split('\n'));
+            Assert.Contains("explorer: /select," + b, output.Split('\n'));
             Assert.DoesNotContain("ShowInExplorerOnClick", output);
         }
     }

@@ -116,6 +116,7 @@ public class OnlineTests
                 Until(() => Active("UI/newVersionPopUp"));
                 Assert.Equal("There is a new version 1.2 of immerGenerator available. Your version is: 1.0. Download it at https://downloads.example/latest.html",
                     Text("UI/newVersionPopUp/versionText"));
+                Assert.Contains("OpenURL: https://gallery-maker.example/generator.html", Printed("click newVersionPopUp/downloadButton"));
                 PlayerRun.Run("wait 9.5");
                 Assert.True(Active("UI/newVersionPopUp"));
                 PlayerRun.Run("wait 0.8");
@@ -136,10 +137,12 @@ public class OnlineTests
                 PlayerRun.Run("call Screenshotter.sendEmail", "wait 0.3");
             Assert.Empty(web.Posts(Upload));
             Assert.True(button.interactable);
+            Assert.True(PlayerRun.Ui<AudioSource>("UI/soundDenied").isPlaying);
 
             UnityEngine.Debug.Log("a line of the log");
             PlayerRun.Run("call Screenshotter.sendEmail");
             Until(() => Active("UI/reportBugScreen/successNotif"));
+            Assert.True(PlayerRun.Ui<AudioSource>("UI/soundLogSent").isPlaying);
             string post = web.Posts(Upload).Single();
             Assert.Equal("Bug report", Field(post, "subject"));
             string message = Field(post, "message");
@@ -192,11 +195,12 @@ public class OnlineTests
     {
         using (new PlayerRun())
         {
-            string printed = Printed("call ExternalProgramLauncher.OpenNallicWebsiteInBrowser", "call ExternalProgramLauncher.OpenADBWebsiteBrowser",
-                "call ExternalProgramLauncher.OpenGeneratorDownloadPageInBrowser", "call ExternalProgramLauncher.OpenStereoAutoAlignWebsiteBrowser",
-                "call ExternalProgramLauncher.OpenWebsiteInBrowser");
+            // The download page's button is in the new-version pop-up (H1).
+            string printed = Printed("click menuBarItemTemplate(Clone)#2", "click \"immerConverter for 3D Canon...\"", "click dualFisheyeScreen/nallicButton",
+                "click menuBarItemTemplate(Clone)#2", "click \"Android Debug Bridge (ADB)...\"", "click adbDialogue/adbWebsiteButton",
+                "click dualFisheyeScreen/stereoAutoAlignButton", "click menuBarItemTemplate(Clone)#3", "click \"About immerGenerator...\"", "click aboutScreen/websiteButton");
             Assert.Equal(new[] { "https://vr-tools.example/convert_VR180", "https://androidmtk.com/download-minimal-adb-and-fastboot-tool",
-                "https://gallery-maker.example/generator.html", "https://stereo-tools.example/stereoautoalign/index_wine.html", "https://gallery-maker.example" },
+                "https://stereo-tools.example/stereoautoalign/index_wine.html", "https://gallery-maker.example" },
                 printed.Split('\n').Where(l => l.StartsWith("OpenURL: ")).Select(l => l.Substring(9).TrimEnd('\r')));
         }
     }
@@ -208,9 +212,9 @@ public class OnlineTests
         Assert.Contains("SRDEBUGGER ready", Printed(() => run = new PlayerRun()));
         using (run)
         {
-            Assert.DoesNotContain("debug panel shown", Printed("type inputFieldName \"Team CaldeVel\"", "call SRDebugManager.pressedLogo",
-                "call SRDebugManager.pressedLogo", "call SRDebugManager.pressedLogo", "type inputFieldName Ann", "call SRDebugManager.pressedLogo"));
-            Assert.Contains("SRDEBUGGER debug panel shown", Printed("type inputFieldName \"team caldevel\"", "call SRDebugManager.pressedLogo"));
+            Assert.DoesNotContain("debug panel shown", Printed("type inputFieldName \"Team CaldeVel\"", "click logo",
+                "click logo", "click logo", "type inputFieldName Ann", "click logo"));
+            Assert.Contains("SRDEBUGGER debug panel shown", Printed("type inputFieldName \"team caldevel\"", "click logo"));
         }
     }
 

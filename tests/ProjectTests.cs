@@ -19,6 +19,7 @@ public class ProjectTests
             Assert.False(Active("UI/aboutScreen"));
             PlayerRun.Run("click menuBarItemTemplate(Clone)#3", "click \"About immerGenerator...\"");
             Assert.True(Active("UI/aboutScreen"));
+            Assert.True(Engine.FindByPath("UI/aboutScreen/aboutImmerGeneratorText").activeInHierarchy);
             Assert.Null(Engine.FindByPath("About immerGenerator..."));
         }
     }
@@ -66,13 +67,25 @@ public class ProjectTests
             PlayerRun.Run("drop " + a, "wait 0.3", "type nameInputField Sunset", "call ProjectManager.SaveProject", "choose " + project, "wait 0.3");
             PlayerRun.Run("call ProjectManager.RequestCloseProject", "wait 0.1");
             Assert.Empty(Timeline());
-            PlayerRun.Run("call ProjectManager.RequestOpenLastProject", "wait 0.3");
+            PlayerRun.Run("click openLastProjectButton", "wait 0.3");
             Assert.Equal(new[] { a }, Timeline());
             Assert.Equal("Sunset", LocalGallery.currentImageDrariTec.imageName);
             Assert.Equal("trip.immerGallery", Title());
             PlayerRun.Run("choose " + project + ".immerGallery", "call ProjectManager.RequestOpenProject", "wait 0.3");
             Assert.Equal(new[] { a }, Timeline());
             Assert.Equal(project + ".immerGallery", PlayerPrefs.GetString("lastProjectFilenameAndPath"));
+        }
+    }
+
+    [Fact]
+    public void EditsAfterReopeningAProjectAreUnsavedChanges()
+    {
+        using (var run = new PlayerRun())
+        {
+            string project = Path.Combine(run.DataPath, "trip");
+            PlayerRun.Run("drop " + run.Image("a.jpg", 40, 30) + " " + run.Image("b.png", 20, 10), "wait 0.3", "call ProjectManager.SaveProject", "choose " + project, "wait 0.3");
+            PlayerRun.Run("click openLastProjectButton", "wait 0.5", "type nameInputField Edited");
+            Assert.Equal("trip.immerGallery*", Title());
         }
     }
 
@@ -84,7 +97,7 @@ public class ProjectTests
             PlayerRun.Run("drop " + run.Image("a.jpg", 40, 30), "wait 0.3", "call ProjectManager.RequestNewProject");
             Assert.True(Active("UI/saveBeforeNewProjectDialogue"));
             Assert.Single(Timeline());
-            PlayerRun.Run("call ProjectManager.NewProject", "wait 0.1");
+            PlayerRun.Run("click saveBeforeNewProjectDialogue/DontSave", "wait 0.1");
             Assert.Empty(Timeline());
             Assert.Equal("Untitled.immerGallery", Title());
         }
@@ -100,7 +113,7 @@ public class ProjectTests
             PlayerRun.Run("quit");
             Assert.False(Engine.QuitRequested);
             Assert.True(Active("UI/saveBeforeClosingDialogue"));
-            PlayerRun.Run("call ProjectManager.CloseWithoutSaving");
+            PlayerRun.Run("click saveBeforeClosingDialogue/DontSave");
             Assert.True(Engine.QuitRequested);
         }
     }
@@ -116,9 +129,9 @@ public class ProjectTests
             PlayerRun.Run("choose " + project, "call ProjectManager.OpenProject", "wait 0.1");
             Assert.True(Active("UI/fileNotFoundScreen"));
             Assert.Contains(missing, PlayerRun.Ui<TextMeshProUGUI>("UI/fileNotFoundText").text);
-            PlayerRun.Run("call MenuHandler.FileNotFoundRemove", "wait 0.3");
+            PlayerRun.Run("click fileNotFoundScreen/Remove", "wait 0.3");
             Assert.Equal(new[] { a, b }, Timeline());
-            PlayerRun.Run("call ProjectManager.CloseProject", "choose " + project, "call ProjectManager.OpenProject", "call MenuHandler.FileNotFoundCancel", "wait 0.1");
+            PlayerRun.Run("call ProjectManager.CloseProject", "choose " + project, "call ProjectManager.OpenProject", "click fileNotFoundScreen/Cancel", "wait 0.1");
             Assert.Empty(Timeline());
             Assert.False(Active("UI/fileNotFoundScreen"));
         }
@@ -136,7 +149,7 @@ public class ProjectTests
             Assert.Equal(new[] { i2, i10 }, Timeline());
             PlayerRun.Run("drop " + project, "wait 0.1");
             Assert.True(Active("UI/saveBeforeDragOpenOtherProjectDialogue"));
-            PlayerRun.Run("call ProjectManager.OpenDraggedProject", "wait 0.3");
+            PlayerRun.Run("click saveBeforeDragOpenOtherProjectDialogue/DontSave", "wait 0.3");
             Assert.Equal(new[] { i2 }, Timeline());
             Assert.Equal("other.immerGallery", Title());
         }

@@ -44,17 +44,19 @@ public class ScreenAndLogTests
     }
 
     [Fact]
-    public void ToggleWindowModeRestoresTheWindowedSize()
+    public void TheWindowButtonsToggleFullScreenRestoringTheWindowedSizeAndClose()
     {
         using (new PlayerRun())
         {
-            PlayerRun.Run("window 1500 900", "wait 0.05", "call WindowsManager.ToggleWindowMode");
+            PlayerRun.Run("window 1500 900", "wait 0.05", "click windowButtons/toggleWindowModeButton");
             Assert.True(Screen.fullScreen);
             Assert.Equal(Screen.currentResolution.width, Screen.width);
-            PlayerRun.Run("call WindowsManager.ToggleWindowMode");
+            PlayerRun.Run("click windowButtons/toggleWindowModeButton");
             Assert.False(Screen.fullScreen);
             Assert.Equal(1500, Screen.width);
             Assert.Equal(900, Screen.height);
+            PlayerRun.Run("click windowButtons/closeWindowButton");
+            Assert.True(Engine.QuitRequested);
         }
     }
 }

@@ -22,7 +22,7 @@ public class StartTests
             Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error") && !l.StartsWith("Error Version check request failed: "));
             Assert.Equal("Program 1.0", PlayerConsole.WindowTitle());
             Assert.Equal("Untitled.immerGallery", PlayerRun.Ui<TextMeshProUGUI>("UI/titleTextMesh").text);
-            Assert.Contains("Program", PlayerRun.Ui<TextMeshProUGUI>("UI/aboutImmerGeneratorText").text);
+            Assert.Contains("Program", PlayerRun.Ui<TextMeshProUGUI>("UI/aboutScreen/aboutImmerGeneratorText").text);
             Assert.Equal(new[] { "File", "Tools", "Help" }, Engine.FindByPath("UI/header").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
         }
     }

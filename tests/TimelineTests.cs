@@ -40,7 +40,7 @@ public class TimelineTests
             Assert.Equal("b", Current());
             PlayerRun.Run("click Thumbnail(Clone)#3 shift");
             Assert.Equal(new[] { "b", "c" }, Selected());
-            PlayerRun.Run("call ThumbnailSorter.SelectAllChildrenThumbnails");
+            PlayerRun.Run("click selectAllButton");
             Assert.Equal(new[] { "a", "b", "c", "d" }, Selected());
         }
     }
@@ -75,7 +75,7 @@ public class TimelineTests
     {
         using (Gallery())
         {
-            PlayerRun.Run("call ThumbnailSorter.SortName true", "wait 0.1");
+            PlayerRun.Run("click nameAscButton", "wait 0.1");
             Assert.True(Engine.FindByPath("UI/nameAscCheck").activeSelf);
             PlayerRun.Run("drag Thumbnail(Clone)#1 250 0", "wait 0.1");
             Assert.Equal(new[] { "b", "c", "a", "d" }, Names());
@@ -92,9 +92,9 @@ public class TimelineTests
             PlayerRun.Run("click Thumbnail(Clone)#2", "click Thumbnail(Clone)#2/Close", "wait 0.1");
             Assert.Equal(new[] { "a", "c", "d" }, Names());
             Assert.Equal("c", Current());
-            PlayerRun.Run("click Thumbnail(Clone)#1/Status", "call SelectionManager.CloseInactiveImages", "wait 0.1");
+            PlayerRun.Run("click Thumbnail(Clone)#1/Status", "click closeInactiveImages", "wait 0.1");
             Assert.Equal(new[] { "c", "d" }, Names());
-            PlayerRun.Run("call SelectionManager.CloseAllImages", "wait 0.1");
+            PlayerRun.Run("click closeAllImages", "wait 0.1");
             Assert.Empty(Items());
             Assert.True(Engine.FindByPath("UI/importScreen").activeSelf);
         }
@@ -105,14 +105,14 @@ public class TimelineTests
     {
         using (var run = Gallery())
         {
-            PlayerRun.Run("click Thumbnail(Clone)#3", "call ThumbnailButtons.ActivateAndDeactivateImage", "wait 0.1");
-            Assert.False(Items()[0].imageTimelineActive);
-            Assert.False(Items()[0].GetComponent<Button>().interactable);
-            Assert.Equal("c", Current());
+            // The panel's button acts on the current item, the status light on its own.
+            PlayerRun.Run("click Thumbnail(Clone)#1", "click activateAndDeactivateButton", "wait 0.1", "click Thumbnail(Clone)#3/Status", "wait 0.1");
+            Assert.Equal(new[] { false, true, false, true }, Items().Select(i => i.imageTimelineActive));
+            Assert.Equal(new[] { false, true, false, true }, Items().Select(i => i.GetComponent<Button>().interactable));
             string project = Path.Combine(run.DataPath, "trip");
             PlayerRun.Run("call ProjectManager.SaveProject", "choose " + project, "wait 0.2", "call ProjectManager.CloseProject", "wait 0.1");
             PlayerRun.Run("call ProjectManager.OpenLastProject", "wait 0.5");
-            Assert.Equal(new[] { false, true, true, true }, Items().Select(i => i.GetComponent<Button>().interactable));
+            Assert.Equal(new[] { false, true, false, true }, Items().Select(i => i.GetComponent<Button>().interactable));
             Assert.Equal("b", Current());
         }
     }
@@ -122,14 +122,14 @@ public class TimelineTests
     {
         using (Gallery())
         {
-            PlayerRun.Run("call ThumbnailSorter.SortName false", "wait 0.1");
+            PlayerRun.Run("click nameDescButton", "wait 0.1");
             Assert.Equal(new[] { "d", "c", "b", "a" }, Names());
             Assert.True(Engine.FindByPath("UI/nameDescCheck").activeSelf);
-            PlayerRun.Run("call ThumbnailSorter.SortByDate false", "wait 0.1");
+            PlayerRun.Run("click dateDescButton", "wait 0.1");
             Assert.Equal("c", Names()[0]);
             Assert.False(Engine.FindByPath("UI/nameDescCheck").activeSelf);
             Items()[1].captureTimeYear = 1999;
-            PlayerRun.Run("call ThumbnailSorter.SortByCaptureDate true", "wait 0.1");
+            PlayerRun.Run("click captureDateAscButton", "wait 0.1");
             Assert.True(Engine.FindByPath("UI/captureDateAscCheck").activeSelf);
         }
     }
@@ -147,6 +147,12 @@ public class TimelineTests
             Assert.StartsWith("80 × 60px", PlayerRun.Ui<TextMeshProUGUI>("UI/hoverPanel/Resolution/Number").text);
             PlayerRun.Run("leave Thumbnail(Clone)#2");
             Assert.False(Engine.FindByPath("UI/hoverPanel").activeSelf);
+            // An info button of the panel shows its own tooltip after the delay.
+            PlayerRun.Run("hover imageFormatInfo", "wait 1.1");
+            Assert.True(Engine.FindByPath("UI/imageFormatInfo/Tooltip").activeSelf);
+            Assert.False(Engine.FindByPath("UI/hoverPanel").activeSelf);
+            PlayerRun.Run("leave imageFormatInfo");
+            Assert.False(Engine.FindByPath("UI/imageFormatInfo/Tooltip").activeSelf);
         }
     }
 

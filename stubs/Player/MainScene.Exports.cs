@@ -1,7 +1,8 @@
 // The exports' part of the main scene: the Export button opens the export window, shows its status and starts the
-// headset poll; the window's buttons run the exports (the project folder and CSV ones wait for a saved project); the
-// export toggles start in their scene states and save themselves through GlobalConfig; the ADB dialog shares its path
-// field with the settings; the CSV form has its own name and description fields (not the item's) and icon options.
+// headset poll; the window's buttons run the exports (the project folder and CSV ones wait for a saved project), as
+// does the File menu's export entry; the export toggles start in their scene states and save themselves through
+// GlobalConfig; the ADB dialog (close, browse for adb.exe, its web page) shares its path field with the settings; the
+// CSV form has its own name and description fields (not the item's), icon options, a CSV to merge into and an import.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -25,7 +26,14 @@ public static partial class MainScene
         OnClick(scene, "UI/exportToProjectButton", projects.ExportToProjectFolder);
         OnClick(scene, "UI/exportToDropbox", projects.ExportToDropboxOrSaveProject);
         OnClick(scene, "UI/vrExportButton", projects.ExportToQuestOrSaveProject);
+        OnClick(scene, "UI/exportScreen/exportToPCButton", projects.ExportProjectToPC);
         OnClick(scene, "UI/exportCsvButton", csv.ExportCsv);
+        OnClick(scene, "UI/appendCsvButton", csv.setExistingCSVFileToAppend);
+        OnClick(scene, "UI/importCsvButton", csv.ImportCSV);
+        // The File menu's export entry closes the menu.
+        var fileMenu = scene.Get<ExpandableMenu>();
+        scene.Get<ExportButton>().exportButtonFileMenu = OnClick(scene, "UI/fileMenuPanel/exportButtonFileMenu", () =>
+            { projects.ExportOrSaveProject(); fileMenu.fileMenuPanel.SetActive(false); fileMenu.SetIsFileMenuOpenFalse(); }).GetComponent<Button>();
 
         foreach (var (name, on, save) in new (string, bool, UnityAction<bool>)[] {
             ("zipToggle", false, config.setIncludeZipFiles), ("renameToggle", true, config.setRenameImagePref),
@@ -39,6 +47,9 @@ public static partial class MainScene
         }
 
         var dialog = scene.Add("UI/adbDialogue");
+        OnClick(scene, "UI/adbDialogue/Close", adb.CloseADBDialogue);
+        OnClick(scene, "UI/adbDialogue/browseButton", adb.OpenAdbSearchField);
+        OnClick(scene, "UI/adbDialogue/adbWebsiteButton", scene.Get<ExternalProgramLauncher>().OpenADBWebsiteBrowser);
         config.adbInputPath = adb.pathInputField = scene.Add("UI/adbDialogue/adbInputPath", typeof(TMP_InputField)).GetComponent<TMP_InputField>();
         dialog.SetActive(false);
 

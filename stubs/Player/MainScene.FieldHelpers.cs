@@ -1,6 +1,7 @@
 // The property panel's helpers in the main scene: the effect colour with the colour picker pop-up (area, bar, swatch,
-// eyedropper), the GPS copy/paste and map buttons, Tab navigation, the name validator, the autoswitch corrector, the
-// slider label, toggles, menus and scrolling helpers, with the links, sizes and states the fill rule cannot know.
+// eyedropper), the GPS copy/paste and map buttons, Tab navigation, lower-case e-mail addresses, the name validator,
+// the autoswitch corrector, the slider label, toggles, menus and scrolling helpers, with the links, sizes and states
+// the fill rule cannot know.
 using System.Linq;
 using ColorPickerUtil;
 using TMPro;
@@ -33,6 +34,9 @@ public static partial class MainScene
             "minimumAge", "copyrightInputField", "LatitudeInputField", "LongitudeInputField", "altitudeInputField" }.Select(n => Field(scene, n)).ToArray();
         navigation.dropdowns = new[] { "imageFormatDropdown", "sfxDropdown", "builtInSounds", "acrophobiaDropdown", "arachnophobiaDropdown", "carnophobiaDropdown",
             "claustrophobiaDropdown", "cynophobiaDropdown", "entomophobiaDropdown", "hematophobiaDropdown" }.Select(n => scene.Add("UI/" + n, typeof(TMP_Dropdown)).GetComponent<TMP_Dropdown>()).ToArray();
+        // E-mail addresses are kept in lower case once typed.
+        foreach (var email in new[] { "emailInputField", "sendGalleryEmailInputField", "inputFieldEmail" }.Select(n => Field(scene, n)))
+            email.onEndEdit.AddListener(_ => navigation.ChangeTextToLowerCase(email));
         var itemName = Field(scene, "nameInputField");
         (itemName.characterValidation, itemName.inputValidator) = (TMP_InputField.CharacterValidation.CustomValidator, ScriptableObject.CreateInstance<FileNameInputValidator>());
         // Autoswitch seconds: 0 (off) or 3 s and more, as the sidecar loader accepts them.

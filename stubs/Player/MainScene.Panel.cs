@@ -1,5 +1,6 @@
 // The property panel's part of the main scene: the dropdown options and slider ranges GrayOutButtons reads, the
-// start-rotation label its slider writes, the phobia area template on the preview and the phobia area buttons.
+// start-rotation label its slider writes, the phobia area template on the preview, the phobia area buttons and the
+// info buttons' tooltips.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -10,7 +11,7 @@ public static partial class MainScene
     static partial void Panel(SceneBuilder scene)
     {
         // Option texts as GrayOutButtons' name mappings compare them (the two spaces in "T/B  fisheye" included).
-        PanelDropdown(scene, "imageFormatDropdown", "Automatic", "Regular 2D", "VR180 Stereo L/R equirect.", "VR360 mono equirect.",
+        var format = PanelDropdown(scene, "imageFormatDropdown", "Automatic", "Regular 2D", "VR180 Stereo L/R equirect.", "VR360 mono equirect.",
             "VR180 mono equirect.", "VR180 mono fisheye", "VR180 stereo T/B equirect.", "VR180 stereo L/R fisheye",
             "VR180 stereo T/B  fisheye", "VR180 stereo from .vr.jpg", "VR180 stereo L/R Canon 5.2mm lens", "VR360 mono L/R fisheye",
             "VR360 mono T/B fisheye", "VR360 stereo L/R equirect.", "VR360 stereo T/B equirect.", "VR360 stereo from .vr.jpg",
@@ -26,10 +27,21 @@ public static partial class MainScene
         foreach (var fear in new[] { "arachnophobia", "carnophobia", "claustrophobia", "cynophobia", "entomophobia", "hematophobia" })
             PanelDropdown(scene, fear + "Dropdown", "Off", "High");
 
-        // The scene's bindings: the chosen effect unlocks the colour controls, the reset button restores the file's GPS.
+        // The scene's bindings: the chosen format is applied to the current item, the chosen effect unlocks the colour
+        // controls, the reset button restores the file's GPS.
         var panel = scene.Get<GrayOutButtons>();
         sfx.onValueChanged.AddListener(panel.SpecialEffectsDisableButton);
+        format.onValueChanged.AddListener(panel.ImageFormatSelection);
         OnClick(scene, "UI/resetGpsToImageMetadata", panel.ResetGpsToImageMetadata);
+
+        // The info buttons beside the format and effect lists show their own tooltip while hovered.
+        foreach (var (info, tip) in new[] { ("imageFormatInfo", "How the picture or video is laid out: 2D, 3D, VR180 or VR360, mono or stereo."),
+            ("sfxInfo", "An effect shown over the item in the headset, with its colour.") })
+        {
+            var hover = scene.Add("UI/" + info, typeof(Image), typeof(InfoHoverButtons)).GetComponent<InfoHoverButtons>();
+            hover.hoverPanel = scene.Add("UI/" + info + "/Tooltip", typeof(TextMeshProUGUI));
+            hover.hoverPanel.GetComponent<TextMeshProUGUI>().text = tip;
+        }
 
         // Slider ranges: the start rotation in degrees, the wall offset as the sidecar loader accepts it.
         var rotation = scene.Add("UI/startRotationSlider", typeof(Slider), typeof(StartRotationLine));

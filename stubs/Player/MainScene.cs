@@ -1,9 +1,11 @@
 // The main scene, written as code (no Unity scene or prefab files): its objects and components, and the links
 // that the scene loader's fill rule cannot know. Every other serialized field is filled by that rule.
+using System.Linq;
 using System.Reflection;
 using Brabefen.UI.MenuStripUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static partial class MainScene
@@ -18,7 +20,7 @@ public static partial class MainScene
         "sendGalleryDialogue", "newVersionPopUp", "saveBeforeClosingDialogue", "saveBeforeClosingProjectDialogue",
         "saveBeforeDragOpenOtherProjectDialogue", "saveBeforeNewProjectDialogue", "saveBeforeOpenLastProjectDialogue",
         "saveBeforeOpenOtherProjectDialogue", "secondScreen", "acceptTermsMessage", "emailErrorMessage", "errorMessage",
-        "incompleteSubmissionMessage", "successMessage", "soundDenied", "soundLogSent", "dropboxFolderWarning",
+        "incompleteSubmissionMessage", "successMessage", "dropboxFolderWarning",
         "exportSummaryIcon", "exportToDropboxIcon", "exportToProjectIcon", "noteForSavingTheProject",
         "captureDateAscCheck", "captureDateDescCheck", "dateAscCheck", "dateDescCheck", "nameAscCheck", "nameDescCheck" };
 
@@ -30,6 +32,7 @@ public static partial class MainScene
         // The settings' user name is a field of its own, apart from the panel's item name of the same field name.
         scene.Get<GlobalConfig>().nameInputField = scene.Add("UI/Settings/userNameInputField", typeof(TMP_InputField)).GetComponent<TMP_InputField>();
         Menus(scene);
+        Dialogs(scene);
         var debugLog = scene.Add("UI/DebugLog", typeof(TextMeshProUGUI), typeof(DebugLogToScreen));
         scene.Add("Support", typeof(Screenshotter), typeof(SupportEmailChecker)).GetComponent<Screenshotter>().debugTextGameObject = debugLog;
 
@@ -46,6 +49,22 @@ public static partial class MainScene
         arrows.GetComponent<SliderArrowButton>().itemScrollRect = arrows.GetComponent<ScrollableListController>().scrollrect = timeline;
         scene.Add("UI/ExportButton", typeof(Button), typeof(ExportButton));
         Thumbnail(scene);
+        // The timeline's buttons: close inactive or all items, sort (ascending, descending; the checkmarks show the order), select all.
+        var selection = scene.Get<SelectionManager>();
+        OnClick(scene, "UI/closeInactiveImages", selection.CloseInactiveImages);
+        OnClick(scene, "UI/closeAllImages", selection.CloseAllImages);
+        var sorter = scene.Get<ThumbnailSorter>();
+        foreach (var (name, sort) in new (string, UnityAction<bool>)[] { ("name", sorter.SortName), ("date", sorter.SortByDate), ("captureDate", sorter.SortByCaptureDate) })
+        {
+            OnClick(scene, "UI/" + name + "AscButton", () => sort(true));
+            OnClick(scene, "UI/" + name + "DescButton", () => sort(false));
+        }
+        OnClick(scene, "UI/selectAllButton", sorter.SelectAllChildrenThumbnails);
+        // The panel's Activate/Deactivate button (its label is ThumbnailButtons.activateAndDeactivateButton) acts on the current item.
+        OnClick(scene, "UI/activateAndDeactivateButton", () =>
+        {
+            if (LocalGallery.currentImageDrariTec) LocalGallery.currentImageDrariTec.GetComponent<ThumbnailButtons>().ActivateAndDeactivateImage();
+        });
         foreach (var path in new[] { "Resolution/Number", "Status/Text" })
             scene.Add("UI/hoverPanel/" + path, typeof(TextMeshProUGUI));
         foreach (var path in new[] { "Status/Light", "Effects/GPS/Icon", "Effects/Special effect/Icon", "Effects/Audio Background/Icon", "Effects/Audio Voiceover/Icon", "Effects/Time and date/Icon" })
@@ -85,9 +104,42 @@ public static partial class MainScene
         scene.Add("Templates/Thumbnail/leftIndicator", typeof(RawImage)).GetComponent<RawImage>().enabled = false;
         scene.Add("Templates/Thumbnail/rightIndicator", typeof(RawImage)).GetComponent<RawImage>().enabled = false;
         scene.Add("Templates/Thumbnail/HoverArea", typeof(RectTransform));
+        scene.Add("Templates/Thumbnail/ShowInExplorer", typeof(Button)).GetComponent<Button>().onClick.AddListener(thumb.GetComponent<ImageDrariTec>().ShowInExplorerOnClick);
         thumb.GetComponent<ThumbnailButtons>().statusButton = status.GetComponent<Button>();
         scene.Get<LocalGallery>().timelinePrefab = thumb.GetComponent<Button>();
         thumb.SetActive(false);
+    }
+
+    /// <summary>
+    /// The window's buttons; the About screen with its text; the save-first dialogs (Save, Don't save, Cancel hides the
+    /// dialog; the New dialog's buttons are ProjectManager's fields); Open last project; the missing-file screen's buttons.
+    /// </summary>
+    static void Dialogs(SceneBuilder scene)
+    {
+        var window = scene.Get<WindowsManager>();
+        OnClick(scene, "UI/windowButtons/toggleWindowModeButton", window.ToggleWindowMode);
+        OnClick(scene, "UI/windowButtons/closeWindowButton", window.CloseWindow);
+        var projects = scene.Get<ProjectManager>();
+        projects.aboutImmerGeneratorText = scene.Add("UI/aboutScreen/aboutImmerGeneratorText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        foreach (var (dialog, save, dontSave) in new (string, UnityAction, UnityAction)[] {
+            ("saveBeforeNewProjectDialogue", projects.SaveAndNewProject, projects.NewProject),
+            ("saveBeforeOpenOtherProjectDialogue", projects.SaveAndOpenProject, projects.OpenProject),
+            ("saveBeforeOpenLastProjectDialogue", projects.SaveAndOpenLastProject, projects.OpenLastProject),
+            ("saveBeforeDragOpenOtherProjectDialogue", projects.SaveAndOpenDraggedProject, projects.OpenDraggedProject),
+            ("saveBeforeClosingProjectDialogue", projects.SaveAndCloseProject, projects.CloseProject),
+            ("saveBeforeClosingDialogue", projects.SaveAndClose, projects.CloseWithoutSaving) })
+        {
+            var go = Engine.FindByPath("UI/" + dialog);
+            var buttons = new[] { OnClick(scene, "UI/" + dialog + "/Save", save), OnClick(scene, "UI/" + dialog + "/DontSave", dontSave),
+                OnClick(scene, "UI/" + dialog + "/Cancel", () => go.SetActive(false)) }.Select(b => b.GetComponent<Button>()).ToArray();
+            if (dialog == "saveBeforeNewProjectDialogue")
+                (projects.saveBeforeNewProject, projects.dontSaveBeforeNewProject, projects.cancelNewProject) = (buttons[0], buttons[1], buttons[2]);
+        }
+        OnClick(scene, "UI/openLastProjectButton", projects.RequestOpenLastProject);
+        var menu = scene.Get<MenuHandler>();
+        foreach (var (name, action) in new (string, UnityAction)[] { ("Browse", menu.FileNotFoundBrowse), ("Ignore", menu.FileNotFoundIgnore),
+            ("Remove", menu.FileNotFoundRemove), ("IgnoreAll", menu.FileNotFoundIgnoreAll), ("Cancel", menu.FileNotFoundCancel) })
+            OnClick(scene, "UI/fileNotFoundScreen/" + name, action);
     }
 
     /// <summary>A button (made if missing) whose click calls the action, as a scene binds it.</summary>
