@@ -71,6 +71,12 @@ public class FieldTests
             Assert.Equal((true, 24.5f), (Active("UI/startRotationLine"), Engine.FindByPath("UI/startRotationLine").transform.localPosition.x));
             PlayerRun.Run("click startRotationValue");
             Assert.False(Active("UI/startRotationLine"));
+            // While the slider is dragged an arrow key stays with it; released, the arrows move through the items again.
+            PlayerRun.Run("key RightArrow", "drag startRotationSlider 40 0", "wait 0.05");
+            Assert.Same(Items()[0], LocalGallery.currentImageDrariTec);
+            PlayerRun.Run("key RightArrow", "wait 0.05");
+            Assert.Same(Items()[1], LocalGallery.currentImageDrariTec);
+            PlayerRun.Run("click Thumbnail(Clone)#1", "wait 0.6");
 
             PlayerRun.Run("type LatitudeInputField 51.328068", "type LongitudeInputField -12.341914", "click copyButton");
             Assert.Equal("51.328068,-12.341914", GUIUtility.systemCopyBuffer);
@@ -150,6 +156,8 @@ public class FieldTests
             Assert.Equal("buttonPlus", Selected());
             PlayerRun.Run("type LatitudeInputField 10", "click copyButton");
             Assert.Null(Selected());
+            PlayerRun.Run("click buttonPlus", "hover copyButton", "wait 0.05");
+            Assert.Null(Selected());
 
             // The strip waits 3 s at its start (scrollbar 1), then scrolls 1 a second; a drag starts the wait anew.
             var bar = PlayerRun.Ui<ScrollRect>("UI/autoScrollRect").horizontalScrollbar;
@@ -160,10 +168,9 @@ public class FieldTests
 
             var triggers = Engine.FindByPath("UI/timelineContent").GetComponentsInChildren<EventTrigger>();
             Assert.Equal(2, triggers.Length);
-            Input.mouseScrollDelta = new Vector2(0, 1);
-            PlayerConsole.Frame();
+            PlayerRun.Run("scroll 1");
             Assert.All(triggers, t => Assert.False(t.enabled));
-            PlayerConsole.Frame();
+            PlayerRun.Run("wait 0");
             Assert.All(triggers, t => Assert.True(t.enabled));
         }
     }

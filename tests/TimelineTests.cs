@@ -92,7 +92,7 @@ public class TimelineTests
             PlayerRun.Run("click Thumbnail(Clone)#2", "click Thumbnail(Clone)#2/Close", "wait 0.1");
             Assert.Equal(new[] { "a", "c", "d" }, Names());
             Assert.Equal("c", Current());
-            PlayerRun.Run("click Thumbnail(Clone)#1/Status", "click closeInactiveImages", "wait 0.1");
+            PlayerRun.Run("click Thumbnail(Clone)#1/Status", "wait 0.3", "click closeInactiveImages", "wait 0.1");
             Assert.Equal(new[] { "c", "d" }, Names());
             PlayerRun.Run("click closeAllImages", "wait 0.1");
             Assert.Empty(Items());
@@ -163,13 +163,16 @@ public class TimelineTests
         {
             PlayerRun.Run("drop " + string.Join(" ", Enumerable.Range(1, 8).Select(i => run.Image("more" + i + ".jpg", 8, 8))), "wait 0.5");
             var bar = PlayerRun.Ui<Scrollbar>("UI/timelineScroll");
-            PlayerRun.Run("call SliderArrowButton.IncrementSlider");
+            PlayerRun.Run("click Timeline/Arrows/Right", "click Timeline/Arrows/Right", "click Timeline/Arrows/Left");
             Assert.InRange(bar.value, 0.01f, 0.5f);
             float stepped = bar.value;
-            ImageSelector.draggingThumbnails = true;
-            PlayerRun.Run("call ScrollableListController.MoveRight", "wait 0.3", "call ScrollableListController.StopMoving");
-            ImageSelector.draggingThumbnails = false;
-            Assert.True(bar.value > stepped);
+            // Dragged onto the right edge, the thumbnail scrolls the timeline; its scroll rect is held only while it is dragged.
+            PlayerRun.Run("drag Thumbnail(Clone)#1 1170 0");
+            float scrolled = bar.value;
+            Assert.True(scrolled > stepped);
+            Assert.All(Items(), i => Assert.True(i.GetComponent<ScrollRect>().enabled));
+            PlayerRun.Run("wait 0.1");
+            Assert.Equal(scrolled, bar.value);
         }
     }
 }

@@ -23,8 +23,19 @@ public static partial class MainScene
         OnClick(scene, "UI/copyButton", gps.OnCopyButtonClicked);
         OnClick(scene, "UI/pasteButton", gps.OnPasteButtonClicked);
         OnClick(scene, "UI/openInBrowser", scene.Add("Online", typeof(ExternalProgramLauncher)).GetComponent<ExternalProgramLauncher>().OpenGpsInBrowser);
+        // These buttons let go of the selection once used: ResetButtonSelection's handlers on the events they name.
         foreach (var name in new[] { "UI/copyButton", "UI/pasteButton", "UI/openInBrowser" })
-            scene.Add(name, typeof(ResetButtonSelection));
+        {
+            var reset = scene.Add(name, typeof(ResetButtonSelection)).GetComponent<ResetButtonSelection>();
+            reset.transform.position = new Vector3(1700, 400); // on the panel, right of the preview
+            foreach (var (id, handler) in new (EventTriggerType, UnityAction<BaseEventData>)[] {
+                (EventTriggerType.Submit, reset.OnSubmitClearAfterFrame), (EventTriggerType.PointerEnter, reset.OnPointerEnterWaitClear),
+                (EventTriggerType.BeginDrag, reset.OnBeginDragWaitClear), (EventTriggerType.PointerExit, reset.OnPointerExitClearNow),
+                (EventTriggerType.PointerUp, reset.OnPointerUpClearNow), (EventTriggerType.Deselect, reset.OnDeselectClearNow),
+                (EventTriggerType.EndDrag, reset.OnDragEndClearNow), (EventTriggerType.Drop, reset.OnDropClearNow),
+                (EventTriggerType.PointerClick, reset.OnPointerClickClearNow) })
+                Trigger(reset.gameObject, id, handler);
+        }
         // The start-rotation marker is a thin line on the preview.
         ((RectTransform)scene.Add("UI/startRotationLine").transform).sizeDelta = new Vector2(2, 100);
 
@@ -37,6 +48,15 @@ public static partial class MainScene
         // E-mail addresses are kept in lower case once typed.
         foreach (var email in new[] { "emailInputField", "sendGalleryEmailInputField", "inputFieldEmail" }.Select(n => Field(scene, n)))
             email.onEndEdit.AddListener(_ => navigation.ChangeTextToLowerCase(email));
+        // While one of the panel's sliders is pressed, the arrow keys stay with it; released or deselected, they are free.
+        navigation.sliders = new[] { "startRotationSlider", "cinemaWallSlider", "backgroundVolumeSlider", "backgroundTimelineSlider", "voiceoverVolumeSlider",
+            "voiceoverTimelineSlider" }.Select(n => scene.Add("UI/" + n, typeof(Slider)).GetComponent<Slider>()).ToArray();
+        foreach (var slider in navigation.sliders)
+        {
+            Trigger(slider.gameObject, EventTriggerType.PointerDown, _ => navigation.SelectSlider(slider));
+            Trigger(slider.gameObject, EventTriggerType.PointerUp, _ => navigation.DisableSlider());
+            Trigger(slider.gameObject, EventTriggerType.Deselect, _ => navigation.DisableSlider());
+        }
         var itemName = Field(scene, "nameInputField");
         (itemName.characterValidation, itemName.inputValidator) = (TMP_InputField.CharacterValidation.CustomValidator, ScriptableObject.CreateInstance<FileNameInputValidator>());
         // Autoswitch seconds: 0 (off) or 3 s and more, as the sidecar loader accepts them.
@@ -72,13 +92,12 @@ public static partial class MainScene
         (panel.transform.position, ((RectTransform)panel.transform).sizeDelta) = (new Vector3(110, 900), new Vector2(200, 200));
         panel.SetActive(false);
 
-        // A horizontal strip that scrolls by itself (its scrollbar starts at 1, the start); the timeline's thumbnails
-        // carry event triggers that the wheel switches off.
+        // A horizontal strip that scrolls by itself (its scrollbar starts at 1, the start); the wheel switches the timeline
+        // thumbnails' event triggers off.
         var strip = scene.Add("UI/autoScrollRect", typeof(ScrollRect), typeof(AutoScroll)).GetComponent<ScrollRect>();
         strip.horizontalScrollbar = scene.Add("UI/autoScrollRect/Scrollbar Horizontal", typeof(Scrollbar)).GetComponent<Scrollbar>();
         strip.horizontalScrollbar.value = 1;
         scene.Add("UI/Timeline", typeof(ScrollbarController));
-        scene.Add("Templates/Thumbnail", typeof(EventTrigger));
     }
 
     /// <summary>

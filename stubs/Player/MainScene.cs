@@ -6,6 +6,7 @@ using Brabefen.UI.MenuStripUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class MainScene
@@ -40,13 +41,24 @@ public static partial class MainScene
         var content = scene.Add("UI/timelineContent", typeof(ThumbnailSorter), typeof(HorizontalLayoutGroup), typeof(ContentSizeFitter));
         content.GetComponent<HorizontalLayoutGroup>().spacing = 10;
         content.GetComponent<ContentSizeFitter>().horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
-        var timeline = scene.Add("UI/Timeline", typeof(ScrollRect), typeof(ScrollRectToggler)).GetComponent<ScrollRect>();
+        var timeline = scene.Add("UI/Timeline", typeof(ScrollRect)).GetComponent<ScrollRect>();
         timeline.content = (RectTransform)content.transform;
         timeline.horizontalScrollbar = scene.Add("UI/timelineScroll", typeof(Scrollbar)).GetComponent<Scrollbar>();
         // The arrows beside the timeline and the edges that scroll it while thumbnails are dragged.
         var arrows = scene.Add("UI/Timeline/Arrows", typeof(SliderArrowButton), typeof(ScrollableListController));
         arrows.GetComponent<SliderArrowButton>().slider = arrows.GetComponent<ScrollableListController>().slider = timeline.horizontalScrollbar;
         arrows.GetComponent<SliderArrowButton>().itemScrollRect = arrows.GetComponent<ScrollableListController>().scrollrect = timeline;
+        OnClick(scene, "UI/Timeline/Arrows/Left", arrows.GetComponent<SliderArrowButton>().DecrementSlider);
+        OnClick(scene, "UI/Timeline/Arrows/Right", arrows.GetComponent<SliderArrowButton>().IncrementSlider);
+        var edges = arrows.GetComponent<ScrollableListController>();
+        edges.incrementValue = 300; // pixels a second
+        foreach (var (edge, x, move) in new (string, float, UnityAction)[] { ("LeftEdge", -20, edges.MoveLeft), ("RightEdge", 1220, edges.MoveRight) })
+        {
+            var area = scene.Add("UI/Timeline/" + edge, typeof(Image));
+            (area.transform.position, ((RectTransform)area.transform).sizeDelta) = (new Vector3(x, 0), new Vector2(40, 120));
+            Trigger(area, EventTriggerType.PointerEnter, _ => move());
+            Trigger(area, EventTriggerType.PointerExit, _ => edges.StopMoving());
+        }
         scene.Add("UI/ExportButton", typeof(Button), typeof(ExportButton));
         Thumbnail(scene);
         // The timeline's buttons: close inactive or all items, sort (ascending, descending; the checkmarks show the order), select all.
@@ -90,7 +102,8 @@ public static partial class MainScene
 
     /// <summary>
     /// The timeline thumbnail that LocalGallery clones: state images, the picture, the drop indicators at
-    /// child indices 9 and 10 and the hover area at 11. It waits inactive in the scene.
+    /// child indices 9 and 10 and the hover area at 11. A drag draws the selected thumbnails on top and holds the scroll
+    /// rect (ScrollRectToggler on the thumbnail, among the siblings it walks). It waits inactive in the scene.
     /// </summary>
     static void Thumbnail(SceneBuilder scene)
     {
@@ -106,6 +119,13 @@ public static partial class MainScene
         scene.Add("Templates/Thumbnail/HoverArea", typeof(RectTransform));
         scene.Add("Templates/Thumbnail/ShowInExplorer", typeof(Button)).GetComponent<Button>().onClick.AddListener(thumb.GetComponent<ImageDrariTec>().ShowInExplorerOnClick);
         thumb.GetComponent<ThumbnailButtons>().statusButton = status.GetComponent<Button>();
+        var toggler = thumb.AddComponent<ScrollRectToggler>();
+        var begin = Trigger(thumb, EventTriggerType.BeginDrag).callback;
+        begin.AddPersistentListener(toggler.BeginDragging);
+        begin.AddPersistentListener(toggler.TurnOffScrollRect);
+        var end = Trigger(thumb, EventTriggerType.EndDrag).callback;
+        end.AddPersistentListener(toggler.EndDragging);
+        end.AddPersistentListener(toggler.TurnOnScrollRect);
         scene.Get<LocalGallery>().timelinePrefab = thumb.GetComponent<Button>();
         thumb.SetActive(false);
     }
@@ -148,6 +168,16 @@ public static partial class MainScene
         var go = scene.Add(path, typeof(Button));
         go.GetComponent<Button>().onClick.AddListener(action);
         return go;
+    }
+
+    /// <summary>An entry of the object's EventTrigger (added if missing) whose event calls the action, as a scene binds it.</summary>
+    static EventTrigger.Entry Trigger(GameObject go, EventTriggerType id, UnityAction<BaseEventData> action = null)
+    {
+        var trigger = go.GetComponent<EventTrigger>() ? go.GetComponent<EventTrigger>() : go.AddComponent<EventTrigger>();
+        var entry = new EventTrigger.Entry { eventID = id };
+        if (action != null) entry.callback.AddListener(action);
+        trigger.triggers.Add(entry);
+        return entry;
     }
 
     /// <summary>Sets a serialized field, private ones included, as the scene file would.</summary>

@@ -17,11 +17,13 @@ namespace UnityEngine.Events
         public int GetPersistentEventCount() => 0;
         /// <summary>How many listeners are added (host: tests and the console check bindings).</summary>
         public int ListenerCount => listeners.Count;
+        /// <summary>Host: a call the scene binds (a persistent call), which may be a method without arguments on an event with some.</summary>
+        public void AddPersistentListener(UnityAction call) => listeners.Add(call);
         protected void Call(params object[] args)
         {
             foreach (var l in listeners.ToArray())
             {
-                try { l.DynamicInvoke(args); }
+                try { l.DynamicInvoke(l is UnityAction ? null : args); }
                 catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             }
         }

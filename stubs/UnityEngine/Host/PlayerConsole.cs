@@ -248,17 +248,24 @@ namespace UnityEngine
             data.dragging = true;
             ExecuteEvents.Execute(dragTarget, data, ExecuteEvents.beginDragHandler);
             const int steps = 5;
+            GameObject over = null;
             for (int i = 1; i <= steps; i++)
             {
                 data.delta = new Vector2(dx / steps, dy / steps);
                 data.position = start + new Vector2(dx * i / steps, dy * i / steps);
                 Input.mousePosition = data.position;
                 ExecuteEvents.Execute(dragTarget, data, ExecuteEvents.dragHandler);
+                // The pointer comes onto and leaves the objects whose event trigger waits for it (the rectangles are data).
+                var now = Engine.AllGameObjects().LastOrDefault(g => g.activeInHierarchy && !g.transform.IsChildOf(go.transform) && g.transform is RectTransform r
+                    && g.GetComponent<EventTrigger>() is EventTrigger t && t.isActiveAndEnabled && t.triggers.Any(e => e.eventID == EventTriggerType.PointerEnter)
+                    && RectTransformUtility.RectangleContainsScreenPoint(r, data.position));
+                if (now != over) { ExecuteEvents.Execute(over, data, ExecuteEvents.pointerExitHandler); ExecuteEvents.Execute(now, data, ExecuteEvents.pointerEnterHandler); over = now; }
                 Frame();
             }
             ExecuteEvents.Execute(dragTarget, data, ExecuteEvents.endDragHandler);
             data.dragging = false;
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(over, data, ExecuteEvents.pointerExitHandler);
             releaseMouse = true;
         }
 
@@ -331,7 +338,7 @@ namespace UnityEngine
             foreach (var c in obj.GetComponents<Component>())
             {
                 if (c is Selectable s) Console.WriteLine("  " + c.GetType().Name + " interactable=" + s.interactable);
-                else if (!(c is Transform)) Console.WriteLine("  " + c.GetType().Name + Detail(c));
+                else if (!(c is Transform)) Console.WriteLine("  " + c.GetType().Name + Detail(c) + (c is Behaviour b && !b.enabled && !(c is Animator) ? " (disabled)" : ""));
             }
             foreach (Transform child in obj.transform)
                 Console.WriteLine("  child " + child.name + (child.gameObject.activeSelf ? "" : " (inactive)") + (State(child.gameObject) is string st ? ": " + st : ""));
