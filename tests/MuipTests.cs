@@ -5,7 +5,6 @@ using System.Linq;
 using Michsky.MUIP;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -115,10 +114,8 @@ public sealed class MuipTests : IDisposable
         Run("set UI/Slider 42");
         var field = Ui<TMP_InputField>("UI/SliderInput");
         Assert.Equal("42.0", field.text);
-        // The user types into the focused box and presses Return.
-        EventSystem.current.SetSelectedGameObject(field.gameObject);
-        field.text = "250";
-        Run("key Return");
+        // The user types into the box and, still in it, presses Return.
+        Run("type UI/SliderInput \"250\" focused", "key Return");
         Assert.Equal(100, Ui<Slider>("UI/Slider").value);
         Assert.Equal("100.0", field.text);
     }

@@ -110,7 +110,12 @@ namespace UnityEngine
                     case "hover": Hover(args, true); break;
                     case "leave": Hover(args, false); break;
                     case "drag": Drag(args); break;
-                    case "type": TypeText(args[0], AfterFirstToken(rest).Trim('"')); break;
+                    case "type":
+                        // `type <object> "<text>" focused` leaves the field focused: the edit goes on (a `key Return` submits it).
+                        string typed = AfterFirstToken(rest);
+                        bool focused = typed.StartsWith("\"") && typed.EndsWith("\" focused") && typed.Length >= 10;
+                        TypeText(args[0], focused ? typed.Substring(1, typed.Length - 10) : typed.Trim('"'), !focused);
+                        break;
                     case "set": Set(args[0], args.Count > 1 ? string.Join(" ", args.Skip(1)) : ""); break;
                     case "key": Key(args); break;
                     case "scroll": Input.mouseScrollDelta = new Vector2(0, float.Parse(args[0], CultureInfo.InvariantCulture)); break;
@@ -157,6 +162,7 @@ namespace UnityEngine
             var converted = ps.Select((p, i) => i < values.Count ? Convert(values[i], p.ParameterType) : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
             var result = method.Invoke(method.IsStatic ? null : target, converted);
             if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+            else if (method.ReturnType != typeof(void)) Console.WriteLine(args[0] + " returned " + (result == null ? "null" : System.Convert.ToString(result, CultureInfo.InvariantCulture)));
         }
 
         public static Type FindType(string name) =>
@@ -187,24 +193,26 @@ namespace UnityEngine
             };
         }
 
-        static void Modifiers(IEnumerable<string> words)
+        /// <summary>Presses the modifier keys named (ctrl, shift); they go up after the next frame unless released earlier.</summary>
+        static List<KeyCode> Modifiers(IEnumerable<string> words)
         {
-            foreach (var w in words)
+            var keys = words.Select(w => w == "ctrl" ? KeyCode.LeftControl : w == "shift" ? KeyCode.LeftShift : KeyCode.None).Where(k => k != KeyCode.None).ToList();
+            foreach (var key in keys)
             {
-                var key = w == "ctrl" ? KeyCode.LeftControl : w == "shift" ? KeyCode.LeftShift : KeyCode.None;
-                if (key == KeyCode.None) continue;
                 Input.PressKey(key);
                 releaseAfterFrame.Add(key);
             }
+            return keys;
         }
 
-        /// <summary>A press in one frame (the EventSystem goes first, then the scripts' Update), the release and click in the next.</summary>
+        /// <summary>A press in one frame (the EventSystem goes first, then the scripts' Update), the release and click in the next;
+        /// its modifier keys go up with the mouse button, right after the click.</summary>
         static void Click(List<string> args)
         {
             var go = Find(args[0]);
             if (go == null) return;
             bool right = args.Contains("right");
-            Modifiers(args.Skip(1));
+            var modifiers = Modifiers(args.Skip(1));
             var es = EventSystem.current;
             if (es != null) es.pointerOver = go;
             var data = Pointer(go, right);
@@ -217,6 +225,7 @@ namespace UnityEngine
             Input.ReleaseMouse(right ? 1 : 0);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             if (go.activeInHierarchy) ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            foreach (var key in modifiers) { Input.ReleaseKey(key); releaseAfterFrame.Remove(key); }
         }
 
         static void Hover(List<string> args, bool enter)
@@ -263,7 +272,7 @@ namespace UnityEngine
         }
 
         // ---- keyboard and controls ----
-        static void TypeText(string target, string text)
+        static void TypeText(string target, string text, bool endEdit = true)
         {
             var go = Find(target);
             if (go == null) return;
@@ -285,6 +294,7 @@ namespace UnityEngine
             }
             else if (legacy != null) legacy.text = text;
             else { Console.WriteLine("Not an input field: " + target); return; }
+            if (!endEdit) return;
             if (es != null && es.currentSelectedGameObject == go) es.SetSelectedGameObject(null);
             else if (tmp != null) tmp.DeactivateInputField();
             else legacy.onEndEdit.Invoke(legacy.text);
@@ -327,7 +337,9 @@ namespace UnityEngine
             var obj = Find(target);
             if (obj == null) return;
             Console.WriteLine(Engine.PathOf(obj) + (obj.activeInHierarchy ? "" : " (inactive)") + ": " + (State(obj) ?? ""));
-            Console.WriteLine("  position " + obj.transform.localPosition + (obj.transform.localEulerAngles.z != 0 ? " rotation " + obj.transform.localEulerAngles.z.ToString("F1", CultureInfo.InvariantCulture) : ""));
+            var size = obj.transform is RectTransform rect && rect.sizeDelta != new Vector2(100, 100) ? " size " + rect.sizeDelta : "";
+            Console.WriteLine("  position " + obj.transform.localPosition + (obj.transform.localEulerAngles.z != 0 ? " rotation " + obj.transform.localEulerAngles.z.ToString("F1", CultureInfo.InvariantCulture) : "")
+                + (obj.transform.localScale != Vector3.one ? " scale " + obj.transform.localScale : "") + size);
             foreach (var c in obj.GetComponents<Component>())
             {
                 if (c is Selectable s) Console.WriteLine("  " + c.GetType().Name + " interactable=" + s.interactable);
