@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Networking: real requests through .NET (file:// and http). With the environment
 // setting PLAYER_WEB_ROOT (for example http://127.0.0.1:8080) set, https://host/path goes to
-// <PLAYER_WEB_ROOT>/host/path on this machine; unset, requests go where the code says.
+// <PLAYER_WEB_ROOT>/host/path on this machine (System.Net's WebRequest.Create too); unset, requests go where the
+// code says.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -159,6 +160,22 @@ namespace UnityEngine.Networking
                 if (u.StartsWith(scheme, StringComparison.OrdinalIgnoreCase) && !u.StartsWith(root, StringComparison.OrdinalIgnoreCase))
                     return root.TrimEnd('/') + "/" + u.Substring(scheme.Length);
             return u;
+        }
+
+        /// <summary>System.Net's WebRequest.Create (the code's own downloads) goes through the same mapping: from the
+        /// first scene load on, an http(s):// request is created for the mapped URL.</summary>
+        internal sealed class MappedRequests : IWebRequestCreate
+        {
+            static bool registered;
+            internal static void Register()
+            {
+                if (registered) return;
+                registered = true;
+                WebRequest.RegisterPrefix("https://", new MappedRequests());
+                WebRequest.RegisterPrefix("http://", new MappedRequests());
+            }
+            // CreateDefault looks at the scheme only, so the mapped request is created by .NET's own creator.
+            public WebRequest Create(Uri uri) => WebRequest.CreateDefault(new Uri(MapUrl(uri.AbsoluteUri)));
         }
 
         void Run(string target)

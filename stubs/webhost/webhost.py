@@ -90,9 +90,10 @@ def main():
     parser = argparse.ArgumentParser(description="Local web server stand-in (loopback only).")
     parser.add_argument("folder")
     parser.add_argument("--port", type=int, default=0)
-    parser.add_argument("command", nargs=argparse.REMAINDER)
-    args = parser.parse_args()
-    command = args.command[1:] if args.command[:1] == ["--"] else args.command
+    # Everything after the first "--" is the command, so --port may stand before or after the folder.
+    argv = sys.argv[1:]
+    split = argv.index("--") if "--" in argv else len(argv)
+    args, command = parser.parse_args(argv[:split]), argv[split + 1:]
 
     folder = os.path.abspath(args.folder)
     os.makedirs(folder, exist_ok=True)

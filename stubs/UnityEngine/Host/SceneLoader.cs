@@ -60,6 +60,7 @@ namespace UnityEngine
             Statics.Reset();
             Application.ResetHandlers();
             PlayerPrefs.Reload();
+            Networking.UnityWebRequest.MappedRequests.Register();
             Engine.BeginSceneLoad();
             assets.Clear();
             try
