@@ -84,8 +84,8 @@ public sealed class WidgetTests : IDisposable
     public void TheTmpExamplesCountAndCycleAndTheThreadDemoHandlersRun()
     {
         var cycler = Ui<TMP_Text>("UI/VertexColorCycler");
-        var colours = cycler.textInfo.meshInfo[0].colors32;
         PlayerConsole.Run("call EZThreadDemoScript.CalculateRandomNumberInBackground", "wait 0.7");
+        var colours = cycler.canvasRenderer.GetMesh().colors32;
         var count = System.Text.RegularExpressions.Regex.Match(Ui<TMP_Text>("SimpleScript").text, @"^The <#0050FF>count is: </color>(\d+\.\d\d)$");
         Assert.True(count.Success && float.Parse(count.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) > 0.3f);
         Assert.Contains(colours, c => c.r != ((Color32)cycler.color).r || c.g != ((Color32)cycler.color).g);

@@ -1,5 +1,6 @@
 // Stand-in for TextMesh Pro (namespace TMPro): texts hold their strings, the input field and dropdown keep
-// their values and fire their events as the real ones do. Fonts and meshes are not rebuilt.
+// their values and fire their events as the real ones do. Fonts and meshes are not rebuilt; vertex data a script
+// changes reaches the CanvasRenderer's mesh on UpdateVertexData.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,8 +80,16 @@ namespace TMPro
             info.meshInfo[0].vertices = new Vector3[m_text.Length * 4];
             havePropertiesChanged = false;
         }
-        public void UpdateVertexData(TMP_VertexDataUpdateFlags flags) { }
-        public void UpdateVertexData() { }
+        /// <summary>Hands the text info's vertex data on to the mesh its CanvasRenderer draws (the colours when flagged), as TMP does.</summary>
+        public void UpdateVertexData(TMP_VertexDataUpdateFlags flags)
+        {
+            if (info == null) return;
+            var mesh = canvasRenderer.GetMesh() ?? new Mesh { name = name };
+            mesh.vertices = info.meshInfo[0].vertices.ToArray();
+            if ((flags & TMP_VertexDataUpdateFlags.Colors32) != 0 || mesh.colors32.Length != mesh.vertices.Length) mesh.colors32 = info.meshInfo[0].colors32.ToArray();
+            canvasRenderer.SetMesh(mesh);
+        }
+        public void UpdateVertexData() => UpdateVertexData(TMP_VertexDataUpdateFlags.All);
     }
 
     public class TextMeshProUGUI : TMP_Text { }
