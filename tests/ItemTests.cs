@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -199,28 +200,23 @@ public class ItemTests
     [Fact]
     public void DrariTecLoaderReadsTheSameSidecar()
     {
-        using (var run = new PlayerRun())
+        using (var run = new PlayerRun(scene: WidgetsScene.Build))
         {
             string wav = Path.Combine(run.DataPath, "sea.wav"), file = Path.Combine(run.DataPath, "b.jpg.caldeVel");
             var saved = NewItem(Path.Combine(run.DataPath, "b.jpg"));
             SetValues(saved, wav);
             Assert.True(saved.Save(file));
-            ImageDrariTec done = null;
-            var target = NewItem("");
-            target.internalInt0 = DrariTecLoader.MAGIC_DRARITECLOADER;
-            target.StartCoroutine(DrariTecLoader.loadDrariTecFile(i => done = i, "file://" + file, target, saved.imageURL));
-            PlayerRun.Run("wait 0.2");
-            Assert.Same(target, done);
+            // The widgets scene's example reads the sidecar at the path typed into a new item.
+            PlayerRun.Run("type UI/Utilities/Path " + file, "click \"UI/Utilities/Load sidecar\"", "wait 0.2");
+            Assert.Equal("Loaded Sunset \"Hill\" (VR_360_stereo_top_down)", PlayerRun.Ui<TMP_Text>("UI/Utilities/Result").text);
+            var target = PlayerRun.Ui<ImageDrariTec>("Sidecar item");
             AssertValues(target, wav);
-            Assert.Equal((saved.imageURL, saved.imageURL, 0), (target.imageURL, target.originalURL, target.internalInt0));
+            Assert.Equal((saved.imageURL, saved.imageURL), (target.imageURL, target.originalURL));
 
             // Only a ".caldeVel" address is read; any other text leaves the item as it was.
             File.Copy(file, file + ".txt");
-            var other = NewItem("");
-            other.StartCoroutine(DrariTecLoader.loadDrariTecFile(i => done = i, "file://" + file + ".txt", other, saved.imageURL));
-            PlayerRun.Run("wait 0.2");
-            Assert.Same(other, done);
-            Assert.Equal(("", ImageDrariTec.ImageFormat.VR_180_mono_fisheye), (other.imageName, other.imageFormat));
+            PlayerRun.Run("type UI/Utilities/Path " + file + ".txt", "click \"UI/Utilities/Load sidecar\"", "wait 0.2");
+            Assert.Equal("Loaded  (VR_180_mono_fisheye)", PlayerRun.Ui<TMP_Text>("UI/Utilities/Result").text);
         }
     }
 

@@ -141,13 +141,16 @@ public class MetadataTests
     public void TheExampleDumpsTheTagsOfAFileUrlAndLoadsItsPicture()
     {
         var log = new List<string>();
-        using (var run = new PlayerRun(() => { new GameObject("ExampleProject", typeof(ExampleProject)); Application.logMessageReceived += (text, stack, type) => log.Add(text); }))
+        using (var run = new PlayerRun(() => Application.logMessageReceived += (text, stack, type) => log.Add(text), WidgetsScene.Build))
         {
-            string photo = Photo(run.DataPath, "example.jpg", "N", "E", 0);
-            PlayerRun.Run("type UI/inputFieldDisk " + photo, "call ExampleProject.LoadFromDisk");
+            string photo = Photo(Directory.CreateDirectory(Path.Combine(run.DataPath, "photos.example")).FullName, "example.jpg", "N", "E", 0);
+            PlayerRun.Run("type UI/inputFieldDisk " + photo, "click UI/LoadFromDisk");
             Assert.Contains("Make: TestMake", log);
             log.Clear();
-            PlayerRun.Run("type UI/inputFieldURL file://" + photo, "call ExampleProject.LoadFromURL", "wait 0.3");
+            // The web setting points https://photos.example/ at the data folder's photos.example.
+            Environment.SetEnvironmentVariable("PLAYER_WEB_ROOT", new Uri(run.DataPath).AbsoluteUri);
+            try { PlayerRun.Run("type UI/inputFieldURL https://photos.example/example.jpg", "click UI/LoadFromURL", "wait 0.3"); }
+            finally { Environment.SetEnvironmentVariable("PLAYER_WEB_ROOT", null); }
             Assert.Contains("Make: TestMake", log);
             Assert.Contains("Date/Time Original: 2021:05:03 12:34:56", log);
             Assert.Equal("2021:05:03", PlayerRun.Ui<Text>("UI/textDateTime").text);

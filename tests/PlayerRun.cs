@@ -2,15 +2,17 @@ using System;
 using System.IO;
 using UnityEngine;
 
-/// <summary>Starts the program as the player does (settings, main scene), in a fresh data folder.</summary>
+/// <summary>Starts the program as the player does (settings, main scene or another), in a fresh data folder.</summary>
 public sealed class PlayerRun : IDisposable
 {
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
     readonly Action beforeStart;
+    readonly Action<SceneBuilder> build;
 
-    public PlayerRun(Action beforeStart = null)
+    public PlayerRun(Action beforeStart = null, Action<SceneBuilder> scene = null)
     {
         this.beforeStart = beforeStart;
+        build = scene ?? MainScene.Build;
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("PLAYER_DATA_PATH", DataPath);
         Start();
@@ -20,7 +22,7 @@ public sealed class PlayerRun : IDisposable
     public void Start()
     {
         Program.Settings();
-        SceneLoader.Load(scene => { beforeStart?.Invoke(); MainScene.Build(scene); });
+        SceneLoader.Load(scene => { beforeStart?.Invoke(); build(scene); });
         PlayerConsole.Run("wait 0.05");
     }
 

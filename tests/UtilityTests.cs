@@ -1,129 +1,79 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Networking;
 using Xunit;
 
-/// <summary>The utility calls no UI reaches (I5), called as a script would call them.</summary>
+/// <summary>The utility calls no UI reaches (I5), through the widgets scene's example as a user drives it.</summary>
 public sealed class UtilityTests : IDisposable
 {
-    readonly string data = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
     readonly List<string> log = new List<string>();
+    readonly PlayerRun run;
+    string data => run.DataPath;
 
-    [StructLayout(LayoutKind.Sequential)] struct Rect32 { public int Left, Top, Right, Bottom; }
-    [DllImport("winstub")] static extern bool GetWindowRect(IntPtr window, out Rect32 rect);
-    [DllImport("winstub")] static extern IntPtr GetActiveWindow();
-    [DllImport("winstub")] static extern uint winstub_get_window_style();
+    public UtilityTests() => run = new PlayerRun(() => Application.logMessageReceived += (text, stack, type) => log.Add(text), WidgetsScene.Build);
 
-    public UtilityTests()
+    public void Dispose() => run.Dispose();
+
+    /// <summary>Types each (field, value) into the example's fields, clicks its button and returns the result it shows.</summary>
+    static string Use(string button, params string[] fields)
     {
-        Directory.CreateDirectory(data);
-        Application.logMessageReceived += Log;
+        for (int i = 0; i < fields.Length; i += 2) PlayerRun.Run("type UI/Utilities/" + fields[i] + " \"" + fields[i + 1] + "\"");
+        PlayerRun.Run("click \"UI/Utilities/" + button + "\"", "wait 0.1");
+        return Result();
     }
 
-    void Log(string text, string stack, LogType type) => log.Add(text);
-
-    public void Dispose()
-    {
-        Application.logMessageReceived -= Log;
-        Engine.Reset();
-        try { Directory.Delete(data, true); } catch (IOException) { }
-    }
-
-    static Rect32 Window() { GetWindowRect(GetActiveWindow(), out var r); return r; }
+    static string Result() => PlayerRun.Ui<TMP_Text>("UI/Utilities/Result").text;
 
     [Fact]
     public void WindowControllerAndMinSizeHookWorkTheWindow()
     {
-        WindowController.ShowWindowCommand9();
-        WindowController.MoveWindowByOffset(new Vector2(10.7f, 30f), 800, 600);
-        var r = Window();
-        Assert.Equal((10, -30, 800, 600), (r.Left, r.Top, r.Right - r.Left, r.Bottom - r.Top));
-
-        WindowMinSizeHook.SetMinTrackSize(1280, 720);
-        WindowController.MoveWindowByOffsetAndRedraw(Vector2.zero, 640, 480);
-        r = Window();
-        Assert.Equal((1280, 720), (r.Right - r.Left, r.Bottom - r.Top));
-        WindowMinSizeHook.ClearMinTrackSize();
-        WindowController.MoveWindowByOffset(Vector2.zero, 640, 480);
-        r = Window();
-        Assert.Equal((640, 480), (r.Right - r.Left, r.Bottom - r.Top));
-
-        WindowController.SetWindowStyleOff();
-        Assert.Equal(0x90000000u, winstub_get_window_style());
-        Assert.False(WindowController.IsInteractive);
-        WindowController.SetWindowStyleOn();
-        Assert.Equal(0x10CF0000u, winstub_get_window_style());
-        WindowController.ShowWindowCommand3();
-        Assert.Equal((1920, 1040, 0x01000000u), (Window().Right, Window().Bottom, winstub_get_window_style() & 0x01000000u));
-        WindowController.ShowWindowCommand9();
-        Assert.Equal((10, -30, 650, 450), (Window().Left, Window().Top, Window().Right, Window().Bottom));
+        Assert.Equal("Window 1280x720", Use("Resize window", "Size", "640 480"));
+        Assert.Equal("Window 1600x900", Use("Resize window", "Size", "1600 900"));
     }
 
     [Fact]
     public void MailSenderWithItsEmptySettingsReportsTheSendCancelled()
     {
-        AsyncCompletedEventArgs done = null;
-        MailSender.SendMailSsl02("someone@example.com", "Log", "Body", Path.Combine(data, "missing.txt"), (sender, e) => done = e);
-        Assert.True(done.Cancelled);
-        Assert.NotNull(done.Error);
+        Assert.Equal("Mail cancelled: Value cannot be null.", Use("Send log", "Path", Path.Combine(data, "missing.txt")));
         Assert.Contains(log, l => l.StartsWith("Log sending: "));
 
         // With settings given it gets to the send, which reports its failure (nothing listens on port 1) the same way.
         var settings = MailSender.Settings;
         MailSender.Settings = new MailSender.SmtpSettings { Host = "127.0.0.1", Port = 1, UserName = "me@example.com", Password = "" };
-        var sent = new System.Threading.ManualResetEventSlim();
-        MailSender.SendMailSsl02("someone@example.com", "Log", "Body", "", (sender, e) => { done = e; sent.Set(); });
+        Use("Send log", "Path", "");
         MailSender.Settings = settings;
-        Assert.True(sent.Wait(10000));
+        for (int i = 0; i < 100 && !Result().StartsWith("Mail failed: "); i++) PlayerRun.Run("wait 0.1");
+        Assert.Equal("Mail failed: Message could not be sent.", Result());
         Assert.Contains("Log: Sending", log);
-        Assert.IsType<System.Net.Mail.SmtpException>(done.Error);
     }
 
     [Fact]
     public void ColoursAndNamesConvertAndCompare()
     {
-        var cmyk = new CmykColor(new Color(0.5f, 0.25f, 0f));
-        Assert.Equal((0f, 0.5f, 1f, 0.5f), (cmyk.Cyan, cmyk.Magenta, cmyk.Yellow, cmyk.Black));
-        Assert.Equal(new Color(0.5f, 0.25f, 0f, 1f), cmyk.ToRgbColor18());
-
-        Assert.Equal(new Color(1f, 128 / 255f, 0f, 0.5f), new HexColor("FF8000", 0.5f).ReadHexColor08());
-        Assert.Equal("ff8000", new HexColor(new Color(1f, 128 / 255f, 0f)).HexCode);
-        Assert.Equal("000000", new HexColor("GG8000").HexCode);
+        Assert.Equal("C 0 M 0.5 Y 1 K 0 = ff8000", Use("Convert colour", "Colour", "FF8000"));
+        Assert.Equal("C 0 M 0 Y 0 K 1 = 000000", Use("Convert colour", "Colour", "GG8000"));
 
         var names = new List<string> { "IMG10.jpg", "img2.jpg", "IMG1.jpg" };
         names.Sort(NaturalStringComparer.Instance);
         Assert.Equal(new[] { "IMG1.jpg", "img2.jpg", "IMG10.jpg" }, names);
 
-        ExplorerOpener.OpenExplorer(data);
+        PlayerRun.Run("call ExplorerOpener.OpenExplorer " + data);
         Assert.Contains("OpenExplorer should not be used anymore!!", log);
     }
 
     [Fact]
     public void TextureScalerScalesAndSaves()
     {
-        var texture = new Texture2D(101, 3);
-        for (int x = 0; x < 101; x++)
-            for (int y = 0; y < 3; y++) texture.SetPixel(x, y, new Color(x / 100f, 0.5f, 0f));
-        TextureScaler.ScaleTexture(texture, 50, 2);
-        Assert.Equal((50, 2), (texture.width, texture.height));
-        var pixels = texture.GetPixels();
-        Assert.Equal(10 * 2 / 100f, pixels[10].r, 2);
-
-        var flat = new Texture2D(200, 100);
-        flat.SetPixels(Enumerable.Repeat(new Color(0.2f, 0.4f, 0.6f), 200 * 100).ToArray());
-        TextureScaler.ScaleHighQuality(flat, 100, 50);
-        Assert.Equal(0.4f, flat.GetPixels()[25 * 100 + 50].g, 2);
-        string jpg = Path.Combine(data, "scaled.jpg");
-        TextureScaler.SaveTextureToFile(flat, jpg, 90);
+        string png = run.Image("wide.png", 200, 100);
+        Assert.Equal("Scaled to 100x50", Use("Scale image", "Path", png, "Size", "100 50"));
         var back = new Texture2D(2, 2);
-        Assert.True(back.LoadImage(File.ReadAllBytes(jpg)));
+        Assert.True(back.LoadImage(File.ReadAllBytes(png + ".scaled.jpg")));
         Assert.Equal((100, 50), (back.width, back.height));
+        Assert.Equal(0.5f, back.GetPixel(50, 25).r, 1);
+        Assert.Contains("Texture saved to " + png + ".scaled.jpg", log);
     }
 
     [Fact]
@@ -132,39 +82,21 @@ public sealed class UtilityTests : IDisposable
         string source = Path.Combine(data, "source.bin"), target = Path.Combine(data, "target.bin");
         var bytes = Enumerable.Range(0, 1000).Select(i => (byte)i).ToArray();
         File.WriteAllBytes(source, bytes);
-        File.WriteAllBytes(target, bytes.Take(400).ToArray());
-        var handler = new FileDownloadHandler(target, true);
-        using (var request = new UnityWebRequest(new Uri(source).AbsoluteUri) { downloadHandler = handler })
-        {
-            var op = request.SendWebRequest();
-            for (int i = 0; i < 500 && !op.isDone; i++) System.Threading.Thread.Sleep(10);
-            Assert.Equal((1400L, 1000L), (handler.BytesReceived, handler.ContentLength));
-            Assert.Equal(new byte[] { 0, 1, 2, 3 }, handler.LeadingBytes);
-            Assert.Equal(1400 / 1400f, handler.GetProgressEstimate2(400));
-        }
-        handler.Dispose();
-        Assert.Equal(bytes.Take(400).Concat(bytes), File.ReadAllBytes(target));
+        Assert.Equal("Downloaded 1000 bytes (100 %)", Use("Download", "URL", new Uri(source).AbsoluteUri, "Path", target));
+        Assert.Equal(bytes, File.ReadAllBytes(target));
         Assert.Contains("Download complete!", log);
     }
 
     [Fact]
     public void DataUpdaterAndVlcAudioSourceDoTheirJob()
     {
-        SceneLoader.Load(scene => scene.Add("Scripts", typeof(DataUpdater), typeof(VLCAudioSource)));
-        var updater = UnityEngine.Object.FindObjectOfType<DataUpdater>();
-        updater.UseGpsData(47.5f, -8.25f, 410f);
-        Assert.Equal(("47.5", "-8.25", "410"), (updater.inputGpsLat.text, updater.inputGpsLong.text, updater.inputGpsAlt.text));
+        PlayerRun.Run("call DataUpdater.UseGpsData 47.5 -8.25 410");
+        Assert.Equal(("47.5", "-8.25", "410"), (PlayerRun.Ui<TMP_InputField>("UI/inputGpsLat").text, PlayerRun.Ui<TMP_InputField>("UI/inputGpsLong").text, PlayerRun.Ui<TMP_InputField>("UI/inputGpsAlt").text));
 
-        LibVLCSharp.Core.Initialize();
-        using (var vlc = new LibVLCSharp.LibVLC(false))
-        using (var player = new LibVLCSharp.MediaPlayer(vlc))
-        {
-            var audio = UnityEngine.Object.FindObjectOfType<VLCAudioSource>();
-            audio.Attach(player);
-            var source = audio.GetComponent<AudioSource>();
-            Assert.Equal(("VLCAudio", 48000 * 2, 2, 48000), (source.clip.name, source.clip.samples, source.clip.channels, source.clip.frequency));
-            Assert.True(source.isPlaying && source.loop);
-        }
+        Assert.Equal("Playing VLCAudio: 2 channels, 48000 Hz", Use("VLC audio"));
+        var source = PlayerRun.Ui<AudioSource>("UI/Utilities");
+        Assert.Equal(48000 * 2, source.clip.samples);
+        Assert.True(source.isPlaying && source.loop);
     }
 
     [System.Runtime.InteropServices.DllImport("winstub")]

@@ -39,6 +39,7 @@ public sealed class WidgetTests : IDisposable
     [Fact]
     public void MenuStripRowsNestOnHoverAndAClickRaisesTheEventAndClosesAll()
     {
+        Assert.Equal(Ui<MenuBarUI>("UI/MenuBar").theme.menuBarBackground, Ui<Image>("UI/MenuBar").color);
         PlayerConsole.Run("click menuBarItemTemplate(Clone)#1");
         var rows = Engine.FindByPath("New\t\tCtrl+N").transform.parent.Cast<Transform>().Select(t => t.name);
         Assert.Equal(new[] { "New\t\tCtrl+N", "Open...", "Separator", "Recent", "Save", "Print...", "Separator", "Exit" }, rows);

@@ -23,6 +23,7 @@ public static partial class WidgetsScene
         bar.theme = theme;
         bar.menuTemplate = menuTemplate;
         bar.menuItemTemplate = menuItemTemplate;
+        bar.background = bar.GetComponent<Image>();
         bar.menuBarItemTemplate = scene.Asset(scene.Add("Templates/menuBarItemTemplate", typeof(TextMeshProUGUI), typeof(MenuBarItemUI)));
         bar.menuBarData = new[]
         {
