@@ -356,12 +356,13 @@ namespace UnityEngine
                 Console.WriteLine("  child " + child.name + (child.gameObject.activeSelf ? "" : " (inactive)") + (State(child.gameObject) is string st ? ": " + st : ""));
         }
 
-        /// <summary>What `show` adds after a component: an animator's state, a graphic's colour and sprite or font, a built mesh.</summary>
+        /// <summary>What `show` adds after a component: a sound's clip and whether it plays, an animator's state, a graphic's colour and sprite or font, a built mesh.</summary>
         static string Detail(Component c)
         {
             string Html(Color color) => " color=#" + ColorUtility.ToHtmlStringRGBA(color);
             switch (c)
             {
+                case AudioSource s: return s.clip ? " clip=" + s.clip.name + (s.isPlaying ? " playing" : "") : "";
                 case Animator a: return " state=" + (a.state == "" ? "none" : a.state) + (a.enabled ? "" : " (disabled)");
                 case Image i: return " sprite=" + (i.sprite ? i.sprite.name : "none") + Html(i.color) + (i.fillAmount < 1 ? " fill=" + i.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : "");
                 case TMP_Text t: return Html(t.color) + (t.font ? " font=" + t.font.name : "");
