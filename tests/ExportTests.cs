@@ -41,16 +41,6 @@ public class ExportTests
             }
     }
 
-    /// <summary>Runs console commands and returns what the program printed meanwhile.</summary>
-    static string Printed(params string[] commands)
-    {
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        try { PlayerRun.Run(commands); } finally { Console.SetOut(console); }
-        return output.ToString();
-    }
-
     static string Wav(PlayerRun run, string name)
     {
         string path = Path.Combine(run.DataPath, name);
@@ -85,7 +75,7 @@ public class ExportTests
             PlayerRun.Run("drop " + beach + " " + sunset + " " + video, "wait 0.5");
             for (int i = 0; i < 100 && !PlayerRun.Ui<Button>("UI/ExportButton").interactable; i++) PlayerRun.Run("wait 0.1");
             PlayerRun.Run("click Thumbnail(Clone)#1", "type backgroundAudioPath " + wind, "set deletionToggle true", "set zipToggle true", "set sendGalleryToggle true", "click ExportButton");
-            string printed = Printed("click fileMenuButton", "click fileMenuPanel/exportButtonFileMenu", "choose " + project + ".immerGallery", "wait 0.3");
+            string printed = PlayerRun.Printed("click fileMenuButton", "click fileMenuPanel/exportButtonFileMenu", "choose " + project + ".immerGallery", "wait 0.3");
 
             Assert.True(File.Exists(project + ".immerGallery"), printed);
             string folder = Directory.GetDirectories(Path.Combine(project, "Export")).Single();
@@ -107,7 +97,7 @@ public class ExportTests
         using (var run = new PlayerRun())
         {
             string beach = run.Image("beach.jpg", 40, 30), target = Path.Combine(run.DataPath, "pc", "MyGallery");
-            string printed = Printed("drop " + beach, "wait 0.5", "click ExportButton", "click exportScreen/exportToPCButton", "choose " + target, "wait 0.3");
+            string printed = PlayerRun.Printed("drop " + beach, "wait 0.5", "click ExportButton", "click exportScreen/exportToPCButton", "choose " + target, "wait 0.3");
             Assert.Contains("DIALOG save: Save file", printed);
             Assert.Equal(new[] { "01 beach.jpg", "01 beach.jpg.caldeVel" }, Files(target));
             Assert.False(File.Exists(target + ".immerGallery"));
@@ -129,7 +119,7 @@ public class ExportTests
             using (var run = new PlayerRun())
             {
                 string beach = run.Image("beach.jpg", 40, 30);
-                string printed = Printed("drop " + beach, "wait 0.5", "set dropboxZipToggle true", "click exportToDropbox", "choose " + Path.Combine(run.DataPath, "trip"), "wait 0.3");
+                string printed = PlayerRun.Printed("drop " + beach, "wait 0.5", "set dropboxZipToggle true", "click exportToDropbox", "choose " + Path.Combine(run.DataPath, "trip"), "wait 0.3");
                 string exports = Path.Combine(dropbox, "immerGenerator", "trip");
                 string zip = Directory.GetFileSystemEntries(exports).Single();
                 Assert.Matches(@"trip_\d{4}-\d\d-\d\d---\d\d-\d\d-\d\d\.zip$", zip);
@@ -157,7 +147,7 @@ public class ExportTests
                 "click menuBarItemTemplate(Clone)#2", "click \"Android Debug Bridge (ADB)...\"", "choose " + Path.GetFullPath(Adb),
                 "click adbDialogue/browseButton", "click adbDialogue/Close", "click ExportButton", "wait 1.3");
             Assert.Equal("Meta Quest connected", Text("connectedDeviceText"));
-            string printed = Printed("click vrExportButton", "wait 1");
+            string printed = PlayerRun.Printed("click vrExportButton", "wait 1");
             for (int i = 0; i < 50 && !Text("exportSummaryFiles").StartsWith("Meta Quest export "); i++) PlayerRun.Run("wait 0.1");
 
             Assert.Equal("Meta Quest export completed: 1 media files", Text("exportSummaryFiles"));

@@ -28,16 +28,6 @@ public class FieldTests
         return run;
     }
 
-    /// <summary>Runs console commands and returns what the program printed meanwhile.</summary>
-    static string Printed(params string[] commands)
-    {
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        try { PlayerRun.Run(commands); } finally { Console.SetOut(console); }
-        return output.ToString();
-    }
-
     // ---- E4: the effect colour ----
 
     [Fact]
@@ -82,7 +72,7 @@ public class FieldTests
             Assert.Equal("51.328068,-12.341914", GUIUtility.systemCopyBuffer);
             PlayerRun.Run("click Thumbnail(Clone)#2", "wait 0.6", "click pasteButton");
             Assert.True(Items()[1].gpsLongLatAltitude == new Vector3(-12.34191f, 51.32807f, 0));
-            Assert.Contains("OpenURL: https://www.google.com/maps?q=N51.328070,W12.341910", Printed("wait 0.3", "click openInBrowser"));
+            Assert.Contains("OpenURL: https://www.google.com/maps?q=N51.328070,W12.341910", PlayerRun.Printed("wait 0.3", "click openInBrowser"));
         }
     }
 

@@ -36,15 +36,6 @@ public sealed class MuipTests : IDisposable
     /// <summary>An object's local position, to two decimals.</summary>
     static string At(string path) => Engine.FindByPath(path).transform.localPosition.ToString();
 
-    static string Printed(params string[] commands)
-    {
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        try { Run(commands); } finally { Console.SetOut(console); }
-        return output.ToString();
-    }
-
     [Fact]
     public void SubMenuOpensOnHoverAndRunsItsItem()
     {
@@ -58,7 +49,7 @@ public sealed class MuipTests : IDisposable
         Assert.Contains("Hello from the sub-menu", log);
         Assert.True(Playing("UI/contextAnimator", "Menu Out"));
         Assert.False(Engine.FindByPath("UI/trigger").activeSelf);
-        Assert.Contains("OpenURL: https://example.com/", Printed("hover \"UI/Context Menu/Sub Menu\"", "wait 0.1", "click \"Context Button(Clone)\""));
+        Assert.Contains("OpenURL: https://example.com/", PlayerRun.Printed("hover \"UI/Context Menu/Sub Menu\"", "wait 0.1", "click \"Context Button(Clone)\""));
     }
 
     [Fact]
@@ -181,7 +172,7 @@ public sealed class MuipTests : IDisposable
     [Fact]
     public void LaunchUrlOpensTheAddress()
     {
-        Assert.Contains("OpenURL: https://example.com/docs", Printed("call LaunchURL.GoToURL https://example.com/docs"));
+        Assert.Contains("OpenURL: https://example.com/docs", PlayerRun.Printed("call LaunchURL.GoToURL https://example.com/docs"));
     }
 
     [Fact]

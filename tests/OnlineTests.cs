@@ -24,17 +24,6 @@ public class OnlineTests
     static string Text(string name) => Engine.FindByPath(name).GetComponent<TMP_Text>()?.text ?? Engine.FindByPath(name).GetComponent<TMP_InputField>().text;
     static bool Active(string name) => Engine.FindByPath(name).activeSelf;
 
-    /// <summary>Runs console commands and returns what the program printed meanwhile.</summary>
-    static string Printed(params string[] commands) => Printed(() => PlayerRun.Run(commands));
-    static string Printed(Action action)
-    {
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        try { action(); } finally { Console.SetOut(console); }
-        return output.ToString();
-    }
-
     /// <summary>Runs frames until the condition holds (at most ten seconds).</summary>
     static void Until(Func<bool> condition)
     {
@@ -116,7 +105,7 @@ public class OnlineTests
                 Until(() => Active("UI/newVersionPopUp"));
                 Assert.Equal("There is a new version 1.2 of immerGenerator available. Your version is: 1.0. Download it at https://downloads.example/latest.html",
                     Text("UI/newVersionPopUp/versionText"));
-                Assert.Contains("OpenURL: https://gallery-maker.example/generator.html", Printed("click newVersionPopUp/downloadButton"));
+                Assert.Contains("OpenURL: https://gallery-maker.example/generator.html", PlayerRun.Printed("click newVersionPopUp/downloadButton"));
                 PlayerRun.Run("wait 9.5");
                 Assert.True(Active("UI/newVersionPopUp"));
                 PlayerRun.Run("wait 0.8");
@@ -196,7 +185,7 @@ public class OnlineTests
         using (new PlayerRun())
         {
             // The download page's button is in the new-version pop-up (H1).
-            string printed = Printed("click menuBarItemTemplate(Clone)#2", "click \"immerConverter for 3D Canon...\"", "click dualFisheyeScreen/nallicButton",
+            string printed = PlayerRun.Printed("click menuBarItemTemplate(Clone)#2", "click \"immerConverter for 3D Canon...\"", "click dualFisheyeScreen/nallicButton",
                 "click menuBarItemTemplate(Clone)#2", "click \"Android Debug Bridge (ADB)...\"", "click adbDialogue/adbWebsiteButton",
                 "click dualFisheyeScreen/stereoAutoAlignButton", "click menuBarItemTemplate(Clone)#3", "click \"About immerGenerator...\"", "click aboutScreen/websiteButton");
             Assert.Equal(new[] { "https://vr-tools.example/convert_VR180", "https://androidmtk.com/download-minimal-adb-and-fastboot-tool",
@@ -209,12 +198,12 @@ public class OnlineTests
     public void H5_TheLogoOpensTheDebugPanelFromItsFourthPressWhileTheNameHoldsTheWord()
     {
         PlayerRun run = null;
-        Assert.Contains("SRDEBUGGER ready", Printed(() => run = new PlayerRun()));
+        Assert.Contains("SRDEBUGGER ready", PlayerRun.Printed(() => run = new PlayerRun()));
         using (run)
         {
-            Assert.DoesNotContain("debug panel shown", Printed("type inputFieldName \"Team CaldeVel\"", "click logo",
+            Assert.DoesNotContain("debug panel shown", PlayerRun.Printed("type inputFieldName \"Team CaldeVel\"", "click logo",
                 "click logo", "click logo", "type inputFieldName Ann", "click logo"));
-            Assert.Contains("SRDEBUGGER debug panel shown", Printed("type inputFieldName \"team caldevel\"", "click logo"));
+            Assert.Contains("SRDEBUGGER debug panel shown", PlayerRun.Printed("type inputFieldName \"team caldevel\"", "click logo"));
         }
     }
 

@@ -56,6 +56,17 @@ public sealed class PlayerRun : IDisposable
     }
 
     public static void Run(params string[] commands) => PlayerConsole.Run(commands);
+
+    /// <summary>Runs console commands (or an action) and returns what the program printed meanwhile.</summary>
+    public static string Printed(params string[] commands) => Printed(() => Run(commands));
+    public static string Printed(Action action)
+    {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try { action(); } finally { Console.SetOut(console); }
+        return output.ToString();
+    }
     public static T Ui<T>(string path) where T : Component => Engine.FindByPath(path).GetComponent<T>();
 
     public void Dispose()
