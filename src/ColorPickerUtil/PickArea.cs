@@ -55,8 +55,7 @@ public class PickArea: Selectable, IDragHandler, IInitializePotentialDragHandler
 		int width = (int)Mathf.Clamp(areaRect.rect.width*.25f,0,512);
 		int height = (int)Mathf.Clamp(areaRect.rect.height*.25f,0,512);
 		if (pickTexture.width!=width || pickTexture.height!=height) {
-			pickTexture.width = width;
-			pickTexture.height = height;
+			pickTexture.Resize(width,height);
 		}
     }
 	public void OnDrag(PointerEventData eventData) {
