@@ -61,7 +61,11 @@ namespace ColorPickerUtil
 			int pixelSize = (int)Mathf.Clamp(container.rect.height * 0.25f, 0, 512);
 			if(texture.height != pixelSize)
 			{
-				texture.height = pixelSize;
+				Object.DestroyImmediate(texture);
+				texture = new Texture2D(1, pixelSize);
+				texture.wrapMode = TextureWrapMode.Clamp;
+				GetComponent<RawImage>().texture = texture;
+				Refresh();
 			}
 		}
 
