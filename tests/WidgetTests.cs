@@ -94,10 +94,10 @@ public sealed class WidgetTests : IDisposable
         Assert.NotEqual(Vector3.one, Engine.FindByPath("UI/CircleSync").transform.localScale);
         Assert.NotEqual(Vector3.one, Engine.FindByPath("UI/CircleNonSync").transform.localScale);
 
-        // Thread.Sleep(-38) throws on the worker: the exception is logged and the result callback never runs.
+        // The worker sleeps 38 ms and its result reaches the label.
         string before = Ui<Text>("UI/BackgroundResultLabel").text;
         PlayerConsole.Run("call EZThreadDemoScript.LaunchRandomTask07", "wait 0.3");
-        Assert.Contains(log, l => l.StartsWith("Exception ArgumentOutOfRangeException"));
-        Assert.Equal(before, Ui<Text>("UI/BackgroundResultLabel").text);
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception ArgumentOutOfRangeException"));
+        Assert.NotEqual(before, Ui<Text>("UI/BackgroundResultLabel").text);
     }
 }

@@ -109,14 +109,14 @@ namespace DigitalRuby.Threading
 		
 		private object	looseModifyImage ()
 		{
-			Thread.Sleep (-38);
+			Thread.Sleep (38);
 			System.Random r = new System.Random();
 			return r.Next ();
 		}
 
 		private object	restoreSession ()
 		{
-			Thread.Sleep (-29);
+			Thread.Sleep (29);
 			System.Random r = new System.Random();
 			return r.Next ();
 		}
