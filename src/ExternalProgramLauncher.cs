@@ -35,15 +35,15 @@ public class ExternalProgramLauncher : MonoBehaviour
         if (LocalGallery.currentImageDrariTec.gpsLongLatAltitude.x != 0 || LocalGallery.currentImageDrariTec.gpsLongLatAltitude.y != 0)
         {
 
-            string url = "https://www.google.com/maps?q=N";
+            string url = "https://www.google.com/maps?q=" + (LocalGallery.currentImageDrariTec.gpsLongLatAltitude.y >= 0 ? "N" : "S");
             if (LocalGallery.currentImageDrariTec.gpsLongLatAltitude.x > 0)
             {
-                url += LocalGallery.currentImageDrariTec.gpsLongLatAltitude.y.ToString("F6", CultureInfo.InvariantCulture) + ",E";
+                url += Mathf.Abs(LocalGallery.currentImageDrariTec.gpsLongLatAltitude.y).ToString("F6", CultureInfo.InvariantCulture) + ",E";
                 url += LocalGallery.currentImageDrariTec.gpsLongLatAltitude.x.ToString("F6", CultureInfo.InvariantCulture);
             }
             else
             {
-                url += LocalGallery.currentImageDrariTec.gpsLongLatAltitude.y.ToString("F6", CultureInfo.InvariantCulture) + ",W";
+                url += Mathf.Abs(LocalGallery.currentImageDrariTec.gpsLongLatAltitude.y).ToString("F6", CultureInfo.InvariantCulture) + ",W";
                 url += Mathf.Abs(LocalGallery.currentImageDrariTec.gpsLongLatAltitude.x).ToString("F6", CultureInfo.InvariantCulture);
             }
 

@@ -73,6 +73,8 @@ public class FieldTests
             PlayerRun.Run("click Thumbnail(Clone)#2", "wait 0.6", "click pasteButton");
             Assert.True(Items()[1].gpsLongLatAltitude == new Vector3(-12.34191f, 51.32807f, 0));
             Assert.Contains("OpenURL: https://www.google.com/maps?q=N51.328070,W12.341910", PlayerRun.Printed("wait 0.3", "click openInBrowser"));
+            PlayerRun.Run("type LatitudeInputField -33.856784", "type LongitudeInputField 151.215297", "click copyButton", "click pasteButton");
+            Assert.Contains("OpenURL: https://www.google.com/maps?q=S33.856780,E151.215300", PlayerRun.Printed("wait 0.3", "click openInBrowser"));
         }
     }
 
