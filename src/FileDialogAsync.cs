@@ -64,10 +64,12 @@ public class FileDialogAsync : MonoBehaviour
 		// one dialog completion only.
 		bool insertAfter = insertMediaAfterSelection;
 		insertMediaAfterSelection = false;
-		// A single .mp3 or .wav result returns here, before isDialogOpen or the handler
-		// subscription are touched.
+		// A single .mp3 or .wav result clears isDialogOpen and the handler subscription, then
+		// returns here.
 		if (!string.IsNullOrEmpty(singleFile) && (singleFile.EndsWith(".mp3", StringComparison.InvariantCultureIgnoreCase) || singleFile.EndsWith(".wav", StringComparison.InvariantCultureIgnoreCase)))
 		{
+			isDialogOpen = false;
+			Crosstales.FB.FileBrowser.Instance.OnOpenFilesComplete -= new Crosstales.FB.FileBrowser.OpenFilesComplete(HandleOpenFilesComplete);
 			return;
 		}
 		// Cleared before the null check, so a cancelled dialog still lets OpenFiles open a new

@@ -37,6 +37,11 @@ public class ProjectTests
             Assert.Equal(b, LocalGallery.currentImageDrariTec.imageURL);
             PlayerRun.Run("click menuBarItemTemplate(Clone)#1", "click \"Import media after selection...\"", "choose " + c, "wait 0.3");
             Assert.Equal(new[] { b, c, a }, Timeline());
+            // A single sound chosen in the media dialog imports nothing, and the dialog opens again.
+            string sound = Path.Combine(run.DataPath, "s.mp3");
+            PlayerRun.Run("click menuBarItemTemplate(Clone)#1", "click \"Import media...\"", "choose " + sound, "wait 0.3");
+            Assert.Equal(new[] { b, c, a }, Timeline());
+            Assert.Contains("DIALOG open: Open files", PlayerRun.Printed("click menuBarItemTemplate(Clone)#1", "click \"Import media...\"", "cancel"));
         }
     }
 
