@@ -45,6 +45,7 @@ public class FileDragAndDrop : MonoBehaviour
     void OnDisable()
     {
         DropEventSource.UninstallHook();
+        DropEventSource.OnDroppedFiles -= OnFiles;
     }
 
     public static string openDragString = "";
