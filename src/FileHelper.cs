@@ -294,6 +294,7 @@ public class FileHelper : MonoBehaviour
 		if (dotIndex == -1)
 		{
 			Debug.Log(System.Reflection.MethodBase.GetCurrentMethod().Name + " Did not find '.' in input: " + input);
+			dotIndex = input.Length;
 		}
 
 		// The extension length includes the dot. For example, "Assets/Resources/Video/clip.mp4"
