@@ -153,14 +153,14 @@ public class GPSPasteManager : MonoBehaviour
         if (TryParsePairLoose(pastedText, out float latitude, out float longitude, ','))
         {
             Debug.Log("Parsed coordinates from comma-separated string.");
-            latitudeInputField.text = latitude.ToString();
-            longitudeInputField.text = longitude.ToString();
+            latitudeInputField.text = latitude.ToString(CultureInfo.InvariantCulture);
+            longitudeInputField.text = longitude.ToString(CultureInfo.InvariantCulture);
         }
         else if (TryParsePairLoose(pastedText, out latitude, out longitude, ' '))
         {
             Debug.Log("Parsed coordinates from space-separated string.");
-            latitudeInputField.text = latitude.ToString();
-            longitudeInputField.text = longitude.ToString();
+            latitudeInputField.text = latitude.ToString(CultureInfo.InvariantCulture);
+            longitudeInputField.text = longitude.ToString(CultureInfo.InvariantCulture);
         }
         else if (TryParseSingleLoose(pastedText, out latitude))
         {
@@ -173,12 +173,12 @@ public class GPSPasteManager : MonoBehaviour
 
             if (isLatEmpty)
             {
-                latitudeInputField.text = latitude.ToString();
+                latitudeInputField.text = latitude.ToString(CultureInfo.InvariantCulture);
                 Debug.Log("Set single coordinate to LatitudeInputField.");
             }
             else if (isLonEmpty)
             {
-                longitudeInputField.text = latitude.ToString();
+                longitudeInputField.text = latitude.ToString(CultureInfo.InvariantCulture);
                 Debug.Log("Set single coordinate to LongitudeInputField.");
             }
             else
@@ -213,7 +213,7 @@ public class GPSPasteManager : MonoBehaviour
 
     /// <summary>
     /// Empty pieces are kept here, so "1,,2" splits into three parts and is rejected. float.Parse
-    /// with no culture argument uses the current culture.
+    /// here uses the invariant culture.
     /// </summary>
     private bool TryParsePairLoose(string text, out float lat, out float lon, char sep)
     {
@@ -224,8 +224,8 @@ public class GPSPasteManager : MonoBehaviour
         if (parts.Length != 2) return false;
         try
         {
-            float la = float.Parse(parts[0].Trim());
-            float lo = float.Parse(parts[1].Trim());
+            float la = float.Parse(parts[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
+            float lo = float.Parse(parts[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
             lat = la;
             lon = lo;
             return true;
@@ -242,7 +242,7 @@ public class GPSPasteManager : MonoBehaviour
         lat = 0;
         try
         {
-            lat = float.Parse(text.Trim());
+            lat = float.Parse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
             return true;
         }
         catch
