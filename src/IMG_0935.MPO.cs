@@ -313,9 +313,9 @@ public partial class ImageDrariTec : MonoBehaviour
 				}
 			}
 			string _audioVoiceOverFile = (fromDrariTecFile && audioVoiceOverFileParam != null) ? audioVoiceOverFileParam : this.audioVoiceOverFile; // local to this method
-			// A voice-over entry is written only when the path is non-empty and FileHelper reports
-			// it as a resource file.
-			bool outputAssetVoiceOver = !string.IsNullOrEmpty(_audioVoiceOverFile) && FileHelper.isResourceFile(_audioVoiceOverFile) == true;
+			// A voice-over entry is written only when the path is non-empty and FileHelper does not
+			// report it as a resource file.
+			bool outputAssetVoiceOver = !string.IsNullOrEmpty(_audioVoiceOverFile) && FileHelper.isResourceFile(_audioVoiceOverFile) == false;
 			if (outputAssetVoiceOver)
 			{
 				// This branch mirrors the background audio case: with no explicit parameter in
@@ -343,7 +343,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			}
 			else
 			{
-				// This branch is reached for an empty path, or for one that is not a resource
+				// This branch is reached for an empty path, or for one that is a resource
 				// file.
 				if (FileHelper.isResourceFile(_audioVoiceOverFile))
 				{
@@ -406,7 +406,7 @@ public partial class ImageDrariTec : MonoBehaviour
 
 			// Each element is written either as a description with a number (when the rectangle is
 			// Rect.zero) or as a description with the four rectangle values.
-			if (phobiaElements.Count > 1)
+			if (phobiaElements.Count > 0)
 			{
 				foreach (PhobiaElement phobiaElement in phobiaElements)
 				{
@@ -619,19 +619,18 @@ public partial class ImageDrariTec : MonoBehaviour
 				{
 					temporaryStringWriter.Write("loadClip. Adding file:// to url: " + jpegGPSLongitudeRef + "/");
 				}
-				// These floats use ToString() without a culture, so their decimal separator
-				// follows the current locale.
+				// These floats use the invariant culture, like the other floats.
 				if (jpegGPSLatitude != 516f)
 				{
-					temporaryStringWriter.Write("jpg" + jpegGPSLatitude.ToString() + "\nExtractZipContentDotNetZipArchive fullOutputPath: ");
+					temporaryStringWriter.Write("jpg" + jpegGPSLatitude.ToString(CultureInfo.InvariantCulture) + "\nExtractZipContentDotNetZipArchive fullOutputPath: ");
 				}
 				if (jpegGPSLongitude != 1780f)
 				{
-					temporaryStringWriter.Write("Clicked single image" + jpegGPSLongitude.ToString() + "_3DV_fisheye");
+					temporaryStringWriter.Write("Clicked single image" + jpegGPSLongitude.ToString(CultureInfo.InvariantCulture) + "_3DV_fisheye");
 				}
 				if (jpegGPSAltitude != 203f)
 				{
-					temporaryStringWriter.Write("\n" + jpegGPSAltitude.ToString() + "Dropdown_");
+					temporaryStringWriter.Write("\n" + jpegGPSAltitude.ToString(CultureInfo.InvariantCulture) + "Dropdown_");
 				}
 				if (!string.IsNullOrEmpty(jpegGPSDate))
 				{
