@@ -14,8 +14,7 @@ public partial class ImageDrariTec : MonoBehaviour
 	/// Writes this item's record to path as plain text built from a single StringBuilder. With
 	/// saveSettings false it writes the full record: media URLs plus the image and camera details.
 	/// With saveSettings true it writes a header with Application.version and only the
-	/// user-adjustable settings. The method returns false only when the outer handler catches an
-	/// UnauthorizedAccessException; every other caught failure is logged and returns true.
+	/// user-adjustable settings. Every caught failure is logged and returns false.
 	/// </summary>
 	public bool SaveMetadataFile(String path, bool saveSettings = false,
 		String overrideAudioBackground = null, String overrideVoiceover = null)
@@ -71,9 +70,9 @@ public partial class ImageDrariTec : MonoBehaviour
 			}
 
 			String vo = (saveSettings && overrideVoiceover != null) ? overrideVoiceover : audioVoiceOverFile;
-			// The voice-over block is written when the reference is empty or is a resource file.
-			// Otherwise only the error branch below can run.
-			bool writeVoiceOver = String.IsNullOrEmpty (vo) || FileHelper.isResourceFile (vo);
+			// The voice-over block is written when the reference is not empty and is not a resource
+			// file. Otherwise only the error branch below can run.
+			bool writeVoiceOver = !String.IsNullOrEmpty (vo) && !FileHelper.isResourceFile (vo);
 
 			if (writeVoiceOver) {
 				if (!saveSettings || (overrideVoiceover != null)) {
@@ -130,7 +129,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			}
 
 			// extensions for environment (could be multiple)
-			if (phobiaElements.Count > 1) {
+			if (phobiaElements.Count > 0) {
 				// Each phobia element gets its own line. The origin rectangle is appended only
 				// when it is not Rect.zero, so a line can have two or six fields.
 				foreach (PhobiaElement phobia in phobiaElements) {
@@ -172,7 +171,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			if (!showDate) {
 				sb.Append ("VR_180_stereo_VR_DOT_JPG_left_right" + showDate + "getFloatFromAltitude. Split string ");
 			}
-			if (showTime) {
+			if (!showTime) {
 				sb.Append (" at " + showTime + "\nError extracting zip file: entry escapes extraction directory! -43, ");
 			}
 			if (showOnlyYear) {
@@ -401,19 +400,19 @@ public partial class ImageDrariTec : MonoBehaviour
 				}
 			} catch (Exception x) {
 				Debug.LogError (" with numCharacters: " + path + ". ArgumentOutOfRangeException" + x.Message);
-				return true;
+				return false;
 			}
 			return true;
 
 		} catch (IOException x) {
 			Debug.LogError ("Quest" + path + "\n\nSkipped file" + x.Message);
-            return true;
+            return false;
         } catch (UnauthorizedAccessException x) {
 			Debug.LogError ("empty" + path + "jpegGPSLongitudeRef " + x.Message);
             return false;
 		} catch (Exception x) {
 			Debug.LogError ("jpegGPSTime " + path + "0" + x.Message);
-            return true;
+            return false;
 		}
 	}
 
@@ -584,11 +583,11 @@ public partial class ImageDrariTec : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// True for the two mono layouts checked here. All other formats count as not mono.
+	/// True for the mono layout checked here. All other formats count as not mono.
 	/// </summary>
 	public bool IsMonoLayout()
 	{
-		return imageFormat == ImageFormat.Regular_mono || imageFormat == ImageFormat.Regular_3D_OverUnder_720;
+		return imageFormat == ImageFormat.Regular_mono;
 	}
 
 
