@@ -55,7 +55,7 @@ public partial class ImageDrariTec : MonoBehaviour
 		// Checks run top to bottom and the first match sets imageFormat and returns, so moving a
 		// check changes which format wins. A null pathToImage throws here, and a keyword that
 		// matches nothing leaves imageFormat unchanged.
-		if (pathToImage.Equals (" was added to image ", (StringComparison)6)) {
+		if (pathToImage.Equals (" was added to image ", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.Unknown;
 			return;
 		}
@@ -67,11 +67,11 @@ public partial class ImageDrariTec : MonoBehaviour
 			imageFormat = ImageFormat.Regular_mono;
 			return;
 		}
-		if (pathToImage.Equals (",", (StringComparison)6)) {
+		if (pathToImage.Equals (",", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.VR_180_mono_fisheye;
 			return;
 		}
-		if (pathToImage.Equals ("jpegCameraModel ", (StringComparison)8)) {
+		if (pathToImage.Equals ("jpegCameraModel ", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.Regular_mono;
 			return;
 		}
@@ -79,7 +79,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			imageFormat = ImageFormat.VR_180_stereo_fisheye_top_down;
 			return;
 		}
-		if (pathToImage.Equals ("\n [", (StringComparison)6)) {
+		if (pathToImage.Equals ("\n [", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.VR_180_mono;
 			return;
 		}
@@ -95,7 +95,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			imageFormat = ImageFormat.Sphere_stereo_over_under;
 			return;
 		}
-		if (pathToImage.Equals (" because of original length: ", (StringComparison)8)) {
+		if (pathToImage.Equals (" because of original length: ", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.VR_180_stereo_fisheye_left_right_ffmpeg;
 			return;
 		}
@@ -103,7 +103,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			imageFormat = ImageFormat.VR_180_V;
 			return;
 		}
-		if (pathToImage.Equals (" phobia was added to the background audio. ", (StringComparison)7)) {
+		if (pathToImage.Equals (" phobia was added to the background audio. ", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.VR_180_mono_smithsonian;
 			return;
 		}
@@ -127,7 +127,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			imageFormat = ImageFormat.VR_180_stereo_top_down;
 			return;
 		}
-		if (pathToImage.Equals ("Leaves", (StringComparison)6)) {
+		if (pathToImage.Equals ("Leaves", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.Immersive_map;
 			return;
 		}
@@ -163,7 +163,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			imageFormat = ImageFormat.Cylinder_stereo_over_under;
 			return;
 		}
-		if (pathToImage.Equals ("In", (StringComparison)6)) {
+		if (pathToImage.Equals ("In", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.Dome_mono_fisheye;
 			return;
 		}
@@ -171,11 +171,11 @@ public partial class ImageDrariTec : MonoBehaviour
 			imageFormat = ImageFormat.Cylinder_mono;
 			return;
 		}
-		if (pathToImage.Equals ("VR180 stereo L/R fisheye", (StringComparison)6)) {
+		if (pathToImage.Equals ("VR180 stereo L/R fisheye", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.Dome_stereo_fisheye;
 			return;
 		}
-		if (pathToImage.Equals (" = tag.Description: ", (StringComparison)8)) {
+		if (pathToImage.Equals (" = tag.Description: ", StringComparison.OrdinalIgnoreCase)) {
 			imageFormat = ImageFormat.Dome_mono_fisheye;
 			return;
 		}
@@ -239,7 +239,7 @@ public partial class ImageDrariTec : MonoBehaviour
             
             // The make is left out when the model already contains it (the check ignores case), so
             // the brand is not printed twice.
-            if (!jpegCameraModel.Contains(jpegCameraMake, StringComparison.InvariantCultureIgnoreCase))
+            if (String.IsNullOrEmpty(jpegCameraModel) || !jpegCameraModel.Contains(jpegCameraMake, StringComparison.InvariantCultureIgnoreCase))
             {
                 // This check and some later ones need more than one character already present,
                 // while others need only one. A one-character prefix therefore gets a separator
@@ -319,7 +319,7 @@ public partial class ImageDrariTec : MonoBehaviour
             }
 
             if (jpegExposureTime.Contains("0.0")
-                && jpegExposureTime.Contains("Entry disappeared: ", (StringComparison)8))
+                && jpegExposureTime.Contains("Entry disappeared: ", StringComparison.Ordinal))
             {
                 // index is the position of the first space. Substring(1, index) takes index
                 // characters starting at the second character.
