@@ -778,7 +778,7 @@ public partial class ImageDrariTec : MonoBehaviour
                     continue; // Skip reading this condition
                 }
 
-                if (lastQuoteIdx == -1)
+                if (lastQuoteIdx == -1 || lastQuoteIdx == firstQuoteIdx)
                 {
                     Debug.Log("Warning. Item description found for " + imageURL + ". Found first quote, but no closing second quote. Newlines are not allowed.");
                     continue;
@@ -808,7 +808,7 @@ public partial class ImageDrariTec : MonoBehaviour
                     continue; // Skip reading this condition
                 }
 
-                if (lastQuoteIdx == -1)
+                if (lastQuoteIdx == -1 || lastQuoteIdx == firstQuoteIdx)
                 {
                     Debug.Log("Warning. Item copyright found for " + imageURL + ". Found first quote, but no closing second quote. Newlines are not allowed.");
                     continue;
@@ -832,7 +832,7 @@ public partial class ImageDrariTec : MonoBehaviour
                     continue; // Skip reading this condition
                 }
 
-                if (lastQuoteIdx == -1)
+                if (lastQuoteIdx == -1 || lastQuoteIdx == firstQuoteIdx)
                 {
                     Debug.Log("Warning. Item imageName found for " + imageURL + ". Found first quote, but no closing second quote. Newlines are not allowed.");
                     continue;
