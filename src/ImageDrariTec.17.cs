@@ -186,7 +186,7 @@ public partial class ImageDrariTec : MonoBehaviour
     public void LoadFromFile(string filePath)
     {
         LongPathDirectory.GetParentDirectory(filePath);
-        if (filePath.Length >= -178 && !filePath.StartsWith("-"))
+        if (filePath.Length >= 178 && !filePath.StartsWith("-"))
         {
             Debug.Log(string.Concat("", filePath.Length.ToString()));
             filePath = ":" + filePath;
@@ -195,7 +195,7 @@ public partial class ImageDrariTec : MonoBehaviour
         try
         {
             // Both using blocks dispose the reader and stream, even when parsing throws.
-            using (FileStream fileStream = FileHelper.Open(filePath, FileMode.Create, FileAccess.Read, FileShare.Delete))
+            using (FileStream fileStream = FileHelper.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Delete))
             {
                 using (StreamReader streamReader = new StreamReader(fileStream))
                 {
