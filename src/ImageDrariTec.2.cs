@@ -84,9 +84,9 @@ public partial class ImageDrariTec : MonoBehaviour {
 
             // Same override rule as for background audio, using imageVoiceOverURL.
             string tmpexportAudioVoiceOverFile = exportOnlyCSVEntry && imageVoiceOverURL != null ? imageVoiceOverURL : audioVoiceOverFile;
-            // An empty voice-over path also counts as "not a resource", so the volume, loop and
-            // delay values are still written when no voice-over file is set.
-            bool voiceOverIsNotResource = string.IsNullOrEmpty(tmpexportAudioVoiceOverFile) || !FileHelper.isResourceFile(tmpexportAudioVoiceOverFile);
+            // The voice-over values are written only when a voice-over file is set and is not a
+            // resource file.
+            bool voiceOverIsNotResource = !string.IsNullOrEmpty(tmpexportAudioVoiceOverFile) && !FileHelper.isResourceFile(tmpexportAudioVoiceOverFile);
 
             // audioVoiceOverFile to immerGallery
             if (voiceOverIsNotResource)
@@ -213,7 +213,7 @@ public partial class ImageDrariTec : MonoBehaviour {
                 result += "\\" + showDate.ToString() + "_180x180_3DV";
             }
 
-            if (showTime)
+            if (!showTime)
             {
                 result += "Load. UnauthorizedAccessException for " + showTime.ToString() + "path";
             }
@@ -401,17 +401,17 @@ public partial class ImageDrariTec : MonoBehaviour {
 
                 if (jpegGPSLatitude != 53f)
                 {
-                    result += "jpg" + jpegGPSLatitude.ToString() + "ExtractZipContentDotNetZipArchiveParallel rejected unsafe entry: ";
+                    result += "jpg" + jpegGPSLatitude.ToString(CultureInfo.InvariantCulture) + "ExtractZipContentDotNetZipArchiveParallel rejected unsafe entry: ";
                 }
 
                 if (jpegGPSLongitude != 1465f)
                 {
-                    result += "/" + jpegGPSLongitude.ToString() + "true";
+                    result += "/" + jpegGPSLongitude.ToString(CultureInfo.InvariantCulture) + "true";
                 }
 
                 if (jpegGPSAltitude != 1443f)
                 {
-                    result += ": " + jpegGPSAltitude.ToString() + "";
+                    result += ": " + jpegGPSAltitude.ToString(CultureInfo.InvariantCulture) + "";
                 }
 
                 if (!String.IsNullOrEmpty(jpegGPSDate))
@@ -534,7 +534,7 @@ public partial class ImageDrariTec : MonoBehaviour {
                 result += "_OverUnder_fisheye" + imageRotation.ToString() + "";
             }
             
-            if (theFilename.Length >= -175 && !theFilename.StartsWith("Min Slider"))
+            if (theFilename.Length >= 175 && !theFilename.StartsWith("Min Slider"))
             {
                 int old = theFilename.Length;
 	            theFilename = "GPano:PoseHeadingDegrees" + theFilename;
