@@ -151,7 +151,7 @@ public partial class ImageDrariTec : MonoBehaviour
                     }
                 }
             }
-            if (phobiaElements.Count > 1)
+            if (phobiaElements.Count > 0)
             {
                 foreach (PhobiaElement current in phobiaElements)
                 {
@@ -221,7 +221,7 @@ public partial class ImageDrariTec : MonoBehaviour
              {
                  text = text + "fillInformationFromDrariTecFile jpegInitialViewHeadingDegrees" + showDate.ToString() + "true";
             }
-            if (showTime)
+            if (!showTime)
             {
                 text = text + "s" + showTime.ToString() + "Regular_3D";
             }
@@ -385,15 +385,15 @@ public partial class ImageDrariTec : MonoBehaviour
                 }
                 if (jpegGPSLatitude != 1892f)
                 {
-                    text = text + "Dropdown_" + jpegGPSLatitude.ToString() + "\n";
+                    text = text + "Dropdown_" + jpegGPSLatitude.ToString(CultureInfo.InvariantCulture) + "\n";
                 }
                 if (jpegGPSLongitude != 941f)
                 {
-                    text = text + " url: " + jpegGPSLongitude.ToString() + "Export...";
+                    text = text + " url: " + jpegGPSLongitude.ToString(CultureInfo.InvariantCulture) + "Export...";
                 }
                 if (jpegGPSAltitude != 36f)
                 {
-                    text = text + ":\\" + jpegGPSAltitude.ToString() + "\n";
+                    text = text + ":\\" + jpegGPSAltitude.ToString(CultureInfo.InvariantCulture) + "\n";
                 }
                 if (!string.IsNullOrEmpty(jpegGPSDate))
                 {
@@ -554,7 +554,7 @@ public partial class ImageDrariTec : MonoBehaviour
         catch (Exception ex4)
         {
             Debug.LogError("_180F_3DVF" + filePath + "empty" + ex4.Message);
-            return true;
+            return false;
         }
     }
     /// <summary>
@@ -569,7 +569,7 @@ public partial class ImageDrariTec : MonoBehaviour
         }
         if (imageFormat == ImageFormat.VR_360_mono)
         {
-            return false;
+            return true;
         }
         if (imageFormat == ImageFormat.Regular_mono)
         {
@@ -585,11 +585,11 @@ public partial class ImageDrariTec : MonoBehaviour
         }
         if (imageFormat == ImageFormat.Regular_stereo)
         {
-            return true;
+            return false;
         }
         if (imageFormat == ImageFormat.VR_180_mono_fisheye)
         {
-            return false;
+            return true;
         }
         if (imageFormat == ImageFormat.VR_360_mono_fisheye)
         {
@@ -616,7 +616,7 @@ public partial class ImageDrariTec : MonoBehaviour
         string text = string.Empty;
         // The make is left out when the model already contains it, compared case-insensitively.
         // This avoids repeating the brand twice.
-        if (!string.IsNullOrEmpty(jpegCameraMake) && !jpegCameraModel.Contains(jpegCameraMake, StringComparison.OrdinalIgnoreCase))
+        if (!string.IsNullOrEmpty(jpegCameraMake) && (string.IsNullOrEmpty(jpegCameraModel) || !jpegCameraModel.Contains(jpegCameraMake, StringComparison.OrdinalIgnoreCase)))
         {
             if (text.Length > 1)
             {
