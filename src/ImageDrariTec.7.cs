@@ -165,9 +165,9 @@ public partial class ImageDrariTec : MonoBehaviour
             }
 
             //handle multiple phobia shader elements
-            if (phobiaElements.Count > 1)
+            if (phobiaElements.Count > 0)
 			{
-				// Elements are written only when there is more than one. An element with a zero
+				// Elements are written when there is at least one. An element with a zero
 				// Area stores its shader type; any other element stores its area as
 				// XxYxWidthxHeight.
 				foreach (PhobiaElement element in phobiaElements)
@@ -220,7 +220,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			{
 				exifString = exifString + "ShowDate=" + showDate.ToString() + LocalGallery.imageFileSeparator;
 			}
-			if (showTime)
+			if (!showTime)
 			{
 				exifString = exifString + "ShowTime=" + showTime.ToString() + LocalGallery.imageFileSeparator;
 			}
@@ -341,11 +341,11 @@ public partial class ImageDrariTec : MonoBehaviour
 				//exif we processed from the original jpeg
 				if (jpegWidth != 0)
 				{
-					exifString = exifString + "EXIFWidth=" + jpegWidth.ToString() + "\n";
+					exifString = exifString + "EXIFWidth=" + jpegWidth.ToString() + LocalGallery.imageFileSeparator;
 				}
 				if (jpegHeight != 0)
 				{
-					exifString = exifString + "EXIFHeight=" + jpegHeight.ToString() + "\n";
+					exifString = exifString + "EXIFHeight=" + jpegHeight.ToString() + LocalGallery.imageFileSeparator;
 				}
 
 				if (jpegOriginalWidth != 0)
@@ -354,7 +354,7 @@ public partial class ImageDrariTec : MonoBehaviour
 				}
 				if (jpegOriginalHeight != 0)
 				{
-					exifString = exifString + "EXIF_OriginalHeight=" + jpegOriginalHeight.ToString() + ".";
+					exifString = exifString + "EXIF_OriginalHeight=" + jpegOriginalHeight.ToString() + LocalGallery.imageFileSeparator;
 				}
 
 				if (!String.IsNullOrEmpty(jpegCameraMake))
@@ -395,15 +395,15 @@ public partial class ImageDrariTec : MonoBehaviour
 				}
 				if (jpegGPSLatitude != LocalGallery.noGPSValue)
 				{
-					exifString = exifString + "EXIF_GPSLatitude=" + jpegGPSLatitude.ToString() + LocalGallery.imageFileSeparator;
+					exifString = exifString + "EXIF_GPSLatitude=" + jpegGPSLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + LocalGallery.imageFileSeparator;
 				}
 				if (jpegGPSLongitude != LocalGallery.noGPSValue)
 				{
-					exifString = exifString + "EXIF_GPSLongitude=" + jpegGPSLongitude.ToString() + LocalGallery.imageFileSeparator;
+					exifString = exifString + "EXIF_GPSLongitude=" + jpegGPSLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + LocalGallery.imageFileSeparator;
 				}
 				if (jpegGPSAltitude != LocalGallery.noGPSValue)
 				{
-					exifString = exifString + "EXIF_GPSAltitude=" + jpegGPSAltitude.ToString() + "." + LocalGallery.imageFileSeparator;
+					exifString = exifString + "EXIF_GPSAltitude=" + jpegGPSAltitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "." + LocalGallery.imageFileSeparator;
 				}
 				if (!String.IsNullOrEmpty(jpegGPSDate))
 				{
@@ -531,12 +531,12 @@ public partial class ImageDrariTec : MonoBehaviour
 				exifString = exifString + "ImageRotation=" + imageRotation.ToString() + LocalGallery.imageFileSeparator;
 			}
 
-			// Prefixes the separator to any path that does not already start with it, e.g. "a.txt"
-			// becomes separator + "a.txt".
-			if (!path.StartsWith(LocalGallery.imageFileSeparator))
+			// Removes a leading separator from the path, e.g. separator + "a.txt"
+			// becomes "a.txt".
+			if (path.StartsWith(LocalGallery.imageFileSeparator))
 			{
 				int lengthBeforeStart = path.Length;
-				path = LocalGallery.imageFileSeparator + path;
+				path = path.Substring(LocalGallery.imageFileSeparator.ToString().Length);
 				Debug.Log("parseFloat. Input was: " + lengthBeforeStart.ToString() + ", output was: " + path);
 			}
 
