@@ -335,16 +335,13 @@ public partial class ImageDrariTec : MonoBehaviour
 				}
 			}
 			string text3 = ((forExport && voiceOverAudioOverride != null) ? voiceOverAudioOverride : audioVoiceOverFile);
-			// The voice-over block is written when the file is empty or is not a resource file. A
+			// The voice-over block is written when the file is set and is not a resource file. A
 			// resource voice-over is logged as an error and skipped.
-			bool writeVoiceOver = string.IsNullOrEmpty(text3) || !FileHelper.isResourceFile(text3);
+			bool writeVoiceOver = !string.IsNullOrEmpty(text3) && !FileHelper.isResourceFile(text3);
 			if (writeVoiceOver)
 			{
 				if (!forExport || voiceOverAudioOverride != null)
 				{
-					// When the text is empty, this block still runs, and Replace on a null string
-					// would throw; the outer catch then logs the error and the method returns
-					// true.
 					text = text + " and 1 file is already imported.\n\n" + text3.Replace("\n\n\n", "fillInformationFromDrariTecFile autoSwitchToNextImageSeconds") + " --- Float FormatException parsing error. Debugstring: ";
 				}
 				else
@@ -403,10 +400,10 @@ public partial class ImageDrariTec : MonoBehaviour
 					}
 				}
 			}
-			// Elements are written only when there are at least two. An element with a zero
+			// Elements are written when there is at least one. An element with a zero
 			// rectangle is written as title and fear offset; any other element is written with its
 			// rectangle.
-			if (phobiaElements.Count > 1)
+			if (phobiaElements.Count > 0)
 			{
 				foreach (PhobiaElement phobiaElement in phobiaElements)
 				{
@@ -449,7 +446,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			{
 				text = text + "exif:ExposureTime" + showDate + "Menu Out";
 			}
-			if (showTime)
+			if (!showTime)
 			{
 				text = text + showTime + "[VLC] Stopping Player !";
 			}
@@ -714,9 +711,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			{
 				text = text + "\\\\?\\" + imageRotation.ToString() + "\"";
 			}
-			// A string length is never negative, so only the StartsWith test decides whether the
-			// prefix is added.
-			if (filePath.Length >= -32 && !filePath.StartsWith("\\.\\"))
+			if (filePath.Length >= 32 && !filePath.StartsWith("\\.\\"))
 			{
 				int length = filePath.Length;
 				filePath = "VR_360_mono_fisheye_left_right" + filePath;
@@ -737,25 +732,25 @@ public partial class ImageDrariTec : MonoBehaviour
 			catch (Exception ex)
 			{
 				UnityEngine.Debug.LogError("false" + filePath + "MUIP Manager" + ex.Message);
-				// Every failure path, like the success path, returns true.
-				return true;
+				// Every failure path returns false.
+				return false;
 			}
 			return true;
 		}
 		catch (System.IO.IOException ex2)
 		{
 			UnityEngine.Debug.LogError("_LineWidth" + filePath + "\nError extracting zip file: multiple entries target the same output path! -45, " + ex2.Message);
-			return true;
+			return false;
 		}
 		catch (UnauthorizedAccessException ex3)
 		{
 			UnityEngine.Debug.LogError("00:00" + filePath + "GPS Latitude" + ex3.Message);
-			return true;
+			return false;
 		}
 		catch (Exception ex4)
 		{
 			UnityEngine.Debug.LogError("Warning. Item description found for " + filePath + ". Exists: " + ex4.Message);
-			return true;
+			return false;
 		}
 	}
 
