@@ -256,7 +256,22 @@ public class ImageSelector : MonoBehaviour, IPointerClickHandler,ISelectHandler,
             shiftPressed = true;
             if (!Input.GetKey(KeyCode.LeftControl) && !Input.GetKey(KeyCode.RightControl))
             {
+                Transform thumbs = transform.parent;
+                int clickedIndex = transform.GetSiblingIndex();
+                int anchor = -1;
+                for (int i = 0; i < thumbs.childCount; i++)
+                {
+                    if (thumbs.GetChild(i).GetComponent<ImageSelector>().selected && (i <= clickedIndex || anchor == -1))
+                    {
+                        anchor = i;
+                    }
+                }
                 DeselectAll();
+                if (anchor >= 0)
+                {
+                    thumbs.GetChild(anchor).GetComponent<ImageSelector>().selected = true;
+                    currentlySelected.Add(thumbs.GetChild(anchor).GetComponent<ImageDrariTec>());
+                }
                 SelectFromClickedTo();
             }
             else
