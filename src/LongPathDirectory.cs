@@ -292,7 +292,7 @@ public static partial class LongPathDirectory {
 	}
 
 	public static IEnumerable<string> EnumerateDirectories(string path) {
-		return GetEntries(path, "*", true, true);
+		return GetEntries(path, "*", false, true);
 	}
 
 	public static bool DirectoryExists(string path) {
