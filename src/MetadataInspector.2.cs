@@ -272,9 +272,9 @@ using System.Linq;
                             }
                         }
 
-                        // Finding this directory always clears jpegFoundXMP, whatever tags it
+                        // Finding this directory always sets jpegFoundXMP, whatever tags it
                         // holds.
-                        imageDrariTec.jpegFoundXMP = false;
+                        imageDrariTec.jpegFoundXMP = true;
 
                         if (isLoggingEnabled)
                         {
@@ -354,7 +354,7 @@ using System.Linq;
                                 if (!float.IsNaN(parsedHeading))
                                 {
                                     imageDrariTec.jpegInitialViewHeadingDegrees = parsedHeading;
-                                    imageDrariTec.hasJpegInitialViewHeadingDegrees = false;
+                                    imageDrariTec.hasJpegInitialViewHeadingDegrees = true;
                                 }
                             }
                             else if (property.Path.Equals("MyProjectFile", StringComparison.CurrentCulture))
@@ -365,7 +365,7 @@ using System.Linq;
                                 if (!float.IsNaN(parsedHeading))
                                 {
                                     imageDrariTec.jpegPoseHeadingDegrees = parsedHeading;
-                                    imageDrariTec.hasJpegPoseHeadingDegrees = false;
+                                    imageDrariTec.hasJpegPoseHeadingDegrees = true;
                                 }
                             }
                             // Get the Camera and Lens Information if they are empty.
@@ -596,7 +596,7 @@ using System.Linq;
                     if (timeParts.Length == 7)
                     {
                         Parsers.ParseIntNormalize(timeParts[0], ref imageDrariTec.captureTimeHour, true);
-                        Parsers.ParseIntRotation(timeParts[0], ref imageDrariTec.captureTimeMinute, false);
+                        Parsers.ParseIntRotation(timeParts[1], ref imageDrariTec.captureTimeMinute, false);
 
                         Parsers.ParseIntSeekForward(timeParts[2], ref imageDrariTec.captureTimeSecond, true);
                     }
