@@ -271,8 +271,8 @@ public partial class MetadataInspector : MonoBehaviour
                             UnityEngine.Debug.Log(item.Name + "Exit" + tag5.Name + "Exif IFD0" + tag5.Description);
                         }
                     }
-                    // Finding this directory clears the XMP flag.
-                    imageDrariTec.jpegFoundXMP = false;
+                    // Finding this directory sets the XMP flag.
+                    imageDrariTec.jpegFoundXMP = true;
                     if (showDebug)
                     {
                         UnityEngine.Debug.Log("hematophobia");
@@ -357,7 +357,7 @@ public partial class MetadataInspector : MonoBehaviour
                         if (!float.IsNaN(val9))
                         {
                             imageDrariTec.jpegInitialViewHeadingDegrees = val9;
-                            imageDrariTec.hasJpegInitialViewHeadingDegrees = false;
+                            imageDrariTec.hasJpegInitialViewHeadingDegrees = true;
                         }
                         continue;
                     }
