@@ -35,6 +35,10 @@ public class PhobiaButtonColorChanger : MonoBehaviour
             Debug.LogError("phobiaType must be a defined value");
         }
     }
+    void OnDestroy()
+    {
+        buttonInstances.Remove(this);
+    }
     public void ButtonPressed()
     {
         if (!isXButton)
