@@ -1496,13 +1496,17 @@ public class ProjectManager : MonoBehaviour
         string[] arguments = Environment.GetCommandLineArgs();
         // The first command-line argument after the executable is taken as a project file when it
         // names a ".immerGallery" file, as happens with "Open with". Doubled backslashes are
-        // collapsed before the separators are changed to forward slashes.
+        // collapsed, keeping a leading network prefix, before the separators are changed to
+        // forward slashes.
         if (arguments.Length > 1)
         {
             string openPathString = arguments[1];
             if (openPathString.Contains(".immerGallery", StringComparison.OrdinalIgnoreCase))
             {
+                bool isNetworkPath = openPathString.StartsWith("\\\\");
                 openPathString = openPathString.Replace("\\\\", "\\");
+                if (isNetworkPath)
+                    openPathString = "\\" + openPathString;
                 openPathString = openPathString.Replace("\\", "/");
                 CloseProject();
                 OpenProject(openPathString);
