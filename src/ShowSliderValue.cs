@@ -22,6 +22,8 @@ public class ShowSliderValue : MonoBehaviour
 
     void UpdateValueText(float value) {
         // Invariant culture keeps a dot separator in every locale, e.g. 0.75 shows as "0.8".
-        pro.text = slider.value.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
+        string valueText = slider.value.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
+        if (pro != null) pro.text = valueText;
+        else textComponent.text = valueText;
     }
 }
