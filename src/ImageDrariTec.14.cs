@@ -215,11 +215,11 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         if (!string.IsNullOrEmpty(this.jpegGPSLongitudeRef))
           contents = contents + "jpegGPSLongitudeRef " + this.jpegGPSLongitudeRef + "\n";
         if ((double) this.jpegGPSLatitude != 0.0)
-          contents = contents + "jpegGPSLatitude " + this.jpegGPSLatitude.ToString() + "\n";
+          contents = contents + "jpegGPSLatitude " + this.jpegGPSLatitude.ToString(CultureInfo.InvariantCulture) + "\n";
         if ((double) this.jpegGPSLongitude != 0.0)
-          contents = contents + "jpegGPSLongitude " + this.jpegGPSLongitude.ToString() + "\n";
+          contents = contents + "jpegGPSLongitude " + this.jpegGPSLongitude.ToString(CultureInfo.InvariantCulture) + "\n";
         if ((double) this.jpegGPSAltitude != 0.0)
-          contents = contents + "jpegGPSAltitude " + this.jpegGPSAltitude.ToString() + "\n";
+          contents = contents + "jpegGPSAltitude " + this.jpegGPSAltitude.ToString(CultureInfo.InvariantCulture) + "\n";
         if (!string.IsNullOrEmpty(this.jpegGPSDate))
           contents = contents + "jpegGPSDate " + this.jpegGPSDate + "\n";
         if (!string.IsNullOrEmpty(this.jpegGPSTime))
