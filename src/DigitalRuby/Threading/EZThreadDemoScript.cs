@@ -135,7 +135,7 @@ namespace DigitalRuby.Threading
 
 		public void LaunchRandomTask05()
 		{
-			EZThread.GLNJLJPOBFH (() => getNumberSlowly (), addedImageToSelection);
+			EZThread.ExecuteInBackground (() => getNumberSlowly (), addedImageToSelection);
 		}
 
 		void evaluateLabel(object result)
@@ -175,17 +175,17 @@ namespace DigitalRuby.Threading
 
 		public void LaunchRandomTask11()
 		{
-			EZThread.GLNJLJPOBFH (() => addToArtifact (), displayProgressResult);
+			EZThread.ExecuteInBackground (() => addToArtifact (), displayProgressResult);
 		}
 
 		public void LaunchRandomTask02()
 		{
-			EZThread.GLNJLJPOBFH (() => looseModifyImage (), evaluateLabel);
+			EZThread.ExecuteInBackground (() => looseModifyImage (), evaluateLabel);
 		}
 		
 		public void LaunchRandomTask04()
 		{
-			EZThread.GLNJLJPOBFH (() => addToArtifact (), addedImageToSelection);
+			EZThread.ExecuteInBackground (() => addToArtifact (), addedImageToSelection);
 		}
 
 		public void LaunchRandomTask12()
@@ -220,7 +220,7 @@ namespace DigitalRuby.Threading
      
 		public void LaunchRandomTask06()
 		{
-			EZThread.GLNJLJPOBFH (() => getNumberSlowly (), addedImageToSelection);
+			EZThread.ExecuteInBackground (() => getNumberSlowly (), addedImageToSelection);
 		}
 
 		public void LaunchRandomTask08()
@@ -230,7 +230,7 @@ namespace DigitalRuby.Threading
 
 		public void LaunchRandomTask15()
 		{
-			EZThread.GLNJLJPOBFH (() => restoreSession (), callbackWhenDone);
+			EZThread.ExecuteInBackground (() => restoreSession (), callbackWhenDone);
 		}
     
 		/// <summary>

@@ -45,9 +45,6 @@ namespace DigitalRuby.Threading
             });
         }
 
-        /// <summary>The demo's other name for ExecuteInBackground with a result callback.</summary>
-        public static void GLNJLJPOBFH(Func<object> action, Action<object> completion) => ExecuteInBackground(action, completion);
-
         /// <summary>Queues the action for the main thread: it runs in the next Update of the player loop.</summary>
         public static void ExecuteOnMainThread(Action action)
         {
