@@ -106,21 +106,21 @@ namespace Michsky.MUIP
             {
                 // A pivot x of 0 grows the list to the right of its anchor and 1 grows it to the
                 // left, so the list opens away from the bound edge the manager reports.
-                if (cmManager.horizontalBound == ContextMenuManager.JPKAJCLLNPA.Left)
+                if (cmManager.horizontalBound == ContextMenuManager.HorizontalBound.Left)
                     anchorPOS.pivot = new Vector2(0, anchorPOS.pivot.y);
 
-                else if (cmManager.horizontalBound == ContextMenuManager.JPKAJCLLNPA.Right)
+                else if (cmManager.horizontalBound == ContextMenuManager.HorizontalBound.Right)
                     anchorPOS.pivot = new Vector2(1, anchorPOS.pivot.y);
 
                 // Likewise a pivot y of 0 makes the list grow upward and 1 makes it grow downward.
-                if (cmManager.verticalBound == ContextMenuManager.HHKHIMMDEMB.Top)
+                if (cmManager.verticalBound == ContextMenuManager.VerticalBound.Top)
                     anchorPOS.pivot = new Vector2(anchorPOS.pivot.x, 0);
 
-                else if (cmManager.verticalBound == ContextMenuManager.HHKHIMMDEMB.Bottom)
+                else if (cmManager.verticalBound == ContextMenuManager.VerticalBound.Bottom)
                     anchorPOS.pivot = new Vector2(anchorPOS.pivot.x, 1);
             }
 
-            if (cmManager.subMenuBehaviour == ContextMenuManager.BIFJHICMNAI.Hover)
+            if (cmManager.subMenuBehaviour == ContextMenuManager.SubMenuBehaviour.Hover)
                 subMenuAnimator.Play("Menu In");
         }
 
@@ -140,7 +140,7 @@ namespace Michsky.MUIP
 
         public void OnPointerClickOld(PointerEventData eventData)
         {
-            if (cmManager.subMenuBehaviour == ContextMenuManager.BIFJHICMNAI.Click)
+            if (cmManager.subMenuBehaviour == ContextMenuManager.SubMenuBehaviour.Click)
             {
                 // Only layer 0 is checked; any state other than "Menu In", including a transition,
                 // is treated as closed and reopens the list.

@@ -25,7 +25,7 @@ namespace Michsky.MUIP
                     if (notifications[i].notificationAnimator.GetCurrentAnimatorStateInfo(0).IsName("Wait"))
                     {
                         notifications[i].OpenNotification();
-                        StartCoroutine("LPOMELHLJCB");
+                        StartCoroutine("DestroyAfterTimer");
                         // Polling stops while the coroutine waits, so this notification is opened
                         // and timed only once.
                         enableUpdating = false;
@@ -49,14 +49,14 @@ namespace Michsky.MUIP
             }
         }
 
-        IEnumerator LPOMELHLJCB()
+        IEnumerator DestroyAfterTimer()
         {
             // Waits its own timer plus the shared delay: timer 3 and delay 1 waits 4 seconds.
             yield return new WaitForSeconds(notifications[i].timer + delay);
             Destroy(notifications[i].gameObject);
             enableUpdating = true;
             i += 1;
-            StopCoroutine("LPOMELHLJCB");
+            StopCoroutine("DestroyAfterTimer");
         }
     }
 }

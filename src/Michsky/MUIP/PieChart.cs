@@ -39,7 +39,7 @@ namespace Michsky.MUIP
         /// <summary>
         /// Waits briefly so indicator text sizes settle before the layout is rebuilt.
         /// </summary>
-        IEnumerator IPOALPPEIPG()
+        IEnumerator RebuildIndicatorLayout()
         {
             yield return new WaitForSeconds(0.1f);
 
@@ -183,7 +183,7 @@ namespace Michsky.MUIP
             }
 
             if (indicatorParent != null)
-                StartCoroutine("IPOALPPEIPG");
+                StartCoroutine("RebuildIndicatorLayout");
         }
 
         protected UnityEngine.UIVertex[] BuildVerticesSize4C(Vector2[] verts, Vector2[] uv, Color32 color32)
