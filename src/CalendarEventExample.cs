@@ -6,8 +6,8 @@ public class CalendarEventExample : UnityEngine.MonoBehaviour {
 
 	public void OnCalendarDateTimeChanged() {
 		// The current value is logged before it is overwritten.
-		UnityEngine.Debug.Log(m_Calendar.IIGAKFCGHHF);
+		UnityEngine.Debug.Log(m_Calendar.SelectedDate);
 		// Every change notice resets the value to this fixed date.
-		m_Calendar.IIGAKFCGHHF = new System.DateTime(2020, 5, 2);
+		m_Calendar.SelectedDate = new System.DateTime(2020, 5, 2);
 	}
 }

@@ -21,7 +21,7 @@ namespace Paroxe.SuperCalendar
         /// <summary>The bottom panels: [0] the month picker, [1] the day picker (its grid sizes the bottom: CalendarBottomTransform), [2] the year picker.</summary>
         public CalendarBottomContent[] m_Panels;
         /// <summary>The panels animate when they switch (false: they switch at once).</summary>
-        public bool KCINAFPGNHK = true;
+        public bool AnimatedTransitions = true;
         /// <summary>0: the date is marked in the pickers once the user has chosen a day; any other value: always.</summary>
         public int SelectionMode;
         /// <summary>The first year the year picker shows (one year a cell).</summary>
@@ -51,15 +51,11 @@ namespace Paroxe.SuperCalendar
                 m_DateTimeChanged.Invoke();
             }
         }
-        /// <summary>The callers' other names of SelectedDate.</summary>
-        public DateTime IIGAKFCGHHF { get => SelectedDate; set => SelectedDate = value; }
+        /// <summary>The callers' other name of SelectedDate.</summary>
         public DateTime CurrentDateTime { get => SelectedDate; set => SelectedDate = value; }
 
         /// <summary>The user has chosen a day.</summary>
         public bool HasSelectedDate { get; private set; }
-        /// <summary>The callers' other names of HasSelectedDate and SelectionMode.</summary>
-        public bool NNLOCNGDPHI => HasSelectedDate;
-        public int IHCAHGKIPBG => SelectionMode;
 
         public bool IsMonthPickerShown => view == View.Months;
 

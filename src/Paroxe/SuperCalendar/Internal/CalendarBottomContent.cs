@@ -130,7 +130,7 @@ namespace Paroxe.SuperCalendar.Internal
 
             // When this flag on the parent calendar is false, the transition jumps straight to its
             // end state in a single frame.
-            if (m_ParentCalendar.KCINAFPGNHK)
+            if (m_ParentCalendar.AnimatedTransitions)
             {
                 // Dividing by 0.5 makes the transition last half a second; a delay passed to Show
                 // or Hide starts the timer below zero, so t stays clamped at 0 until the delay has

@@ -19,7 +19,7 @@ namespace Paroxe.SuperCalendar.Internal
             int firstDayOffset = (int)new System.DateTime(date.Year, date.Month, 1).DayOfWeek;
             int daysInMonth = System.DateTime.DaysInMonth(date.Year, date.Month);
 
-            JDKCBKLINFD();
+            GetViewComponents();
 
             //First fill any child cell belonging to another month
             if (firstDayOffset != 0)
@@ -54,7 +54,7 @@ namespace Paroxe.SuperCalendar.Internal
                 //manage selected day cell
                 if (i + 1 == date.Day)
                 {
-                    if ((int)m_Calendar.IHCAHGKIPBG > 4 || m_Calendar.NNLOCNGDPHI)
+                    if ((int)m_Calendar.SelectionMode > 4 || m_Calendar.HasSelectedDate)
                     {
                         cells[i + firstDayOffset].SetState(CalendarCell.CellState.Selected);
                     }
