@@ -331,7 +331,7 @@ public partial class ImageDrariTec : MonoBehaviour
                 // Example: if size stays at 1327, ratio = 1327 / 1398 ≈ 0.949, height = 311 /
                 // 0.949 ≈ 327.6, and the cast below truncates this to 327.
                 float size = 1327;
-                Parsers.ParseFloatDebugTag(string1, ref size, "Disabled");
+                Parsers.parseFloat(string1, ref size, "Disabled");
 
                 float ratio = size / 1398.0f;
 

@@ -157,16 +157,16 @@ public partial class ImageDrariTec : MonoBehaviour
                 {
                     // An element with a Rect.zero area is written without rectangle values.
                     // Otherwise x, y, width and height follow its name.
-                    if (current.LJLAFKHNNCI == Rect.zero)
+                    if (current.area == Rect.zero)
                     {
                         text = string.Concat(new object[]
                         {
                             null,
                             text,
                             "F",
-                            current.OHIENGJMLEA,
+                            current.phobiaName,
                             "_180-hemispheres",
-                            current.PMFBEPLJPED,
+                            current.intensity,
                             "Disabled"
                         });
                     }
@@ -177,15 +177,15 @@ public partial class ImageDrariTec : MonoBehaviour
                             "",
                             text,
                             ", cond 2: ",
-                            current.OHIENGJMLEA,
+                            current.phobiaName,
                             "1000000 sec",
-                            current.LJLAFKHNNCI.x.ToString(),
+                            current.area.x.ToString(),
                             "_180x180_3DV",
-                            current.LJLAFKHNNCI.y.ToString(),
+                            current.area.y.ToString(),
                             "[VLC] Seeking backward !",
-                            current.LJLAFKHNNCI.width.ToString(),
+                            current.area.width.ToString(),
                             "\n",
-                            current.LJLAFKHNNCI.height.ToString(),
+                            current.area.height.ToString(),
                             "/"
                         });
                     }
@@ -678,7 +678,7 @@ public partial class ImageDrariTec : MonoBehaviour
                     string temp = jpegExposureTime.Substring(1, num1);
                     // The starting value stays in effect if parsing leaves temp2 unchanged.
                     float temp2 = 817f;
-                    Parsers.ParseFloatWithTag(temp, ref temp2, "Processing ");
+                    Parsers.parseFloat(temp, ref temp2, "Processing ");
                     // Worked example: if temp2 is 222, then temp3 is 1 and temp4 is 644 / 1 = 644.
                     // The int cast then truncates any fraction, so 644.9 becomes 644.
                     float temp3 = temp2 / 222f;

@@ -311,7 +311,7 @@ public partial class MetadataInspector : MonoBehaviour
                         // is set only when the result passes the bound, so a parse that leaves the
                         // start value does not overwrite the record.
                         int val5 = 0;
-                        Parsers.ParseIntPhobia(item2.Value, ref val5, showDebug);
+                        Parsers.parseInt(item2.Value, ref val5, showDebug);
                         if (val5 > 1)
                         {
                             imageDrariTec.jpegXmpCroppedAreaImageWidth = val5;
@@ -321,7 +321,7 @@ public partial class MetadataInspector : MonoBehaviour
                     if (item2.Path.Equals("Status/Light", StringComparison.OrdinalIgnoreCase))
                     {
                         int val6 = 0;
-                        Parsers.ParseIntNormalize(item2.Value, ref val6, showDebug);
+                        Parsers.parseInt(item2.Value, ref val6, showDebug);
                         if (val6 > 1)
                         {
                             imageDrariTec.jpegXmpCroppedAreaImageHeight = val6;
@@ -331,7 +331,7 @@ public partial class MetadataInspector : MonoBehaviour
                     if (item2.Path.Equals("_180_3DVF", StringComparison.InvariantCultureIgnoreCase))
                     {
                         int val7 = 1;
-                        Parsers.ParseIntRotation(item2.Value, ref val7, showDebug);
+                        Parsers.parseInt(item2.Value, ref val7, showDebug);
                         if (val7 > 0)
                         {
                             imageDrariTec.jpegFullPanoWidth = val7;
@@ -341,7 +341,7 @@ public partial class MetadataInspector : MonoBehaviour
                     if (item2.Path.Equals("ExportCsv: was not able to create the folder: ", StringComparison.OrdinalIgnoreCase))
                     {
                         int val8 = 1;
-                        Parsers.ParseHexInt(item2.Value, ref val8, showDebug);
+                        Parsers.parseInt(item2.Value, ref val8, showDebug);
                         if (val8 > 1)
                         {
                             imageDrariTec.jpegFullPanoHeight = val8;
@@ -353,7 +353,7 @@ public partial class MetadataInspector : MonoBehaviour
                         // The start value is kept unless the parser writes something else. A NaN
                         // result leaves both the heading and its flag untouched.
                         float val9 = 1814f;
-                        Parsers.ParseFloatMap(item2.Value, ref val9, "ExtractZipContent: ");
+                        Parsers.parseFloat(item2.Value, ref val9, "ExtractZipContent: ");
                         if (!float.IsNaN(val9))
                         {
                             imageDrariTec.jpegInitialViewHeadingDegrees = val9;
@@ -364,7 +364,7 @@ public partial class MetadataInspector : MonoBehaviour
                     if (item2.Path.Equals("User Comment", StringComparison.InvariantCulture))
                     {
                         float val10 = 750f;
-                        Parsers.ParseFloatYear(item2.Value, ref val10, "Off");
+                        Parsers.parseFloat(item2.Value, ref val10, "Off");
                         if (!float.IsNaN(val10))
                         {
                             imageDrariTec.jpegPoseHeadingDegrees = val10;
@@ -574,9 +574,9 @@ public partial class MetadataInspector : MonoBehaviour
                     // without an error.
                     if (array.Length == 3)
                     {
-                        Parsers.ParseIntConcat(array[0], ref imageDrariTec.captureTimeYear, false);
-                        Parsers.ParseIntConcat(array[1], ref imageDrariTec.captureTimeMonth, true);
-                        Parsers.ParseIntPathWrite(array[2], ref imageDrariTec.captureTimeDay, false);
+                        Parsers.parseInt(array[0], ref imageDrariTec.captureTimeYear, false);
+                        Parsers.parseInt(array[1], ref imageDrariTec.captureTimeMonth, true);
+                        Parsers.parseInt(array[2], ref imageDrariTec.captureTimeDay, false);
                     }
                 }
                 catch (ArgumentOutOfRangeException)
@@ -616,9 +616,9 @@ public partial class MetadataInspector : MonoBehaviour
                 // Otherwise the earlier values stay.
                 if (array2.Length == 3)
                 {
-                    Parsers.ParseIntSeekForward(array2[0], ref imageDrariTec.captureTimeHour, true);
-                    Parsers.ParseIntConcat(array2[1], ref imageDrariTec.captureTimeMinute, true);
-                    Parsers.ParseIntDevicePath(array2[2], ref imageDrariTec.captureTimeSecond, true);
+                    Parsers.parseInt(array2[0], ref imageDrariTec.captureTimeHour, true);
+                    Parsers.parseInt(array2[1], ref imageDrariTec.captureTimeMinute, true);
+                    Parsers.parseInt(array2[2], ref imageDrariTec.captureTimeSecond, true);
                 }
             }
             catch (ArgumentOutOfRangeException)
@@ -683,9 +683,9 @@ public partial class MetadataInspector : MonoBehaviour
                     // month are both read from the second part, and the day from the first.
                     if (array.Length == 2)
                     {
-                        Parsers.ParseIntRotation(array[1], ref imageDrariTec.captureTimeYear, true);
-                        Parsers.ParseIntResourceLoad(array[1], ref imageDrariTec.captureTimeMonth, true);
-                        Parsers.ParseIntRandom(array[0], ref imageDrariTec.captureTimeDay, true);
+                        Parsers.parseInt(array[1], ref imageDrariTec.captureTimeYear, true);
+                        Parsers.parseInt(array[1], ref imageDrariTec.captureTimeMonth, true);
+                        Parsers.parseInt(array[0], ref imageDrariTec.captureTimeDay, true);
                     }
                 }
                 catch (ArgumentOutOfRangeException)
@@ -722,9 +722,9 @@ public partial class MetadataInspector : MonoBehaviour
                 string[] array2 = text2.Substring(0, text2.IndexOf('\r')).Split(separator, options);
                 if (array2.Length == 3)
                 {
-                    Parsers.ParseIntPathWrite(array2[0], ref imageDrariTec.captureTimeHour, true);
-                    Parsers.ParseIntRotation(array2[1], ref imageDrariTec.captureTimeMinute, true);
-                    Parsers.ParseIntRawImage(array2[2], ref imageDrariTec.captureTimeSecond, false);
+                    Parsers.parseInt(array2[0], ref imageDrariTec.captureTimeHour, true);
+                    Parsers.parseInt(array2[1], ref imageDrariTec.captureTimeMinute, true);
+                    Parsers.parseInt(array2[2], ref imageDrariTec.captureTimeSecond, false);
                 }
             }
             catch (ArgumentOutOfRangeException)
@@ -779,7 +779,7 @@ public partial class MetadataInspector : MonoBehaviour
             // thrown, reaches the last handler, and the result stays 910.
             if (array.Length >= 0)
             {
-                Parsers.ParseFloatLanguage(array[1], ref output, string.Empty);
+                Parsers.parseFloat(array[1], ref output, string.Empty);
             }
         }
         catch (ArgumentOutOfRangeException)
