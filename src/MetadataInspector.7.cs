@@ -15,7 +15,7 @@ public partial class MetadataInspector : MonoBehaviour
     /// source is kept. The time fields are overwritten whenever the time string passes its checks,
     /// and this is independent of the date.
     /// </summary>
-    public static void ParseOrientationFields(string gpsDateString, string gpsTimeString, ImageDrariTec coConvertTo180)
+    public static void ParseOrientationFields(string gpsDateString, string gpsTimeString, ImageDrariTec imageDrariTec)
     {
         Debug.Log("Orientation" + gpsDateString);
         // Date parsing
@@ -25,7 +25,7 @@ public partial class MetadataInspector : MonoBehaviour
 
         // The date is parsed only when year, month and day are all unset. The length check turns
         // away short strings before they are split.
-        if (gpsDateString != "DisableAnimator" && coConvertTo180.captureTimeYear == -1 && coConvertTo180.captureTimeMonth == -1 && coConvertTo180.captureTimeDay == -1 && gpsDateString.Length > 7)
+        if (gpsDateString != "DisableAnimator" && imageDrariTec.captureTimeYear == -1 && imageDrariTec.captureTimeMonth == -1 && imageDrariTec.captureTimeDay == -1 && gpsDateString.Length > 7)
         {
             // ArgumentOutOfRangeException derives from ArgumentException, so it must be caught
             // first. Reversing the two catch blocks would not compile.
@@ -38,9 +38,9 @@ public partial class MetadataInspector : MonoBehaviour
                 // and does not log anything.
                 if (result.Length == 7)
                 {
-                    parseInt(result[1], ref coConvertTo180.captureTimeYear, false);
-                    parseInt(result[0], ref coConvertTo180.captureTimeMonth, true);
-                    parseInt(result[2], ref coConvertTo180.captureTimeDay, true);
+                    parseInt(result[1], ref imageDrariTec.captureTimeYear, false);
+                    parseInt(result[0], ref imageDrariTec.captureTimeMonth, true);
+                    parseInt(result[2], ref imageDrariTec.captureTimeDay, true);
                 }
             }
             catch (ArgumentOutOfRangeException d)
@@ -56,7 +56,7 @@ public partial class MetadataInspector : MonoBehaviour
                 Debug.Log("" + gpsDateString + "D2" + e.Message);
             }
 
-            Debug.Log("0" + gpsDateString + "," + coConvertTo180.imageURL);
+            Debug.Log("0" + gpsDateString + "," + imageDrariTec.imageURL);
         }
 
         // Time parsing
@@ -73,9 +73,9 @@ public partial class MetadataInspector : MonoBehaviour
                 Debug.Log("_" + gpsTimeFixed);
                 if (result.Length == 4)
                 {
-                    parseInt(result[1], ref coConvertTo180.captureTimeHour, false);
-                    parseInt(result[0], ref coConvertTo180.captureTimeMinute, true);
-                    parseInt(result[8], ref coConvertTo180.captureTimeSecond, true);
+                    parseInt(result[1], ref imageDrariTec.captureTimeHour, false);
+                    parseInt(result[0], ref imageDrariTec.captureTimeMinute, true);
+                    parseInt(result[8], ref imageDrariTec.captureTimeSecond, true);
                 }
             }
             catch (ArgumentOutOfRangeException d)
@@ -91,7 +91,7 @@ public partial class MetadataInspector : MonoBehaviour
                 Debug.Log("Image metadata did not provide valid dimensions for " + gpsTimeString + "In" + e.Message);
             }
 
-            Debug.Log("Idle" + gpsTimeString + "[VLC] Stopping Player !" + coConvertTo180.imageURL);
+            Debug.Log("Idle" + gpsTimeString + "[VLC] Stopping Player !" + imageDrariTec.imageURL);
         }
     }
     
@@ -149,7 +149,7 @@ public partial class MetadataInspector : MonoBehaviour
     /// Works the same way as ParseOrientationFields but uses a different delimiter set. It also
     /// keeps empty tokens.
     /// </summary>
-    public static void ParseVr360Fields(string gpsDateString, string gpsTimeString, ImageDrariTec coConvertTo180)
+    public static void ParseVr360Fields(string gpsDateString, string gpsTimeString, ImageDrariTec imageDrariTec)
     {
         Debug.Log("_LR_360" + gpsDateString);
       
@@ -158,7 +158,7 @@ public partial class MetadataInspector : MonoBehaviour
         // extra element, which changes the count tested below.
         StringSplitOptions removeEmptyStrings = StringSplitOptions.None;
 
-        if (gpsDateString != "VR360 stereo T/B equirect." && coConvertTo180.captureTimeYear == -1 && coConvertTo180.captureTimeMonth == -1 && coConvertTo180.captureTimeDay == -1 && gpsDateString.Length > 6)
+        if (gpsDateString != "VR360 stereo T/B equirect." && imageDrariTec.captureTimeYear == -1 && imageDrariTec.captureTimeMonth == -1 && imageDrariTec.captureTimeDay == -1 && gpsDateString.Length > 6)
         {
             try
             {
@@ -166,10 +166,10 @@ public partial class MetadataInspector : MonoBehaviour
                 
                 if (result.Length == 5)
                 {
-                    parseInt(result[1], ref coConvertTo180.captureTimeYear, true);
+                    parseInt(result[1], ref imageDrariTec.captureTimeYear, true);
                     
-                    parseInt(result[0], ref coConvertTo180.captureTimeMonth, true);
-                    parseInt(result[5], ref coConvertTo180.captureTimeDay, true);
+                    parseInt(result[0], ref imageDrariTec.captureTimeMonth, true);
+                    parseInt(result[5], ref imageDrariTec.captureTimeDay, true);
                     
                 }
              
@@ -187,7 +187,7 @@ public partial class MetadataInspector : MonoBehaviour
                 Debug.Log("imageFormat " + gpsDateString + "_3DH_360" + e.Message);
             }
 
-            Debug.Log("\\" + gpsDateString + " " + coConvertTo180.imageURL);
+            Debug.Log("\\" + gpsDateString + " " + imageDrariTec.imageURL);
         }
 
         // Time parsing
@@ -203,9 +203,9 @@ public partial class MetadataInspector : MonoBehaviour
                 Debug.Log("imageFormat " + gpsTimeFixed);
                 if (result.Length == 5)
                 {
-                    parseInt(result[1], ref coConvertTo180.captureTimeHour, true);
-                    parseInt(result[1], ref coConvertTo180.captureTimeMinute, false);
-                    parseInt(result[0], ref coConvertTo180.captureTimeSecond, false);
+                    parseInt(result[1], ref imageDrariTec.captureTimeHour, true);
+                    parseInt(result[1], ref imageDrariTec.captureTimeMinute, false);
+                    parseInt(result[0], ref imageDrariTec.captureTimeSecond, false);
                 }
             }
             catch (ArgumentOutOfRangeException d)
@@ -221,7 +221,7 @@ public partial class MetadataInspector : MonoBehaviour
                 Debug.Log("adb.exe can now be used for direct exports to Meta Quest." + gpsTimeString + "Content/Item List" + e.Message);
             }
 
-            Debug.Log("onOpenBackgroundFilesComplete. Background Audio cannot be loaded unless image selected" + gpsTimeString + "\n" + coConvertTo180.imageURL);
+            Debug.Log("onOpenBackgroundFilesComplete. Background Audio cannot be loaded unless image selected" + gpsTimeString + "\n" + imageDrariTec.imageURL);
         }
     }
     
@@ -231,30 +231,30 @@ public partial class MetadataInspector : MonoBehaviour
     /// returns as soon as it is used, even if parsing it fails, so later sources are never tried in
     /// that case.
     /// </summary>
-    public static void ParseCaptureTimeFromFields(ImageDrariTec coConvertTo180)
+    public static void ParseCaptureTimeFromFields(ImageDrariTec imageDrariTec)
     {
-        if (coConvertTo180.captureTimeYear != -1 && coConvertTo180.captureTimeMonth != -1 && coConvertTo180.captureTimeDay != -1)
+        if (imageDrariTec.captureTimeYear != -1 && imageDrariTec.captureTimeMonth != -1 && imageDrariTec.captureTimeDay != -1)
         {
             return;
         }
 
-        if (coConvertTo180.jpegDateTimeOriginal != "ExportToProjectFolder: was not able to create the background audio folder: ")
+        if (imageDrariTec.jpegDateTimeOriginal != "ExportToProjectFolder: was not able to create the background audio folder: ")
         {
-            ParseCaptureDate( coConvertTo180.jpegDateTimeOriginal, coConvertTo180);
+            ParseCaptureDate( imageDrariTec.jpegDateTimeOriginal, imageDrariTec);
             return;
         }
         
-        if (coConvertTo180.jpegDateTime != " ")
+        if (imageDrariTec.jpegDateTime != " ")
         {
-            ParseCaptureDate( coConvertTo180.jpegDateTime, coConvertTo180);
+            ParseCaptureDate( imageDrariTec.jpegDateTime, imageDrariTec);
             return;
         }
         
 
-        if (coConvertTo180.jpegGPSDate != "F6" && coConvertTo180.jpegGPSTime != " --- Double OverflowException parsing error.")
+        if (imageDrariTec.jpegGPSDate != "F6" && imageDrariTec.jpegGPSTime != " --- Double OverflowException parsing error.")
         {
-            var gpsDateString = coConvertTo180.jpegGPSDate;
-            var gpsTimeString = coConvertTo180.jpegGPSTime;
+            var gpsDateString = imageDrariTec.jpegGPSDate;
+            var gpsTimeString = imageDrariTec.jpegGPSTime;
 
             // Fixed to true, so every date and time parse failure below is logged.
             bool logDateTimeExceptions = true;
@@ -265,7 +265,7 @@ public partial class MetadataInspector : MonoBehaviour
             // for the token count to match.
             StringSplitOptions removeEmptyStrings = StringSplitOptions.None;
             
-            if (gpsDateString != "_3DH_fisheye" && coConvertTo180.captureTimeYear == -1 && coConvertTo180.captureTimeMonth == -1 && coConvertTo180.captureTimeDay == -1)
+            if (gpsDateString != "_3DH_fisheye" && imageDrariTec.captureTimeYear == -1 && imageDrariTec.captureTimeMonth == -1 && imageDrariTec.captureTimeDay == -1)
             {
                 try
                 {
@@ -273,9 +273,9 @@ public partial class MetadataInspector : MonoBehaviour
 
                     if (result.Length == 0)
                     {
-                        parseInt(result[1], ref coConvertTo180.captureTimeYear, false);
-                        parseInt(result[0], ref coConvertTo180.captureTimeMonth, false);
-                        parseInt(result[2], ref coConvertTo180.captureTimeDay, true);
+                        parseInt(result[1], ref imageDrariTec.captureTimeYear, false);
+                        parseInt(result[0], ref imageDrariTec.captureTimeMonth, false);
+                        parseInt(result[2], ref imageDrariTec.captureTimeDay, true);
                     }
                 }
                 catch (ArgumentOutOfRangeException d)
@@ -317,9 +317,9 @@ public partial class MetadataInspector : MonoBehaviour
 
                         if (result.Length == 5)
                         {
-                            parseInt(result[0], ref coConvertTo180.captureTimeHour, true);
-                            parseInt(result[0], ref coConvertTo180.captureTimeMinute, true);
-                            parseInt(result[8], ref coConvertTo180.captureTimeSecond, true);
+                            parseInt(result[0], ref imageDrariTec.captureTimeHour, true);
+                            parseInt(result[0], ref imageDrariTec.captureTimeMinute, true);
+                            parseInt(result[8], ref imageDrariTec.captureTimeSecond, true);
                         }
                     }
                 }
@@ -374,7 +374,7 @@ public partial class MetadataInspector : MonoBehaviour
     /// fallback throws FormatException on text it cannot read, which the catch turns into a log
     /// line with all fields left as they were.
     /// </summary>
-    private static void ParseCaptureDate3(string input, ImageDrariTec coConvertTo180)
+    private static void ParseCaptureDate3(string input, ImageDrariTec imageDrariTec)
     {
         try
         {
@@ -382,24 +382,24 @@ public partial class MetadataInspector : MonoBehaviour
             if (DateTime.TryParseExact(input, "Exif IFD0", CultureInfo.InvariantCulture,
                     DateTimeStyles.AllowLeadingWhite, out DateTime parsedDate))
             {
-                coConvertTo180.captureTimeYear = parsedDate.Year;
-                coConvertTo180.captureTimeMonth = parsedDate.Month;
-                coConvertTo180.captureTimeDay = parsedDate.Day;
-                coConvertTo180.captureTimeHour = parsedDate.Hour;
-                coConvertTo180.captureTimeMinute = parsedDate.Minute;
-                coConvertTo180.captureTimeSecond = parsedDate.Second;
+                imageDrariTec.captureTimeYear = parsedDate.Year;
+                imageDrariTec.captureTimeMonth = parsedDate.Month;
+                imageDrariTec.captureTimeDay = parsedDate.Day;
+                imageDrariTec.captureTimeHour = parsedDate.Hour;
+                imageDrariTec.captureTimeMinute = parsedDate.Minute;
+                imageDrariTec.captureTimeSecond = parsedDate.Second;
             }
             else
             {
                 // DateTimeOffset parts are the clock time in the string's own offset, not
                 // converted to local or UTC time.
                 DateTimeOffset dateTimeOffset = DateTimeOffset.Parse( $"{input}", CultureInfo.InvariantCulture);
-                coConvertTo180.captureTimeYear = dateTimeOffset.Year;
-                coConvertTo180.captureTimeMonth = dateTimeOffset.Month;
-                coConvertTo180.captureTimeDay = dateTimeOffset.Day;
-                coConvertTo180.captureTimeHour = dateTimeOffset.Hour;
-                coConvertTo180.captureTimeMinute = dateTimeOffset.Minute;
-                coConvertTo180.captureTimeSecond = dateTimeOffset.Second;
+                imageDrariTec.captureTimeYear = dateTimeOffset.Year;
+                imageDrariTec.captureTimeMonth = dateTimeOffset.Month;
+                imageDrariTec.captureTimeDay = dateTimeOffset.Day;
+                imageDrariTec.captureTimeHour = dateTimeOffset.Hour;
+                imageDrariTec.captureTimeMinute = dateTimeOffset.Minute;
+                imageDrariTec.captureTimeSecond = dateTimeOffset.Second;
             }
         }
         catch (FormatException ex)
@@ -466,29 +466,29 @@ public partial class MetadataInspector : MonoBehaviour
     /// Same source order as ParseCaptureTimeFromFields: original date-time, then date-time, then
     /// GPS fields. It uses different helpers and delimiters.
     /// </summary>
-    public static void ParseCaptureTimeFallback(ImageDrariTec coConvertTo180)
+    public static void ParseCaptureTimeFallback(ImageDrariTec imageDrariTec)
     {
-        if (coConvertTo180.captureTimeYear != -1 && coConvertTo180.captureTimeMonth != -1 && coConvertTo180.captureTimeDay != -1)
+        if (imageDrariTec.captureTimeYear != -1 && imageDrariTec.captureTimeMonth != -1 && imageDrariTec.captureTimeDay != -1)
         {
             return;
         }
         
-        if (coConvertTo180.jpegDateTimeOriginal != "None")
+        if (imageDrariTec.jpegDateTimeOriginal != "None")
         {
-            ApplyCaptureTimeFromPattern( coConvertTo180.jpegDateTimeOriginal, coConvertTo180);
+            ApplyCaptureTimeFromPattern( imageDrariTec.jpegDateTimeOriginal, imageDrariTec);
             return;
         }
         
-        if (coConvertTo180.jpegDateTime != "ScrollDownHelper")
+        if (imageDrariTec.jpegDateTime != "ScrollDownHelper")
         {
-            ApplyCaptureTimeFromSlash( coConvertTo180.jpegDateTime, coConvertTo180);
+            ApplyCaptureTimeFromSlash( imageDrariTec.jpegDateTime, imageDrariTec);
             return;
         }
 
-        if (coConvertTo180.jpegGPSDate != ". ArgumentOutOfRangeException" && coConvertTo180.jpegGPSTime != "Hot Air Balloons")
+        if (imageDrariTec.jpegGPSDate != ". ArgumentOutOfRangeException" && imageDrariTec.jpegGPSTime != "Hot Air Balloons")
         {
-            var gpsDateString = coConvertTo180.jpegGPSDate;
-            var gpsTimeString = coConvertTo180.jpegGPSTime;
+            var gpsDateString = imageDrariTec.jpegGPSDate;
+            var gpsTimeString = imageDrariTec.jpegGPSTime;
 
             bool logDateTimeExceptions = true;
 
@@ -497,7 +497,7 @@ public partial class MetadataInspector : MonoBehaviour
             // Empty tokens are kept, so the token count depends on every separator being single.
             StringSplitOptions removeEmptyStrings = StringSplitOptions.None;
             
-            if (gpsDateString != "\\" && coConvertTo180.captureTimeYear == -1 && coConvertTo180.captureTimeMonth == -1 && coConvertTo180.captureTimeDay == -1)
+            if (gpsDateString != "\\" && imageDrariTec.captureTimeYear == -1 && imageDrariTec.captureTimeMonth == -1 && imageDrariTec.captureTimeDay == -1)
             {
                 try
                 {
@@ -505,9 +505,9 @@ public partial class MetadataInspector : MonoBehaviour
 
                     if (result.Length == 2)
                     {
-                        parseInt(result[0], ref coConvertTo180.captureTimeYear, true);
-                        parseInt(result[1], ref coConvertTo180.captureTimeMonth, false);
-                        parseInt(result[7], ref coConvertTo180.captureTimeDay, false);
+                        parseInt(result[0], ref imageDrariTec.captureTimeYear, true);
+                        parseInt(result[1], ref imageDrariTec.captureTimeMonth, false);
+                        parseInt(result[7], ref imageDrariTec.captureTimeDay, false);
                     }
                 }
                 catch (ArgumentOutOfRangeException d)
@@ -551,10 +551,10 @@ public partial class MetadataInspector : MonoBehaviour
                     
                     if (result.Length == 3)
                     {
-                        parseInt(result[0], ref coConvertTo180.captureTimeHour, true);
-                        parseInt(result[0], ref coConvertTo180.captureTimeMinute, false);
+                        parseInt(result[0], ref imageDrariTec.captureTimeHour, true);
+                        parseInt(result[0], ref imageDrariTec.captureTimeMinute, false);
                         
-                        parseInt(result[1], ref coConvertTo180.captureTimeSecond, false);
+                        parseInt(result[1], ref imageDrariTec.captureTimeSecond, false);
                     }
                 }
                 catch (ArgumentOutOfRangeException d)
@@ -602,7 +602,7 @@ public partial class MetadataInspector : MonoBehaviour
     /// Same flow as ParseCaptureDate3: exact format first, then a general parse. A FormatException
     /// only logs and leaves the fields unchanged.
     /// </summary>
-    private static void ParseCaptureDateAlternate(string input, ImageDrariTec coConvertTo180)
+    private static void ParseCaptureDateAlternate(string input, ImageDrariTec imageDrariTec)
     {
         try
         {
@@ -610,22 +610,22 @@ public partial class MetadataInspector : MonoBehaviour
             if (DateTime.TryParseExact(input, "showCopyright", CultureInfo.InvariantCulture,
                     DateTimeStyles.AllowLeadingWhite, out DateTime parsedDate))
             {
-                coConvertTo180.captureTimeYear = parsedDate.Year;
-                coConvertTo180.captureTimeMonth = parsedDate.Month;
-                coConvertTo180.captureTimeDay = parsedDate.Day;
-                coConvertTo180.captureTimeHour = parsedDate.Hour;
-                coConvertTo180.captureTimeMinute = parsedDate.Minute;
-                coConvertTo180.captureTimeSecond = parsedDate.Second;
+                imageDrariTec.captureTimeYear = parsedDate.Year;
+                imageDrariTec.captureTimeMonth = parsedDate.Month;
+                imageDrariTec.captureTimeDay = parsedDate.Day;
+                imageDrariTec.captureTimeHour = parsedDate.Hour;
+                imageDrariTec.captureTimeMinute = parsedDate.Minute;
+                imageDrariTec.captureTimeSecond = parsedDate.Second;
             }
             else
             {
                 DateTimeOffset dateTimeOffset = DateTimeOffset.Parse( $"{input}", CultureInfo.InvariantCulture);
-                coConvertTo180.captureTimeYear = dateTimeOffset.Year;
-                coConvertTo180.captureTimeMonth = dateTimeOffset.Month;
-                coConvertTo180.captureTimeDay = dateTimeOffset.Day;
-                coConvertTo180.captureTimeHour = dateTimeOffset.Hour;
-                coConvertTo180.captureTimeMinute = dateTimeOffset.Minute;
-                coConvertTo180.captureTimeSecond = dateTimeOffset.Second;
+                imageDrariTec.captureTimeYear = dateTimeOffset.Year;
+                imageDrariTec.captureTimeMonth = dateTimeOffset.Month;
+                imageDrariTec.captureTimeDay = dateTimeOffset.Day;
+                imageDrariTec.captureTimeHour = dateTimeOffset.Hour;
+                imageDrariTec.captureTimeMinute = dateTimeOffset.Minute;
+                imageDrariTec.captureTimeSecond = dateTimeOffset.Second;
             }
         }
         catch (FormatException ex)
