@@ -42,7 +42,7 @@ public class AudioTests
         return a;
     }
 
-    // ---- F1: picking sounds ----
+    // ---- picking sounds ----
 
     [Fact]
     public void PickedSoundsAndABuiltInSoundGoOnTheShownItemAndIntoItsSidecar()
@@ -120,7 +120,7 @@ public class AudioTests
         }
     }
 
-    // ---- F2: loading and caching clips ----
+    // ---- loading and caching clips ----
 
     [Fact]
     public void ItemsSharingASoundGetOneClipWhenTheProjectOpens()
@@ -193,7 +193,7 @@ public class AudioTests
         }
     }
 
-    // ---- F3: preview ----
+    // ---- preview ----
 
     [Fact]
     public void PlayingSwapsTheButtonsAndTheTimelineFollowsTheClipToItsEnd()

@@ -10,7 +10,7 @@ using Xunit;
 using Zip = ICSharpCode.SharpZipLib.Zip;
 
 /// <summary>
-/// Exports (jobs G1–G6) through the main scene: the project folder, a PC folder, Dropbox, the Quest over the adb
+/// Exports through the main scene: the project folder, a PC folder, Dropbox, the Quest over the adb
 /// stand-in, the CSV form and the zip extraction calls; then the rules they rest on.
 /// </summary>
 public class ExportTests
@@ -61,7 +61,7 @@ public class ExportTests
         public void Dispose() => Environment.SetEnvironmentVariable(name, old);
     }
 
-    // ---- G1–G6: one run each ----
+    // ---- one run each ----
 
     [Fact]
     public void G1_ExportSavesFirstThenFillsTheDatedProjectFolder()

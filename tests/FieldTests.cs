@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The panel's field helpers (jobs E4–E6) through the main scene: the effect colour through the colour picker, the
+/// The panel's field helpers through the main scene: the effect colour through the colour picker, the
 /// start-rotation marker, GPS through the clipboard to the map, Tab navigation and the field, toggle, menu and
 /// scrolling helpers; then the rules they rest on.
 /// </summary>
@@ -28,7 +28,7 @@ public class FieldTests
         return run;
     }
 
-    // ---- E4: the effect colour ----
+    // ---- the effect colour ----
 
     [Fact]
     public void APickedEffectColourGoesIntoTheSelectedItemsAndCancelLeavesIt()
@@ -48,7 +48,7 @@ public class FieldTests
         }
     }
 
-    // ---- E5: start-rotation marker, GPS copy/paste, the map ----
+    // ---- start-rotation marker, GPS copy/paste, the map ----
 
     [Fact]
     public void TheRotationMarkerFollowsTheSliderAndAPositionGoesThroughTheClipboardToTheMap()
@@ -78,7 +78,7 @@ public class FieldTests
         }
     }
 
-    // ---- E6: field helpers ----
+    // ---- field helpers ----
 
     [Fact]
     public void TabMovesThroughTheEditableFieldsAndAnEditMarksTheProjectUnsaved()

@@ -8,7 +8,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Items: the sidecar round trip (C4) and the item helpers (C5).</summary>
+/// <summary>Items: the sidecar round trip and the item helpers.</summary>
 public class ItemTests
 {
     /// <summary>stubs/Native of this checkout, where explorer.exe stands in for Windows' file manager.</summary>

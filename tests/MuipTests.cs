@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The Michsky MUIP widgets (job I2), each doing its job in the widgets scene.</summary>
+/// <summary>The Michsky MUIP widgets, each doing its job in the widgets scene.</summary>
 public sealed class MuipTests : IDisposable
 {
     readonly string data = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));

@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Online and help (jobs H1–H5) and the idle frame rate (A5) through the main scene, with the web host stand-in on a
+/// Online and help and the idle frame rate through the main scene, with the web host stand-in on a
 /// free loopback port; then the rules they rest on: the version comparison and the gallery form's checks.
 /// </summary>
 public class OnlineTests
@@ -92,7 +92,7 @@ public class OnlineTests
 
     static string Field(string post, string name) => File.ReadAllText(Path.Combine(post, name));
 
-    // ---- H1–H5, A5: one run each ----
+    // ---- one run each ----
 
     [Fact]
     public void H1_ANewerVersionOnTheServerShowsThePopupForTenSeconds()
@@ -184,7 +184,7 @@ public class OnlineTests
     {
         using (new PlayerRun())
         {
-            // The download page's button is in the new-version pop-up (H1).
+            // The download page's button is in the new-version pop-up.
             string printed = PlayerRun.Printed("click menuBarItemTemplate(Clone)#2", "click \"immerConverter for 3D Canon...\"", "click dualFisheyeScreen/nallicButton",
                 "click menuBarItemTemplate(Clone)#2", "click \"Android Debug Bridge (ADB)...\"", "click adbDialogue/adbWebsiteButton",
                 "click dualFisheyeScreen/stereoAutoAlignButton", "click menuBarItemTemplate(Clone)#3", "click \"About immerGenerator...\"", "click aboutScreen/websiteButton");

@@ -24,7 +24,7 @@ public class PanelTests
         return (a, b);
     }
 
-    // ---- E1: editing the items ----
+    // ---- editing the items ----
 
     [Fact]
     public void PanelEditsGoIntoTheShownItemAndItsSidecar()
@@ -118,7 +118,7 @@ public class PanelTests
         }
     }
 
-    // ---- E2: greying, export status, GPS reset ----
+    // ---- greying, export status, GPS reset ----
 
     [Fact]
     public void PanelGreysByStateShowsTheExportStatusAndResetsTheGps()
@@ -240,7 +240,7 @@ public class PanelTests
 
     static string CallerFile([System.Runtime.CompilerServices.CallerFilePath] string here = "") => here;
 
-    // ---- E3: phobias ----
+    // ---- phobias ----
 
     [Fact]
     public void APhobiaAreaIsDrawnOnThePreviewRedrawnAndDeleted()

@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The utility calls no UI reaches (I5), through the widgets scene's example as a user drives it.</summary>
+/// <summary>The utility calls no UI reaches, through the widgets scene's example as a user drives it.</summary>
 public sealed class UtilityTests : IDisposable
 {
     readonly List<string> log = new List<string>();

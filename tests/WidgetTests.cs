@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The menu strip (I1), the calendar pickers (I3), the TMP examples and the EZThread demo (I4) in the widgets scene.</summary>
+/// <summary>The menu strip, the calendar pickers, the TMP examples and the EZThread demo in the widgets scene.</summary>
 public sealed class WidgetTests : IDisposable
 {
     readonly string data = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));

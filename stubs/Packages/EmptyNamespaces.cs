@@ -1,4 +1,4 @@
-// Stand-ins for namespaces of packages that are not here (DESIGN §4) and that the scripts only import: the files
+// Stand-ins for namespaces of packages that are not here and that the scripts only import: the files
 // below name no type, extension method or member of them, so each is an empty namespace declaration.
 //   SFB, SimpleFileBrowser (file dialog packs; the dialogs come from Crosstales.FB) — ThumbnailButtons
 //   SRF — ThumbnailButtons, ImageDrariTec.5

@@ -1,4 +1,4 @@
-// The widgets scene's example of the utility code nothing in the program calls (C4, I5), used as a caller would:
+// The widgets scene's example of the utility code nothing in the program calls, used as a caller would:
 // the user types a path, a URL, a colour (RRGGBB) and a size ("width height") into the fields under UI/Utilities,
 // each button calls one utility once with them, and UI/Utilities/Result shows what came of it. ExplorerOpener and
 // DataUpdater sit on UI/Utilities for `call` (OpenExplorer <path>, UseGpsData <latitude> <longitude> <altitude>).

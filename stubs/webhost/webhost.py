@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Stand-in for the program's web servers (the version page, the log and gallery upload; DESIGN §4): a small HTTP
+"""Stand-in for the program's web servers (the version page, the log and gallery upload): a small HTTP
 server on this machine's loopback address only.
 
   webhost.py FOLDER [--port N] [-- COMMAND [ARGS...]]

@@ -1,5 +1,5 @@
 // Host part of the engine stand-in: the console input that stands in for the user's mouse and keyboard and the
-// host's dialogs (DESIGN §3), and the player loop (about 60 frames a second, real time) that runs it.
+// host's dialogs, and the player loop (about 60 frames a second, real time) that runs it.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Host part of the engine stand-in: builds a scene from code (no Unity scene files) and fills the scripts'
-// serialized fields as a scene would (the rule of DESIGN §3), before any Awake.
+// serialized fields as a scene would, before any Awake.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 // Stand-in for the Crosstales FileBrowser package (namespace Crosstales.FB: FileBrowser, ExtensionFilter; asset
 // store, not served), written from what the callers use. There is no native file dialog here: each dialog is answered
-// by the user from the player's console (DESIGN §3, §4).
+// by the user from the player's console.
 //
 // - When a dialog opens it prints `DIALOG open: <title>` (open-file dialogs) or `DIALOG save: <title>` (save dialog).
 // - Console commands (registered in PlayerConsole.Commands when this assembly loads):

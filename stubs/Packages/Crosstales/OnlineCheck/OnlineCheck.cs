@@ -1,6 +1,6 @@
 // Stand-in for the Crosstales OnlineCheck package (Crosstales.OnlineCheck.OnlineCheck; asset store, not served),
 // written from what the callers use: Instance.Refresh(bool) then Instance.isInternetAvailable. There is no internet
-// here; the machine's web setting stands in for it (DESIGN §2, §4): Refresh sends a GET to PLAYER_WEB_ROOT (the
+// here; the machine's web setting stands in for it: Refresh sends a GET to PLAYER_WEB_ROOT (the
 // environment setting that UnityWebRequest maps https URLs to) and waits for it; online when that server answers
 // (any HTTP status), offline when the setting is unset or nothing answers within a few seconds. Refresh finishes
 // before it returns, so the callers read the fresh state right after it.
