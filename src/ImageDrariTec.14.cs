@@ -47,7 +47,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         }
         // The "0.####" format keeps at most four decimals with no trailing zeros. 0.5 gives "0.5",
         // 1 gives "1" and 0.123456 gives "0.1235".
-        contents = contents + "scaleAudioBackgroundVolume " + (object) this.scaleAudioBackgroundVolume.ToString("0.####", (IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+        contents = contents + "scaleAudioBackgroundVolume " + this.scaleAudioBackgroundVolume.ToString("0.####", CultureInfo.InvariantCulture) + "\n";
         // Background audio loops by default, so only false is stored. Voice-over is the opposite:
         // only true is stored.
         if (!this.loopAudioBackground)
@@ -70,16 +70,16 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
           string fileName2 = Path.GetFileName(path);
           contents = contents + "audioVoiceOverFile voiceOver/" + fileName2 + "\n";
         }
-        contents = contents + "scaleAudioVoiceOverVolume " + (object) this.scaleAudioVoiceOverVolume.ToString("0.####", (IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+        contents = contents + "scaleAudioVoiceOverVolume " + this.scaleAudioVoiceOverVolume.ToString("0.####", CultureInfo.InvariantCulture) + "\n";
         if (this.loopAudioVoiceOver)
           contents = contents + "loopAudioVoiceOver " + this.loopAudioVoiceOver.ToString() + "\n";
         if (this.delayAudioVoiceOverPlaybackMs != 0)
           contents = contents + "delayAudioVoiceOverPlaybackMs " + this.delayAudioVoiceOverPlaybackMs.ToString() + "\n";
       }
       else if (FileHelper.isResourceFile(path))
-        UnityEngine.Debug.LogError((object) ("Built-in Resources audio cannot be saved as a voice-over: " + path));
-      if ((double) this.autoSwitchToNextImageSeconds != 0.0)
-        contents = contents + "autoSwitchToNextImageSeconds " + this.autoSwitchToNextImageSeconds.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+        UnityEngine.Debug.LogError("Built-in Resources audio cannot be saved as a voice-over: " + path);
+      if (this.autoSwitchToNextImageSeconds != 0.0)
+        contents = contents + "autoSwitchToNextImageSeconds " + this.autoSwitchToNextImageSeconds.ToString(CultureInfo.InvariantCulture) + "\n";
       if (this.mapProvided)
         contents = contents + "mapProvided " + this.mapProvided.ToString() + "\n";
       if (this.imageFormat != ImageDrariTec.ImageFormat.Unknown)
@@ -87,7 +87,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
       // Light exports of a video leave out imageResolution.
       bool flag1 = saveLight && !string.IsNullOrEmpty(this.imageURL) && LocalGallery.isVideo(this.imageURL);
       if (this.imageResolution != Vector2.zero && !flag1)
-        contents = contents + "imageResolution " + this.imageResolution.x.ToString((IFormatProvider) CultureInfo.InvariantCulture) + " " + this.imageResolution.y.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+        contents = contents + "imageResolution " + this.imageResolution.x.ToString(CultureInfo.InvariantCulture) + " " + this.imageResolution.y.ToString(CultureInfo.InvariantCulture) + "\n";
       if (this.imageFilter != ImageDrariTec.ImageFilter.None)
         contents = contents + "imageFilter " + this.imageFilter.ToString() + "\n";
       if (this.imageEnvironment != ImageDrariTec.ImageEnvironment.Unknown)
@@ -110,7 +110,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
           if (phobiaElement.area == new Rect())
             contents = contents + "phobia " + phobiaElement.phobiaName + " " + phobiaElement.intensity.ToString() + "\n";
           else
-            contents = contents + "phobia " + phobiaElement.phobiaName + " " + phobiaElement.area.x.ToString((IFormatProvider) CultureInfo.InvariantCulture) + " " + phobiaElement.area.y.ToString((IFormatProvider) CultureInfo.InvariantCulture) + " " + phobiaElement.area.width.ToString((IFormatProvider) CultureInfo.InvariantCulture) + " " + phobiaElement.area.height.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+            contents = contents + "phobia " + phobiaElement.phobiaName + " " + phobiaElement.area.x.ToString(CultureInfo.InvariantCulture) + " " + phobiaElement.area.y.ToString(CultureInfo.InvariantCulture) + " " + phobiaElement.area.width.ToString(CultureInfo.InvariantCulture) + " " + phobiaElement.area.height.ToString(CultureInfo.InvariantCulture) + "\n";
         }
       }
       // This trims the field itself, not only the written text, so a save also changes
@@ -146,20 +146,20 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
       if (!string.IsNullOrEmpty(this.aesInitVector))
         contents = contents + "aesInitVector " + this.aesInitVector + "\n";
       if (this.gpsLongLatAltitude != Vector3.zero)
-        contents = contents + "gpsLongLatAltitude " + this.gpsLongLatAltitude.x.ToString("F6", (IFormatProvider) CultureInfo.InvariantCulture) + " " + this.gpsLongLatAltitude.y.ToString("F6", (IFormatProvider) CultureInfo.InvariantCulture) + " " + this.gpsLongLatAltitude.z.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
-      if ((double) this.compassDirection != 0.0)
-        contents = contents + "compassDirection " + this.compassDirection.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
-      if ((double) this.startRotationOffsetFor360 != 0.0)
-        contents = contents + "startRotationOffsetFor360 " + this.startRotationOffsetFor360.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+        contents = contents + "gpsLongLatAltitude " + this.gpsLongLatAltitude.x.ToString("F6", CultureInfo.InvariantCulture) + " " + this.gpsLongLatAltitude.y.ToString("F6", CultureInfo.InvariantCulture) + " " + this.gpsLongLatAltitude.z.ToString(CultureInfo.InvariantCulture) + "\n";
+      if (this.compassDirection != 0.0)
+        contents = contents + "compassDirection " + this.compassDirection.ToString(CultureInfo.InvariantCulture) + "\n";
+      if (this.startRotationOffsetFor360 != 0.0)
+        contents = contents + "startRotationOffsetFor360 " + this.startRotationOffsetFor360.ToString(CultureInfo.InvariantCulture) + "\n";
       if (this.blendMode != ImageDrariTec.BlendMode.None)
         contents = contents + "blendMode " + this.blendMode.ToString() + "\n";
-      if ((double) this.blendTime != 0.0)
-        contents = contents + "blendTime " + this.blendTime.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+      if (this.blendTime != 0.0)
+        contents = contents + "blendTime " + this.blendTime.ToString(CultureInfo.InvariantCulture) + "\n";
       // The default blend scale is 1, not 0.
-      if ((double) this.blendScale != 1.0)
-        contents = contents + "blendScale " + this.blendScale.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
-      if ((double) this.blendOffset != 0.0)
-        contents = contents + "blendOffset " + this.blendOffset.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+      if (this.blendScale != 1.0)
+        contents = contents + "blendScale " + this.blendScale.ToString(CultureInfo.InvariantCulture) + "\n";
+      if (this.blendOffset != 0.0)
+        contents = contents + "blendOffset " + this.blendOffset.ToString(CultureInfo.InvariantCulture) + "\n";
       if (this.swapLeftRight)
         contents = contents + "swapLeftRight " + this.swapLeftRight.ToString() + "\n";
       if (this.forceKeepRotationOff)
@@ -214,11 +214,11 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
           contents = contents + "jpegGPSLatitudeRef " + this.jpegGPSLatitudeRef + "\n";
         if (!string.IsNullOrEmpty(this.jpegGPSLongitudeRef))
           contents = contents + "jpegGPSLongitudeRef " + this.jpegGPSLongitudeRef + "\n";
-        if ((double) this.jpegGPSLatitude != 0.0)
+        if (this.jpegGPSLatitude != 0.0)
           contents = contents + "jpegGPSLatitude " + this.jpegGPSLatitude.ToString(CultureInfo.InvariantCulture) + "\n";
-        if ((double) this.jpegGPSLongitude != 0.0)
+        if (this.jpegGPSLongitude != 0.0)
           contents = contents + "jpegGPSLongitude " + this.jpegGPSLongitude.ToString(CultureInfo.InvariantCulture) + "\n";
-        if ((double) this.jpegGPSAltitude != 0.0)
+        if (this.jpegGPSAltitude != 0.0)
           contents = contents + "jpegGPSAltitude " + this.jpegGPSAltitude.ToString(CultureInfo.InvariantCulture) + "\n";
         if (!string.IsNullOrEmpty(this.jpegGPSDate))
           contents = contents + "jpegGPSDate " + this.jpegGPSDate + "\n";
@@ -242,12 +242,12 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
           contents = contents + "jpegFullPanoHeight " + this.jpegFullPanoHeight.ToString() + "\n";
         // The heading is written when the has-flag is set even if it is 0. The flag line after it
         // lets a reader tell a real 0 from an absent value.
-        if (this.hasJpegPoseHeadingDegrees || (double) this.jpegPoseHeadingDegrees != 0.0)
-          contents = contents + "jpegPoseHeadingDegrees " + this.jpegPoseHeadingDegrees.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+        if (this.hasJpegPoseHeadingDegrees || this.jpegPoseHeadingDegrees != 0.0)
+          contents = contents + "jpegPoseHeadingDegrees " + this.jpegPoseHeadingDegrees.ToString(CultureInfo.InvariantCulture) + "\n";
         if (this.hasJpegPoseHeadingDegrees)
           contents += "hasJpegPoseHeadingDegrees true\n";
-        if (this.hasJpegInitialViewHeadingDegrees || (double) this.jpegInitialViewHeadingDegrees != 0.0)
-          contents = contents + "jpegInitialViewHeadingDegrees " + this.jpegInitialViewHeadingDegrees.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+        if (this.hasJpegInitialViewHeadingDegrees || this.jpegInitialViewHeadingDegrees != 0.0)
+          contents = contents + "jpegInitialViewHeadingDegrees " + this.jpegInitialViewHeadingDegrees.ToString(CultureInfo.InvariantCulture) + "\n";
         if (this.hasJpegInitialViewHeadingDegrees)
           contents += "hasJpegInitialViewHeadingDegrees true\n";
         if (!string.IsNullOrEmpty(this.heicMainCameraView))
@@ -255,8 +255,8 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
       }
       else if (this.trimFilenameStart)
         contents = contents + "trimFilenameStart " + this.trimFilenameStart.ToString() + "\n";
-      if ((double) this.cinemaWallOffset != 0.0)
-        contents = contents + "cinemaWallOffset " + this.cinemaWallOffset.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+      if (this.cinemaWallOffset != 0.0)
+        contents = contents + "cinemaWallOffset " + this.cinemaWallOffset.ToString(CultureInfo.InvariantCulture) + "\n";
       if (this.disabledBackgroundForLowFov)
         contents = contents + "disabledBackgroundForLowFov " + this.disabledBackgroundForLowFov.ToString() + "\n";
       if (this.allowMoreAliasing)
@@ -269,8 +269,8 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         contents = contents + "forceHighestResolution " + this.forceHighestResolution.ToString() + "\n";
       if (this.autoSwitchNextCountdownSet)
         contents = contents + "autoSwitchNextCountdownSet " + this.autoSwitchNextCountdownSet.ToString() + "\n";
-      if ((double) this.cylinderPanoramaHorizontalDegrees != 0.0)
-        contents = contents + "cylinderPanoramaHorizontalDegrees " + this.cylinderPanoramaHorizontalDegrees.ToString((IFormatProvider) CultureInfo.InvariantCulture) + "\n";
+      if (this.cylinderPanoramaHorizontalDegrees != 0.0)
+        contents = contents + "cylinderPanoramaHorizontalDegrees " + this.cylinderPanoramaHorizontalDegrees.ToString(CultureInfo.InvariantCulture) + "\n";
       if (this.imageRotation != ImageDrariTec.ImageRotation.None)
         contents = contents + "imageRotation " + this.imageRotation.ToString() + "\n";
       // Paths of 260 characters or more get the Windows extended-length prefix so the open does
@@ -280,7 +280,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
       {
         int length = fileName.Length;
         fileName = "\\\\?\\" + fileName;
-        UnityEngine.Debug.Log((object) ("Save. Changed fileName due to length (" + length.ToString() + "): " + fileName));
+        UnityEngine.Debug.Log("Save. Changed fileName due to length (" + length.ToString() + "): " + fileName);
       }
       // Write failures are caught here and reported as false. The outer handlers cover failures
       // while the text is being built.
@@ -296,24 +296,24 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
       }
       catch (Exception ex)
       {
-        UnityEngine.Debug.LogError((object) ("Save. Exception for " + fileName + " " + ex.Message));
+        UnityEngine.Debug.LogError("Save. Exception for " + fileName + " " + ex.Message);
         return false;
       }
       return true;
     }
     catch (IOException ex)
     {
-      UnityEngine.Debug.LogError((object) ("Save. IOException for " + fileName + " " + ex.Message));
+      UnityEngine.Debug.LogError("Save. IOException for " + fileName + " " + ex.Message);
       return false;
     }
     catch (UnauthorizedAccessException ex)
     {
-      UnityEngine.Debug.LogError((object) ("Save. UnauthorizedAccessException for " + fileName + " " + ex.Message));
+      UnityEngine.Debug.LogError("Save. UnauthorizedAccessException for " + fileName + " " + ex.Message);
       return false;
     }
     catch (Exception ex)
     {
-      UnityEngine.Debug.LogError((object) ("Save. Exception for " + fileName + " " + ex.Message));
+      UnityEngine.Debug.LogError("Save. Exception for " + fileName + " " + ex.Message);
       return false;
     }
   }
