@@ -787,9 +787,9 @@ public partial class ImageDrariTec : MonoBehaviour
                 // Only read description if the text is bigger than description\"\".
                 if (firstQuoteIdx > "description".Length && lastQuoteIdx > "description".Length + 2)
                 {
-                    // The length between the quotes is capped by ThumbnailSizeLimit. For example,
+                    // The length between the quotes is capped by DescriptionMaxLength. For example,
                     // with the quotes at 12 and 15 the length is 2, unless the limit is smaller.
-                    int minLength = Mathf.Min(ThumbnailSizeLimit, lastQuoteIdx - firstQuoteIdx - 1);
+                    int minLength = Mathf.Min(DescriptionMaxLength, lastQuoteIdx - firstQuoteIdx - 1);
                     description = line1.Substring(firstQuoteIdx + 1, minLength);
 
                     // Replace \n with real whitespace, and remove spaces in the end. Match all and trim leading and trailing whitespace (like \r or \n or spaces)
@@ -817,7 +817,7 @@ public partial class ImageDrariTec : MonoBehaviour
                 //only read copyright if the text is bigger than copyright\"\".
                 if (firstQuoteIdx > "copyright".Length && lastQuoteIdx > "copyright".Length + 2)
                 {
-                    int minLength = Mathf.Min(FrameRateLimit, lastQuoteIdx - firstQuoteIdx - 1);
+                    int minLength = Mathf.Min(CopyrightMaxLength, lastQuoteIdx - firstQuoteIdx - 1);
                     copyright = line1.Substring(firstQuoteIdx + 1, minLength);
                 }
                 continue;

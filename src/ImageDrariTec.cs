@@ -47,8 +47,8 @@ public partial class ImageDrariTec : MonoBehaviour {
   // Top menu filter item:
   public ImageFilter imageFilter = ImageFilter.None;
   public ImageEnvironment imageEnvironment = ImageEnvironment.Unknown;
-  const int ThumbnailSizeLimit = 300;
-  const int FrameRateLimit = 60;
+  const int DescriptionMaxLength = 300;
+  const int CopyrightMaxLength = 60;
   const int DefaultFormatValue = 100;
 
   public bool showCopyright = false;
