@@ -34,13 +34,13 @@ public class HsvColor
 		float m = this.Value - chroma;
 		// Hue 360 names the same colour as 0; it is wrapped here so the sector checks below land
 		// in the first branch. Without it no branch matches and only m is added, giving grey.
-		bool flag = this.Hue == 360f;
-		if (flag)
+		bool isFullTurn = this.Hue == 360f;
+		if (isFullTurn)
 		{
 			this.Hue = 0f;
 		}
-		bool flag2 = this.Hue < 60f;
-		if (flag2)
+		bool beforeYellow = this.Hue < 60f;
+		if (beforeYellow)
 		{
 			result.r = chroma;
 			result.g = x;
@@ -48,8 +48,8 @@ public class HsvColor
 		}
 		else
 		{
-			bool flag3 = this.Hue < 120f;
-			if (flag3)
+			bool beforeGreen = this.Hue < 120f;
+			if (beforeGreen)
 			{
 				result.r = x;
 				result.g = chroma;
@@ -57,8 +57,8 @@ public class HsvColor
 			}
 			else
 			{
-				bool flag4 = this.Hue < 180f;
-				if (flag4)
+				bool beforeCyan = this.Hue < 180f;
+				if (beforeCyan)
 				{
 					result.r = 0f;
 					result.g = chroma;
@@ -66,8 +66,8 @@ public class HsvColor
 				}
 				else
 				{
-					bool flag5 = this.Hue < 240f;
-					if (flag5)
+					bool beforeBlue = this.Hue < 240f;
+					if (beforeBlue)
 					{
 						result.r = 0f;
 						result.g = x;
@@ -75,8 +75,8 @@ public class HsvColor
 					}
 					else
 					{
-						bool flag6 = this.Hue < 300f;
-						if (flag6)
+						bool beforeMagenta = this.Hue < 300f;
+						if (beforeMagenta)
 						{
 							result.r = x;
 							result.g = 0f;
@@ -84,8 +84,8 @@ public class HsvColor
 						}
 						else
 						{
-							bool flag7 = this.Hue < 360f;
-							if (flag7)
+							bool beforeFullTurn = this.Hue < 360f;
+							if (beforeFullTurn)
 							{
 								result.r = chroma;
 								result.g = 0f;
@@ -107,15 +107,15 @@ public class HsvColor
 		float min = Mathf.Min(Mathf.Min(color.r, color.g), color.b);
 		float max = Mathf.Max(Mathf.Max(color.r, color.g), color.b);
 		float delta = max - min;
-		bool flag = delta == 0f;
-		if (flag)
+		bool isGrey = delta == 0f;
+		if (isGrey)
 		{
 			this.Hue = 0f;
 		}
 		else
 		{
-			bool flag2 = max == color.r;
-			if (flag2)
+			bool redIsMax = max == color.r;
+			if (redIsMax)
 			{
 				// The remainder keeps the sign of the dividend, so a red-dominant colour with blue
 				// above green gives a negative hue, which the Repeat below brings into 0..360.
@@ -123,15 +123,15 @@ public class HsvColor
 			}
 			else
 			{
-				bool flag3 = max == color.g;
-				if (flag3)
+				bool greenIsMax = max == color.g;
+				if (greenIsMax)
 				{
 					this.Hue = ((color.b - color.r) / delta + 2f) * 60f;
 				}
 				else
 				{
-					bool flag4 = max == color.b;
-					if (flag4)
+					bool blueIsMax = max == color.b;
+					if (blueIsMax)
 					{
 						this.Hue = ((color.r - color.g) / delta + 4f) * 60f;
 					}
@@ -140,8 +140,8 @@ public class HsvColor
 		}
 		this.Hue = Mathf.Repeat(this.Hue, 360f);
 		// Black has no defined saturation; this avoids dividing by zero.
-		bool flag5 = max == 0f;
-		if (flag5)
+		bool isBlack = max == 0f;
+		if (isBlack)
 		{
 			this.Saturation = 0f;
 		}
