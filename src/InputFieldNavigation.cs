@@ -47,14 +47,14 @@ public class InputFieldNavigation : MonoBehaviour
 		{
 			if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
 			{
-				int a = GetSelectedInputFieldIndex();
-				int b = GetPreviousInputFieldIndex(a);
-				SelectInputField(b);
+				int currentIndex = GetSelectedInputFieldIndex();
+				int previousIndex = GetPreviousInputFieldIndex(currentIndex);
+				SelectInputField(previousIndex);
 			}
 			else
 			{
-				int c = GetSelectedInputFieldIndex();
-				int index = GetNextInputFieldIndex(c);
+				int currentIndex = GetSelectedInputFieldIndex();
+				int index = GetNextInputFieldIndex(currentIndex);
 				SelectInputField(index);
 			}
 		}
@@ -77,19 +77,19 @@ public class InputFieldNavigation : MonoBehaviour
 	{
 		// Adding Length keeps the index non-negative. With 5 fields, -1 (nothing selected) gives 3
 		// and 0 gives 4. An empty array makes the modulo throw.
-		int num = (currentIndex - 1 + inputFields.Length) % inputFields.Length;
-		int num2 = num;
+		int candidate = (currentIndex - 1 + inputFields.Length) % inputFields.Length;
+		int firstCandidate = candidate;
 		// Skips fields that are not interactable or whose parent is inactive. After one full lap
 		// it stops and returns the first candidate, even if that field is ineligible.
-		while (!inputFields[num].interactable || !((Component)inputFields[num].transform.parent).gameObject.activeInHierarchy)
+		while (!inputFields[candidate].interactable || !((Component)inputFields[candidate].transform.parent).gameObject.activeInHierarchy)
 		{
-			num = (num - 1 + inputFields.Length) % inputFields.Length;
-			if (num == num2)
+			candidate = (candidate - 1 + inputFields.Length) % inputFields.Length;
+			if (candidate == firstCandidate)
 			{
 				break;
 			}
 		}
-		return num;
+		return candidate;
 	}
 
 	private void OnInputFieldEndEdit(string text)
@@ -98,14 +98,14 @@ public class InputFieldNavigation : MonoBehaviour
 		{
 			if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
 			{
-				int a = GetSelectedInputFieldIndex();
-				int b = GetPreviousInputFieldIndex(a);
-				SelectInputField(b);
+				int currentIndex = GetSelectedInputFieldIndex();
+				int previousIndex = GetPreviousInputFieldIndex(currentIndex);
+				SelectInputField(previousIndex);
 			}
 			else
 			{
-				int c = GetSelectedInputFieldIndex();
-				int index = GetNextInputFieldIndex(c);
+				int currentIndex = GetSelectedInputFieldIndex();
+				int index = GetNextInputFieldIndex(currentIndex);
 				SelectInputField(index);
 			}
 		}
@@ -158,41 +158,41 @@ public class InputFieldNavigation : MonoBehaviour
 
 	public void clearAllEntries()
 	{
-		TMP_InputField[] array = inputFields;
-		foreach (TMP_InputField tMP_InputField in array)
+		TMP_InputField[] allInputFields = inputFields;
+		foreach (TMP_InputField inputField in allInputFields)
 		{
 			// The WithoutNotify setters fire no change events.
-			tMP_InputField.SetTextWithoutNotify(string.Empty);
+			inputField.SetTextWithoutNotify(string.Empty);
 		}
-		TMP_Dropdown[] array2 = dropdowns;
-		foreach (TMP_Dropdown tMP_Dropdown in array2)
+		TMP_Dropdown[] allDropdowns = dropdowns;
+		foreach (TMP_Dropdown dropdown in allDropdowns)
 		{
-			tMP_Dropdown.SetValueWithoutNotify(0);
+			dropdown.SetValueWithoutNotify(0);
 		}
 	}
 
 	private void Start()
 	{
-		TMP_InputField[] array = inputFields;
-		foreach (TMP_InputField tMP_InputField in array)
+		TMP_InputField[] allInputFields = inputFields;
+		foreach (TMP_InputField inputField in allInputFields)
 		{
-			tMP_InputField.onEndEdit.AddListener(OnInputFieldEndEdit);
+			inputField.onEndEdit.AddListener(OnInputFieldEndEdit);
 		}
 	}
 
 	private int GetNextInputFieldIndex(int currentIndex)
 	{
 		// From -1 (nothing selected) this gives 0.
-		int num = (currentIndex + 1) % inputFields.Length;
-		int num2 = num;
-		while (!inputFields[num].interactable || !((Component)inputFields[num].transform.parent).gameObject.activeInHierarchy)
+		int candidate = (currentIndex + 1) % inputFields.Length;
+		int firstCandidate = candidate;
+		while (!inputFields[candidate].interactable || !((Component)inputFields[candidate].transform.parent).gameObject.activeInHierarchy)
 		{
-			num = (num + 1) % inputFields.Length;
-			if (num == num2)
+			candidate = (candidate + 1) % inputFields.Length;
+			if (candidate == firstCandidate)
 			{
 				break;
 			}
 		}
-		return num;
+		return candidate;
 	}
 }
