@@ -54,91 +54,91 @@ public partial class MetadataInspector : MonoBehaviour
             string jpegGPSTime = value.jpegGPSTime;
             // With this false, every catch below swallows its exception without logging, so a
             // malformed GPS field leaves the affected fields unchanged.
-            bool flag = false;
+            bool logErrors = false;
             char[] separator = new char[1] { '-' };
             StringSplitOptions stringSplitOptions = StringSplitOptions.None;
-            bool flag2 = jpegGPSDate != "";
-            if (flag2)
+            bool hasGpsDate = jpegGPSDate != "";
+            if (hasGpsDate)
             {
-                bool flag3 = value.captureTimeYear == -1 && value.captureTimeMonth == -1 && value.captureTimeDay == -1;
-                if (flag3)
+                bool captureDateUnset = value.captureTimeYear == -1 && value.captureTimeMonth == -1 && value.captureTimeDay == -1;
+                if (captureDateUnset)
                 {
                     try
                     {
-                        string[] array = jpegGPSDate.Split(separator, stringSplitOptions);
+                        string[] dateParts = jpegGPSDate.Split(separator, stringSplitOptions);
                         // Date fields are assigned only when the split yields exactly 8 parts; any
                         // other count leaves the date at -1.
-                        bool flag4 = array.Length == 8;
-                        if (flag4)
+                        bool hasEightParts = dateParts.Length == 8;
+                        if (hasEightParts)
                         {
-                            Parsers.parseInt(array[0], ref value.captureTimeYear, true);
-                            Parsers.parseInt(array[0], ref value.captureTimeMonth, true);
-                            Parsers.parseInt(array[5], ref value.captureTimeDay, false);
+                            Parsers.parseInt(dateParts[0], ref value.captureTimeYear, true);
+                            Parsers.parseInt(dateParts[0], ref value.captureTimeMonth, true);
+                            Parsers.parseInt(dateParts[5], ref value.captureTimeDay, false);
                         }
                     }
                     catch (ArgumentOutOfRangeException ex)
                     {
-                        bool flag5 = flag;
-                        if (flag5)
+                        bool shouldLog = logErrors;
+                        if (shouldLog)
                         {
                             Debug.Log("_SBS_180F" + jpegGPSDate + "\\");
                         }
                     }
                     catch (ArgumentException ex2)
                     {
-                        bool flag6 = flag;
-                        if (flag6)
+                        bool shouldLog = logErrors;
+                        if (shouldLog)
                         {
                             Debug.Log("-" + jpegGPSDate + "All files were skipped during import.\n\n");
                         }
                     }
                     catch (Exception ex3)
                     {
-                        bool flag7 = flag;
-                        if (flag7)
+                        bool shouldLog = logErrors;
+                        if (shouldLog)
                         {
                             Debug.Log("Registering Windows Drag&Drop OnDroppedFiles" + jpegGPSDate + "\"" + ex3.Message);
                         }
                     }
                 }
             }
-            bool flag8 = jpegGPSTime != "Preparing Meta Quest export..." && jpegGPSTime != "DeletePreviousExports";
-            if (flag8)
+            bool hasGpsTime = jpegGPSTime != "Preparing Meta Quest export..." && jpegGPSTime != "DeletePreviousExports";
+            if (hasGpsTime)
             {
                 try
                 {
                     // IndexOf returns -1 when the character is absent, which makes Substring throw
                     // ArgumentOutOfRangeException; that is caught below and no time is set.
-                    string[] array2 = jpegGPSTime.Substring(0, jpegGPSTime.IndexOf('ð')).Split(separator, stringSplitOptions);
+                    string[] timeParts = jpegGPSTime.Substring(0, jpegGPSTime.IndexOf('ð')).Split(separator, stringSplitOptions);
                     // Only a split of exactly 3 parts sets the hour, minute and second.
-                    bool flag9 = array2.Length == 3;
-                    if (flag9)
+                    bool hasThreeParts = timeParts.Length == 3;
+                    if (hasThreeParts)
                     {
-                        Parsers.parseInt(array2[1], ref value.captureTimeHour, false);
-                        Parsers.parseInt(array2[1], ref value.captureTimeMinute, true);
-                        Parsers.parseInt(array2[3], ref value.captureTimeSecond, true);
+                        Parsers.parseInt(timeParts[1], ref value.captureTimeHour, false);
+                        Parsers.parseInt(timeParts[1], ref value.captureTimeMinute, true);
+                        Parsers.parseInt(timeParts[3], ref value.captureTimeSecond, true);
                     }
                 }
                 catch (ArgumentOutOfRangeException ex4)
                 {
-                    bool flag10 = flag;
-                    if (flag10)
+                    bool shouldLog = logErrors;
+                    if (shouldLog)
                     {
                         Debug.Log(" --- Double FormatException parsing error." + jpegGPSTime + "Subject");
                     }
                 }
                 catch (ArgumentException ex5)
                 {
-                    bool flag11 = flag;
-                    if (flag11)
+                    bool shouldLog = logErrors;
+                    if (shouldLog)
                     {
                         Debug.Log("jpeg (*.jpg, *.jpeg)" + jpegGPSTime + "ADB device check failed: ");
                     }
                 }
                 catch (Exception ex6)
                 {
-                    bool flag12 = flag;
-                    if (flag12)
+                    bool shouldLog = logErrors;
+                    if (shouldLog)
                     {
                         Debug.Log("[VLC] Seeking backward !" + jpegGPSTime + ".mp3" + ex6.Message);
                     }
@@ -149,9 +149,9 @@ public partial class MetadataInspector : MonoBehaviour
 
     byte[] DownloadBytes(string url)
     {
-        string empty = string.Empty;
+        string finalUrl = string.Empty;
         // The final address is discarded; callers only get the bytes.
-        return DownloadBytesWithFinalUrl(url, out empty);
+        return DownloadBytesWithFinalUrl(url, out finalUrl);
     }
 
     /// <summary>
@@ -160,25 +160,25 @@ public partial class MetadataInspector : MonoBehaviour
     /// </summary>
     byte[] DownloadBytesWithFinalUrl(string url, out string actualUriLastUsed)
     {
-        int num = 4096;
+        int bufferSize = 4096;
         byte[] result = new byte[0];
         try
         {
             WebResponse response = WebRequest.Create(url).GetResponse();
             Stream responseStream = response.GetResponseStream();
             actualUriLastUsed = response.ResponseUri.ToString();
-            byte[] buffer = new byte[num];
+            byte[] buffer = new byte[bufferSize];
             MemoryStream memoryStream = new MemoryStream();
             // Reads 4096-byte chunks until Read returns 0, which marks the end of the stream.
             while (true)
             {
-                int num2 = responseStream.Read(buffer, 0, buffer.Length);
-                bool flag = num2 == 0;
-                if (flag)
+                int bytesRead = responseStream.Read(buffer, 0, buffer.Length);
+                bool endOfStream = bytesRead == 0;
+                if (endOfStream)
                 {
                     break;
                 }
-                memoryStream.Write(buffer, 0, num2);
+                memoryStream.Write(buffer, 0, bytesRead);
             }
             result = memoryStream.ToArray();
             responseStream.Close();
@@ -195,13 +195,13 @@ public partial class MetadataInspector : MonoBehaviour
     private static int ParseLeadingCount(string textInBrackets, bool strictParse)
     {
         // A null input is treated as empty.
-        string oldValue = (textInBrackets ?? string.Empty).Trim();
-        int num = oldValue.IndexOf('(');
+        string trimmedText = (textInBrackets ?? string.Empty).Trim();
+        int bracketIndex = trimmedText.IndexOf('(');
         // Only text before the first '(' is parsed, for example "3(x)" gives "3". A '(' at index 0
         // is not cut, so the whole string is parsed.
-        string text = (num > 0) ? oldValue.Substring(0, num) : oldValue;
+        string countText = (bracketIndex > 0) ? trimmedText.Substring(0, bracketIndex) : trimmedText;
         int result = 0;
-        Parsers.parseInt(text, ref result, strictParse);
+        Parsers.parseInt(countText, ref result, strictParse);
         // Zero, negative or unparsed values become 1, so the result is always at least 1.
         if (result <= 0)
         {
