@@ -73,16 +73,16 @@ public partial class MetadataInspector : MonoBehaviour
             {
                 if (dicEntry.Name.Equals("JPEG"))
                 {
-                    foreach (Tag item in dicEntry.Tags)
+                    foreach (Tag tag in dicEntry.Tags)
                     {
                         if (printOut)
                         {
-                            Debug.Log(dicEntry.Name + " - " + item.Name + " = tag.Description: " + item.Description);
+                            Debug.Log(dicEntry.Name + " - " + tag.Name + " = tag.Description: " + tag.Description);
                         }
 
-                        if (item.Name.Equals("Image Width"))
+                        if (tag.Name.Equals("Image Width"))
                         {
-                            int width = ParseLeadingInt2(item.Description, printOut);
+                            int width = ParseLeadingInt2(tag.Description, printOut);
                             if (width > 0)
                             {
                                 imageDrariTec.jpegWidth = width;
@@ -95,9 +95,9 @@ public partial class MetadataInspector : MonoBehaviour
                                 }
                             }
                         }
-                        else if (item.Name.Equals("Image Height"))
+                        else if (tag.Name.Equals("Image Height"))
                         {
-                            int height = ParseLeadingInt2(item.Description, printOut);
+                            int height = ParseLeadingInt2(tag.Description, printOut);
                             if (height > 0)
                             {
                                 imageDrariTec.jpegHeight = height;
@@ -107,141 +107,141 @@ public partial class MetadataInspector : MonoBehaviour
                                 }
                             }
                         }
-                        else if (item.Name.Equals("Model"))
+                        else if (tag.Name.Equals("Model"))
                         {
                             // This takes the JPEG directory's Model as it is. If an Exif IFD0
                             // directory comes later, its trimmed Model replaces this one, so the
                             // order of the directories decides which value is kept.
-                            imageDrariTec.jpegCameraModel = item.Description;
+                            imageDrariTec.jpegCameraModel = tag.Description;
                         }
                     }
                 }
                 else if (dicEntry.Name.Equals("GPS"))
                 {
-                    foreach (Tag item2 in dicEntry.Tags)
+                    foreach (Tag tag in dicEntry.Tags)
                     {
                         if (printOut)
                         {
-                            Debug.Log(dicEntry.Name + " - " + item2.Name + " = tag.Description: " + item2.Description);
+                            Debug.Log(dicEntry.Name + " - " + tag.Name + " = tag.Description: " + tag.Description);
                             if ((bool)debugText)
                             {
-                                debugText.text = debugText.text + "LoadMetadataFromPath: " + dicEntry.Name + " - " + item2.Name + " = tag.Description: " + item2.Description + "\n";
+                                debugText.text = debugText.text + "LoadMetadataFromPath: " + dicEntry.Name + " - " + tag.Name + " = tag.Description: " + tag.Description + "\n";
                             }
                         }
 
                         // Each GPS field is taken only while it is still empty, so the first GPS
                         // directory's values win over any later ones.
-                        if (item2.Name.Equals("GPS Latitude Ref") && string.IsNullOrEmpty(imageDrariTec.jpegGPSLatitudeRef))
+                        if (tag.Name.Equals("GPS Latitude Ref") && string.IsNullOrEmpty(imageDrariTec.jpegGPSLatitudeRef))
                         {
-                            imageDrariTec.jpegGPSLatitudeRef = item2.Description;
+                            imageDrariTec.jpegGPSLatitudeRef = tag.Description;
                         }
-                        else if (item2.Name.Equals("GPS Longitude Ref") && string.IsNullOrEmpty(imageDrariTec.jpegGPSLongitudeRef))
+                        else if (tag.Name.Equals("GPS Longitude Ref") && string.IsNullOrEmpty(imageDrariTec.jpegGPSLongitudeRef))
                         {
-                            imageDrariTec.jpegGPSLongitudeRef = item2.Description;
+                            imageDrariTec.jpegGPSLongitudeRef = tag.Description;
                         }
-                        else if (item2.Name.Equals("GPS Latitude") && string.IsNullOrEmpty(jpegGPSLatitude))
+                        else if (tag.Name.Equals("GPS Latitude") && string.IsNullOrEmpty(jpegGPSLatitude))
                         {
-                            jpegGPSLatitude = item2.Description;
+                            jpegGPSLatitude = tag.Description;
                         }
-                        else if (item2.Name.Equals("GPS Longitude") && string.IsNullOrEmpty(jpegGPSLongitude))
+                        else if (tag.Name.Equals("GPS Longitude") && string.IsNullOrEmpty(jpegGPSLongitude))
                         {
-                            jpegGPSLongitude = item2.Description;
+                            jpegGPSLongitude = tag.Description;
                         }
-                        else if (item2.Name.Equals("GPS Altitude") && imageDrariTec.jpegGPSAltitude == 0f)
+                        else if (tag.Name.Equals("GPS Altitude") && imageDrariTec.jpegGPSAltitude == 0f)
                         {
-                            imageDrariTec.jpegGPSAltitude = ParseAltitude(item2.Description);
+                            imageDrariTec.jpegGPSAltitude = ParseAltitude(tag.Description);
                         }
-                        else if (item2.Name.Equals("GPS Date Stamp") && string.IsNullOrEmpty(imageDrariTec.jpegGPSDate))
+                        else if (tag.Name.Equals("GPS Date Stamp") && string.IsNullOrEmpty(imageDrariTec.jpegGPSDate))
                         {
-                            imageDrariTec.jpegGPSDate = item2.Description;
+                            imageDrariTec.jpegGPSDate = tag.Description;
                         }
-                        else if (item2.Name.Equals("GPS Time-Stamp") && string.IsNullOrEmpty(imageDrariTec.jpegGPSTime))
+                        else if (tag.Name.Equals("GPS Time-Stamp") && string.IsNullOrEmpty(imageDrariTec.jpegGPSTime))
                         {
-                            imageDrariTec.jpegGPSTime = item2.Description;
+                            imageDrariTec.jpegGPSTime = tag.Description;
                         }
                     }
                 }
                 else if (dicEntry.Name.Equals("Exif IFD0"))
                 {
-                    foreach (Tag item3 in dicEntry.Tags)
+                    foreach (Tag tag in dicEntry.Tags)
                     {
                         if (printOut)
                         {
-                            Debug.Log(dicEntry.Name + " - " + item3.Name + " = tag.Description: " + item3.Description);
+                            Debug.Log(dicEntry.Name + " - " + tag.Name + " = tag.Description: " + tag.Description);
                         }
 
-                        if (item3.Name.Equals("Model"))
+                        if (tag.Name.Equals("Model"))
                         {
                             // Trim() needs a non-null Description. A null here throws into the
                             // general catch and ends the directory pass early.
-                            imageDrariTec.jpegCameraModel = item3.Description.Trim();
+                            imageDrariTec.jpegCameraModel = tag.Description.Trim();
                             continue;
                         }
-                        if (item3.Name.Equals("Make"))
+                        if (tag.Name.Equals("Make"))
                         {
-                            imageDrariTec.jpegCameraMake = item3.Description.Trim();
+                            imageDrariTec.jpegCameraMake = tag.Description.Trim();
                             continue;
                         }
-                        if (item3.Name.Equals("Orientation"))
+                        if (tag.Name.Equals("Orientation"))
                         {
-                            imageDrariTec.jpegOrientation = item3.Description.Trim();
+                            imageDrariTec.jpegOrientation = tag.Description.Trim();
                             continue;
                         }
-                        if (item3.Name.Equals("Date/Time"))
+                        if (tag.Name.Equals("Date/Time"))
                         {
-                            imageDrariTec.jpegDateTime = item3.Description.Trim();
+                            imageDrariTec.jpegDateTime = tag.Description.Trim();
                             continue;
                         }
                     }
                 }
                 else if (dicEntry.Name.Equals("Exif SubIFD"))
                 {
-                    foreach (Tag item4 in dicEntry.Tags)
+                    foreach (Tag tag in dicEntry.Tags)
                     {
                         // User Comment tags are neither logged nor stored.
-                        if (!item4.Name.Equals("User Comment", StringComparison.InvariantCultureIgnoreCase))
+                        if (!tag.Name.Equals("User Comment", StringComparison.InvariantCultureIgnoreCase))
                         {
                             if (printOut)
                             {
-                                Debug.Log(dicEntry.Name + " - " + item4.Name + " = tag.Description: " + item4.Description);
+                                Debug.Log(dicEntry.Name + " - " + tag.Name + " = tag.Description: " + tag.Description);
                             }
-                            if (item4.Name.Equals("Lens Model"))
+                            if (tag.Name.Equals("Lens Model"))
                             {
                                 // This text is treated as an empty lens entry and is skipped.
                                 // jpegLensModel stays empty, so the XMP lens fallbacks further
                                 // down can still fill it.
-                                if (item4.Description != "-- mm f/--")
+                                if (tag.Description != "-- mm f/--")
                                 {
-                                    imageDrariTec.jpegLensModel = item4.Description;
+                                    imageDrariTec.jpegLensModel = tag.Description;
                                 }
                                 continue;
                             }
-                            if (item4.Name.Equals("Exposure Time"))
+                            if (tag.Name.Equals("Exposure Time"))
                             {
                                 // Commas become dots so values written with a comma as the decimal
                                 // separator, such as "1,8", read the same as "1.8" wherever they
                                 // are shown or parsed later.
-                                imageDrariTec.jpegExposureTime = item4.Description.Replace(",", ".");
+                                imageDrariTec.jpegExposureTime = tag.Description.Replace(",", ".");
                                 continue;
                             }
-                            if (item4.Name.Equals("F-Number"))
+                            if (tag.Name.Equals("F-Number"))
                             {
-                                imageDrariTec.jpegFNumber = item4.Description.Replace(",", ".");
+                                imageDrariTec.jpegFNumber = tag.Description.Replace(",", ".");
                                 continue;
                             }
-                            if (item4.Name.Equals("ISO Speed Ratings"))
+                            if (tag.Name.Equals("ISO Speed Ratings"))
                             {
-                                imageDrariTec.jpegISO = item4.Description;
+                                imageDrariTec.jpegISO = tag.Description;
                                 continue;
                             }
-                            if (item4.Name.Equals("Focal Length"))
+                            if (tag.Name.Equals("Focal Length"))
                             {
-                                imageDrariTec.jpegFocalLength = item4.Description.Replace(",", ".");
+                                imageDrariTec.jpegFocalLength = tag.Description.Replace(",", ".");
                                 continue;
                             }
-                            if (item4.Name.Equals("Date/Time Original"))
+                            if (tag.Name.Equals("Date/Time Original"))
                             {
-                                imageDrariTec.jpegDateTimeOriginal = item4.Description.Replace(",", ".");
+                                imageDrariTec.jpegDateTimeOriginal = tag.Description.Replace(",", ".");
                                 continue;
                             }
                         }
@@ -249,30 +249,30 @@ public partial class MetadataInspector : MonoBehaviour
                 }
                 else if (dicEntry.Name.Equals("PNG-IHDR"))
                 {
-                    foreach (Tag item5 in dicEntry.Tags)
+                    foreach (Tag tag in dicEntry.Tags)
                     {
                         if (printOut)
                         {
-                            Debug.Log(dicEntry.Name + " - " + item5.Name + " = tag.Description: " + item5.Description);
+                            Debug.Log(dicEntry.Name + " - " + tag.Name + " = tag.Description: " + tag.Description);
                         }
                         // PNG sizes are used only when no JPEG size has been set yet. They set
                         // both the current and the original size together.
-                        if (item5.Name.Equals("Image Width") && imageDrariTec.jpegWidth == 0)
+                        if (tag.Name.Equals("Image Width") && imageDrariTec.jpegWidth == 0)
                         {
-                            int width2 = ParseLeadingInt2(item5.Description, printOut);
-                            if (width2 > 0)
+                            int width = ParseLeadingInt2(tag.Description, printOut);
+                            if (width > 0)
                             {
-                                imageDrariTec.jpegWidth = width2;
-                                imageDrariTec.jpegOriginalWidth = width2;
+                                imageDrariTec.jpegWidth = width;
+                                imageDrariTec.jpegOriginalWidth = width;
                             }
                         }
-                        else if (item5.Name.Equals("Image Height") && imageDrariTec.jpegHeight == 0)
+                        else if (tag.Name.Equals("Image Height") && imageDrariTec.jpegHeight == 0)
                         {
-                            int height2 = ParseLeadingInt2(item5.Description, printOut);
-                            if (height2 > 0)
+                            int height = ParseLeadingInt2(tag.Description, printOut);
+                            if (height > 0)
                             {
-                                imageDrariTec.jpegHeight = height2;
-                                imageDrariTec.jpegOriginalHeight = height2;
+                                imageDrariTec.jpegHeight = height;
+                                imageDrariTec.jpegOriginalHeight = height;
                             }
                         }
                     }
@@ -281,9 +281,9 @@ public partial class MetadataInspector : MonoBehaviour
                 {
                     if (printOut)
                     {
-                        foreach (Tag item6 in dicEntry.Tags)
+                        foreach (Tag tag in dicEntry.Tags)
                         {
-                            Debug.Log(dicEntry.Name + " - " + item6.Name + " = tag.Description: " + item6.Description);
+                            Debug.Log(dicEntry.Name + " - " + tag.Name + " = tag.Description: " + tag.Description);
                         }
                     }
                     // The XMP flag is set here, but the XMP properties themselves are read after
@@ -728,7 +728,7 @@ public partial class MetadataInspector : MonoBehaviour
     /// </summary>
     private byte[] DownloadBytes(string url, out string finalURL)
     {
-        byte[] array = new byte[0];
+        byte[] bytes = new byte[0];
         try
         {
             WebResponse response = WebRequest.Create(url).GetResponse();
@@ -737,20 +737,20 @@ public partial class MetadataInspector : MonoBehaviour
             // The response is copied in 1024-byte chunks until Read returns 0, which marks the end
             // of the stream. For example, a 2500-byte response takes three writes of 1024, 1024
             // and 452 bytes.
-            byte[] array2 = new byte[1024];
+            byte[] buffer = new byte[1024];
             MemoryStream memoryStream = new MemoryStream();
             while (true)
             {
-                int num = stream.Read(array2, 0, array2.Length);
-                if (num == 0)
+                int bytesRead = stream.Read(buffer, 0, buffer.Length);
+                if (bytesRead == 0)
                 {
                     break;
                 }
-                memoryStream.Write(array2, 0, num);
+                memoryStream.Write(buffer, 0, bytesRead);
             }
 
             // ToArray copies only the bytes actually written, not the buffer's spare capacity.
-            array = memoryStream.ToArray();
+            bytes = memoryStream.ToArray();
             stream.Close();
             memoryStream.Close();
         }
@@ -759,7 +759,7 @@ public partial class MetadataInspector : MonoBehaviour
             finalURL = string.Empty;
             return new byte[0];
         }
-        return array;
+        return bytes;
     }
 
     private static void ApplyCaptureTimeFromBackslash(string rawValue, ImageDrariTec imageDrariTec)
