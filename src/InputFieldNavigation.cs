@@ -81,7 +81,7 @@ public class InputFieldNavigation : MonoBehaviour
 		int firstCandidate = candidate;
 		// Skips fields that are not interactable or whose parent is inactive. After one full lap
 		// it stops and returns the first candidate, even if that field is ineligible.
-		while (!inputFields[candidate].interactable || !((Component)inputFields[candidate].transform.parent).gameObject.activeInHierarchy)
+		while (!inputFields[candidate].interactable || !inputFields[candidate].transform.parent.gameObject.activeInHierarchy)
 		{
 			candidate = (candidate - 1 + inputFields.Length) % inputFields.Length;
 			if (candidate == firstCandidate)
@@ -158,14 +158,12 @@ public class InputFieldNavigation : MonoBehaviour
 
 	public void clearAllEntries()
 	{
-		TMP_InputField[] allInputFields = inputFields;
-		foreach (TMP_InputField inputField in allInputFields)
+		foreach (TMP_InputField inputField in inputFields)
 		{
 			// The WithoutNotify setters fire no change events.
 			inputField.SetTextWithoutNotify(string.Empty);
 		}
-		TMP_Dropdown[] allDropdowns = dropdowns;
-		foreach (TMP_Dropdown dropdown in allDropdowns)
+		foreach (TMP_Dropdown dropdown in dropdowns)
 		{
 			dropdown.SetValueWithoutNotify(0);
 		}
@@ -173,8 +171,7 @@ public class InputFieldNavigation : MonoBehaviour
 
 	private void Start()
 	{
-		TMP_InputField[] allInputFields = inputFields;
-		foreach (TMP_InputField inputField in allInputFields)
+		foreach (TMP_InputField inputField in inputFields)
 		{
 			inputField.onEndEdit.AddListener(OnInputFieldEndEdit);
 		}
@@ -185,7 +182,7 @@ public class InputFieldNavigation : MonoBehaviour
 		// From -1 (nothing selected) this gives 0.
 		int candidate = (currentIndex + 1) % inputFields.Length;
 		int firstCandidate = candidate;
-		while (!inputFields[candidate].interactable || !((Component)inputFields[candidate].transform.parent).gameObject.activeInHierarchy)
+		while (!inputFields[candidate].interactable || !inputFields[candidate].transform.parent.gameObject.activeInHierarchy)
 		{
 			candidate = (candidate + 1) % inputFields.Length;
 			if (candidate == firstCandidate)
