@@ -33,17 +33,17 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         contents = contents + "// File generated with immerGenerator, version " + UnityEngine.Application.version + ", build date 2026-08-16. Use the VR app immerGallery from https://gallery-viewer.example to watch.\n";
       // An override path is used only in light mode. A full save always takes the field's own
       // path.
-      string str1 = saveLight && audioBackgroundFile != null ? audioBackgroundFile : this.audioBackgroundFile;
-      if (!string.IsNullOrEmpty(str1))
+      string backgroundAudioPath = saveLight && audioBackgroundFile != null ? audioBackgroundFile : this.audioBackgroundFile;
+      if (!string.IsNullOrEmpty(backgroundAudioPath))
       {
-        if (!saveLight || audioBackgroundFile != null || FileHelper.isResourceFile(str1))
+        if (!saveLight || audioBackgroundFile != null || FileHelper.isResourceFile(backgroundAudioPath))
         {
-          contents = contents + "audioBackgroundFile " + str1.Replace("\\", "/") + "\n";
+          contents = contents + "audioBackgroundFile " + backgroundAudioPath.Replace("\\", "/") + "\n";
         }
         else
         {
-          string fileName1 = Path.GetFileName(str1);
-          contents = contents + "audioBackgroundFile backgroundAudio/" + fileName1 + "\n";
+          string backgroundAudioFileName = Path.GetFileName(backgroundAudioPath);
+          contents = contents + "audioBackgroundFile backgroundAudio/" + backgroundAudioFileName + "\n";
         }
         // The "0.####" format keeps at most four decimals with no trailing zeros. 0.5 gives "0.5",
         // 1 gives "1" and 0.123456 gives "0.1235".
@@ -58,8 +58,8 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
       string path = saveLight && audioVoiceOverFile != null ? audioVoiceOverFile : this.audioVoiceOverFile;
       // Voice-over is written only for non-Resources audio. This flag is reused further down to
       // decide whether lowerMusicDuringVoiceover goes into a light export.
-      bool flag = !string.IsNullOrEmpty(path) && !FileHelper.isResourceFile(path);
-      if (flag)
+      bool writeVoiceOver = !string.IsNullOrEmpty(path) && !FileHelper.isResourceFile(path);
+      if (writeVoiceOver)
       {
         if (!saveLight || audioVoiceOverFile != null)
         {
@@ -67,8 +67,8 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         }
         else
         {
-          string fileName2 = Path.GetFileName(path);
-          contents = contents + "audioVoiceOverFile voiceOver/" + fileName2 + "\n";
+          string voiceOverFileName = Path.GetFileName(path);
+          contents = contents + "audioVoiceOverFile voiceOver/" + voiceOverFileName + "\n";
         }
         contents = contents + "scaleAudioVoiceOverVolume " + this.scaleAudioVoiceOverVolume.ToString("0.####", CultureInfo.InvariantCulture) + "\n";
         if (this.loopAudioVoiceOver)
@@ -85,8 +85,8 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
       if (this.imageFormat != ImageDrariTec.ImageFormat.Unknown)
         contents = contents + "imageFormat " + this.imageFormat.ToString() + "\n";
       // Light exports of a video leave out imageResolution.
-      bool flag1 = saveLight && !string.IsNullOrEmpty(this.imageURL) && LocalGallery.isVideo(this.imageURL);
-      if (this.imageResolution != Vector2.zero && !flag1)
+      bool isLightVideoExport = saveLight && !string.IsNullOrEmpty(this.imageURL) && LocalGallery.isVideo(this.imageURL);
+      if (this.imageResolution != Vector2.zero && !isLightVideoExport)
         contents = contents + "imageResolution " + this.imageResolution.x.ToString(CultureInfo.InvariantCulture) + " " + this.imageResolution.y.ToString(CultureInfo.InvariantCulture) + "\n";
       if (this.imageFilter != ImageDrariTec.ImageFilter.None)
         contents = contents + "imageFilter " + this.imageFilter.ToString() + "\n";
@@ -120,9 +120,9 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
       {
         // "\r\n" must be folded first, otherwise it would turn into two line breaks. "a\r\nb\rc"
         // is written as a\nb\nc with a literal backslash-n, so the value stays on one line.
-        string str2 = this.description.Replace("\r\n", "\n");
-        string str3 = str2.Replace("\r", "\n").Replace("\n", "\\n");
-        contents = contents + "description \"" + str3 + "\"\n";
+        string foldedDescription = this.description.Replace("\r\n", "\n");
+        string escapedDescription = foldedDescription.Replace("\r", "\n").Replace("\n", "\\n");
+        contents = contents + "description \"" + escapedDescription + "\"\n";
       }
       if (!string.IsNullOrEmpty(this.metaData))
         contents = contents + "metaData " + this.metaData + "\n";
@@ -263,7 +263,7 @@ public partial class ImageDrariTec : UnityEngine.MonoBehaviour
         contents = contents + "allowMoreAliasing " + this.allowMoreAliasing.ToString() + "\n";
       // A full save always writes this key. A light save writes it only when a voice-over line was
       // written and the value is true, so light files carry it only when it matters.
-      if (!saveLight || flag && this.lowerMusicDuringVoiceover)
+      if (!saveLight || writeVoiceOver && this.lowerMusicDuringVoiceover)
         contents = contents + "lowerMusicDuringVoiceover " + this.lowerMusicDuringVoiceover.ToString() + "\n";
       if (this.forceHighestResolution)
         contents = contents + "forceHighestResolution " + this.forceHighestResolution.ToString() + "\n";
