@@ -32,30 +32,30 @@ public class FileDialogAsync : MonoBehaviour
 
 	private static Crosstales.FB.ExtensionFilter[] BuildMediaExtensionFilters()
 	{
-		List<string> list = new List<string> { "jpg", "jpeg", "png" };
-		List<Crosstales.FB.ExtensionFilter> list2 = new List<Crosstales.FB.ExtensionFilter>();
+		List<string> extensions = new List<string> { "jpg", "jpeg", "png" };
+		List<Crosstales.FB.ExtensionFilter> filters = new List<Crosstales.FB.ExtensionFilter>();
 		string[] supportedVideoExtensions = LocalGallery.supportedVideoExtensions;
-		foreach (string text in supportedVideoExtensions)
+		foreach (string videoExtension in supportedVideoExtensions)
 		{
-			list.Add(text.TrimStart('.'));
+			extensions.Add(videoExtension.TrimStart('.'));
 		}
-		List<string> list3 = new List<string>();
-		foreach (string item in list)
+		List<string> patterns = new List<string>();
+		foreach (string extension in extensions)
 		{
-			list3.Add("*." + item);
+			patterns.Add("*." + extension);
 		}
 		// Leading dots are stripped for the filter. A video entry ".mp4" gives "mp4" and the label
 		// "All media (*.jpg, *.jpeg, *.png, *.mp4)".
-		list2.Add(new Crosstales.FB.ExtensionFilter("All media (" + string.Join(", ", list3.ToArray()) + ")", list.ToArray()));
-		list2.Add(new Crosstales.FB.ExtensionFilter("jpeg (*.jpg, *.jpeg)", "jpg", "jpeg"));
-		list2.Add(new Crosstales.FB.ExtensionFilter("png (*.png)", "png"));
+		filters.Add(new Crosstales.FB.ExtensionFilter("All media (" + string.Join(", ", patterns.ToArray()) + ")", extensions.ToArray()));
+		filters.Add(new Crosstales.FB.ExtensionFilter("jpeg (*.jpg, *.jpeg)", "jpg", "jpeg"));
+		filters.Add(new Crosstales.FB.ExtensionFilter("png (*.png)", "png"));
 		supportedVideoExtensions = LocalGallery.supportedVideoExtensions;
-		foreach (string text2 in supportedVideoExtensions)
+		foreach (string videoExtension in supportedVideoExtensions)
 		{
-			string trimStart = text2.TrimStart('.');
-			list2.Add(new Crosstales.FB.ExtensionFilter(trimStart + " (*." + trimStart + ")", trimStart));
+			string extension = videoExtension.TrimStart('.');
+			filters.Add(new Crosstales.FB.ExtensionFilter(extension + " (*." + extension + ")", extension));
 		}
-		return list2.ToArray();
+		return filters.ToArray();
 	}
 
 	private void HandleOpenFilesComplete(bool selected, string singleFile, string[] files)
