@@ -12,19 +12,19 @@ public partial class ImageDrariTec : MonoBehaviour
         txt = txt.Replace("\r", "\n"); // for mac
 
         string[] lines = txt.Split(new[] { '\n' });
-        foreach (string line1 in lines)
+        foreach (string rawLine in lines)
         {
             // The length test runs on the raw line, before trimming, so any line under 5
             // characters is dropped even when it would hold a valid short entry.
-            if (line1 == null || (line1.Length < 5))
+            if (rawLine == null || (rawLine.Length < 5))
             {
                 continue; // line is too small to parse
             }
 
             // Trimming happens after the length check. The quoted-text keywords below still take
-            // their quote positions from the untrimmed line1, so those indices refer to the raw
+            // their quote positions from the untrimmed rawLine, so those indices refer to the raw
             // line.
-            string line = line1.Trim(); // remove any extra white space
+            string line = rawLine.Trim(); // remove any extra white space
 
             char[] delimiterChars = { ' ' }; // split the line with space.
             // RemoveEmptyEntries makes runs of spaces act as one separator. Tabs are not
@@ -770,8 +770,8 @@ public partial class ImageDrariTec : MonoBehaviour
             {
                 // Quotes are found on the raw line. LastIndexOf takes the final quote, so quotes
                 // inside the text are kept as part of it.
-                int firstQuoteIdx = line1.IndexOf("\"");
-                int lastQuoteIdx = line1.LastIndexOf("\"");
+                int firstQuoteIdx = rawLine.IndexOf("\"");
+                int lastQuoteIdx = rawLine.LastIndexOf("\"");
                 if (firstQuoteIdx == -1)
                 {
                     Debug.Log("Warning. Item description found for " + imageURL + ", but no first quote");
@@ -790,7 +790,7 @@ public partial class ImageDrariTec : MonoBehaviour
                     // The length between the quotes is capped by DescriptionMaxLength. For example,
                     // with the quotes at 12 and 15 the length is 2, unless the limit is smaller.
                     int minLength = Mathf.Min(DescriptionMaxLength, lastQuoteIdx - firstQuoteIdx - 1);
-                    description = line1.Substring(firstQuoteIdx + 1, minLength);
+                    description = rawLine.Substring(firstQuoteIdx + 1, minLength);
 
                     // Replace \n with real whitespace, and remove spaces in the end. Match all and trim leading and trailing whitespace (like \r or \n or spaces)
                     description = description.Replace("\\n", "\n");
@@ -800,8 +800,8 @@ public partial class ImageDrariTec : MonoBehaviour
             }
             else if (words[0].Equals("copyright", StringComparison.OrdinalIgnoreCase))
             {
-                int firstQuoteIdx = line1.IndexOf("\"");
-                int lastQuoteIdx = line1.LastIndexOf("\"");
+                int firstQuoteIdx = rawLine.IndexOf("\"");
+                int lastQuoteIdx = rawLine.LastIndexOf("\"");
                 if (firstQuoteIdx == -1)
                 {
                     Debug.Log("Warning. Item copyright found for " + imageURL + ", but no first quote");
@@ -818,14 +818,14 @@ public partial class ImageDrariTec : MonoBehaviour
                 if (firstQuoteIdx > "copyright".Length && lastQuoteIdx > "copyright".Length + 2)
                 {
                     int minLength = Mathf.Min(CopyrightMaxLength, lastQuoteIdx - firstQuoteIdx - 1);
-                    copyright = line1.Substring(firstQuoteIdx + 1, minLength);
+                    copyright = rawLine.Substring(firstQuoteIdx + 1, minLength);
                 }
                 continue;
             }
             else if (words[0].Equals("imageName", StringComparison.OrdinalIgnoreCase))
             {
-                int firstQuoteIdx = line1.IndexOf("\"");
-                int lastQuoteIdx = line1.LastIndexOf("\"");
+                int firstQuoteIdx = rawLine.IndexOf("\"");
+                int lastQuoteIdx = rawLine.LastIndexOf("\"");
                 if (firstQuoteIdx == -1)
                 {
                     Debug.Log("Warning. Item imageName found for " + imageURL + ", but no first quote");
@@ -842,7 +842,7 @@ public partial class ImageDrariTec : MonoBehaviour
                 {
                     // The image name is capped by DefaultFormatValue characters.
                     int minLength = Mathf.Min(DefaultFormatValue, lastQuoteIdx - firstQuoteIdx - 1);
-                    imageName = line1.Substring(firstQuoteIdx + 1, minLength);
+                    imageName = rawLine.Substring(firstQuoteIdx + 1, minLength);
                 }
                 continue;
             }
