@@ -2013,12 +2013,12 @@ public class ProjectManager : MonoBehaviour
             if (!ibc)
                 continue;
 
-            string name1;
+            string itemName;
             if (ibc.imageName == string.Empty)
             {
                 try
                 {
-                    name1 = Path.GetFileName(ibc.imageURL);
+                    itemName = Path.GetFileName(ibc.imageURL);
                 }
                 catch (Exception exception)
                 {
@@ -2030,9 +2030,9 @@ public class ProjectManager : MonoBehaviour
             }
             else
             {
-                name1 = ibc.imageName.TrimEnd() + Path.GetExtension(ibc.imageURL);
+                itemName = ibc.imageName.TrimEnd() + Path.GetExtension(ibc.imageURL);
             }
-            name1 = name1.TrimEnd();
+            itemName = itemName.TrimEnd();
 
             for (int j = i + 1; j < timelineContent.transform.childCount; j++)
             {
@@ -2044,12 +2044,12 @@ public class ProjectManager : MonoBehaviour
                 if (!otherIbc)
                     continue;
 
-                string name2;
+                string otherItemName;
                 if (otherIbc.imageName == string.Empty)
                 {
                     try
                     {
-                        name2 = Path.GetFileName(otherIbc.imageURL);
+                        otherItemName = Path.GetFileName(otherIbc.imageURL);
                     }
                     catch (Exception exception)
                     {
@@ -2059,13 +2059,13 @@ public class ProjectManager : MonoBehaviour
                 }
                 else
                 {
-                    name2 = otherIbc.imageName.TrimEnd() + Path.GetExtension(otherIbc.imageURL);
+                    otherItemName = otherIbc.imageName.TrimEnd() + Path.GetExtension(otherIbc.imageURL);
                 }
-                name2 = name2.TrimEnd();
+                otherItemName = otherItemName.TrimEnd();
 
-                if (String.Equals(name1, name2, StringComparison.OrdinalIgnoreCase))
+                if (String.Equals(itemName, otherItemName, StringComparison.OrdinalIgnoreCase))
                 {
-                    UnityEngine.Debug.Log("string1 was " + name1 + ", and string2 was " + name2 + ", i was " + i.ToString() + ", j was " + j.ToString());
+                    UnityEngine.Debug.Log("string1 was " + itemName + ", and string2 was " + otherItemName + ", i was " + i.ToString() + ", j was " + j.ToString());
                     return true;
                 }
             }
