@@ -296,9 +296,9 @@ public static void ensureCachedPathsExist(string absoluteImageFilePath)
             return; // parent folder already exists
         }
     }
-    catch (Exception e2)
+    catch (Exception e)
     {
-        Debug.Log("ensureCachedPathsExist failed: " + e2 + " for " + absoluteImageFilePath);
+        Debug.Log("ensureCachedPathsExist failed: " + e + " for " + absoluteImageFilePath);
     }
 
     // Expects '/' separators. The loop skips the last element so the file name never becomes a
@@ -335,8 +335,8 @@ public static void ensureCachedPathsExist(string absoluteImageFilePath)
 			return absoluteImageFilePath;
 		}
 
-		string ret = absoluteImageFilePath.Substring(doubleSlash + 2);
-		return cleanStringForUnix(ret);
+		string urlWithoutProtocol = absoluteImageFilePath.Substring(doubleSlash + 2);
+		return cleanStringForUnix(urlWithoutProtocol);
 	}
 
 	public static string getCurrentFolder(string absoluteDirectoryTxtPath, string databaseKeyString)
