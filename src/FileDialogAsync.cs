@@ -34,8 +34,7 @@ public class FileDialogAsync : MonoBehaviour
 	{
 		List<string> extensions = new List<string> { "jpg", "jpeg", "png" };
 		List<Crosstales.FB.ExtensionFilter> filters = new List<Crosstales.FB.ExtensionFilter>();
-		string[] supportedVideoExtensions = LocalGallery.supportedVideoExtensions;
-		foreach (string videoExtension in supportedVideoExtensions)
+		foreach (string videoExtension in LocalGallery.supportedVideoExtensions)
 		{
 			extensions.Add(videoExtension.TrimStart('.'));
 		}
@@ -49,8 +48,7 @@ public class FileDialogAsync : MonoBehaviour
 		filters.Add(new Crosstales.FB.ExtensionFilter("All media (" + string.Join(", ", patterns.ToArray()) + ")", extensions.ToArray()));
 		filters.Add(new Crosstales.FB.ExtensionFilter("jpeg (*.jpg, *.jpeg)", "jpg", "jpeg"));
 		filters.Add(new Crosstales.FB.ExtensionFilter("png (*.png)", "png"));
-		supportedVideoExtensions = LocalGallery.supportedVideoExtensions;
-		foreach (string videoExtension in supportedVideoExtensions)
+		foreach (string videoExtension in LocalGallery.supportedVideoExtensions)
 		{
 			string extension = videoExtension.TrimStart('.');
 			filters.Add(new Crosstales.FB.ExtensionFilter(extension + " (*." + extension + ")", extension));
@@ -87,8 +85,7 @@ public class FileDialogAsync : MonoBehaviour
 			result.text = "";
 			for (int i = 0; i < files.Length; i++)
 			{
-				TextMeshProUGUI textMeshProUGUI = result;
-				textMeshProUGUI.text = textMeshProUGUI.text + files[i] + "\n";
+				result.text = result.text + files[i] + "\n";
 			}
 			// Thumbnails are created before the project is marked unsaved and the display screen
 			// is shown.
