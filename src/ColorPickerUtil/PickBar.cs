@@ -61,10 +61,7 @@ namespace ColorPickerUtil
 			int pixelSize = (int)Mathf.Clamp(container.rect.height * 0.25f, 0, 512);
 			if(texture.height != pixelSize)
 			{
-				Object.DestroyImmediate(texture);
-				texture = new Texture2D(1, pixelSize);
-				texture.wrapMode = TextureWrapMode.Clamp;
-				GetComponent<RawImage>().texture = texture;
+				texture.Resize(1, pixelSize);
 				Refresh();
 			}
 		}
