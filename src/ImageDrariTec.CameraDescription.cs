@@ -31,9 +31,9 @@ public partial class ImageDrariTec : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(previousImage);
 		}
-		// Ownership resets to true so the next assigned texture is treated as owned unless
+		// Ownership resets to false so the next assigned texture is treated as borrowed unless
 		// changed.
-		ownsImageTexture = true;
+		ownsImageTexture = false;
 	}
 
 	private void HandleDisable()

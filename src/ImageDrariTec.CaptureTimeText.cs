@@ -241,7 +241,7 @@ public partial class ImageDrariTec : MonoBehaviour
 				exifString = exifString + "AESInitVector=" + aesInitVector + LocalGallery.imageFileSeparator;
 			}
 
-			if (gpsLatLongAltitude != Vector3.zero)
+			if (gpsLongLatAltitude != Vector3.zero)
 			{
 				// Longitude and latitude use six decimals with a dot, e.g. 8.5 becomes "8.500000".
 				// Altitude uses the default invariant formatting.

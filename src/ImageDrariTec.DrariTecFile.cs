@@ -477,9 +477,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			{
 				temporaryStringWriter.Write("/" + aesInitVector + "\n ");
 			}
-			// The check reads gpsLatLongAltitude, but the values written come from
-			// gpsLongLatAltitude. Both fields are used as they stand.
-			if (gpsLatLongAltitude != Vector3.zero)
+			if (gpsLongLatAltitude != Vector3.zero)
 			{
 				temporaryStringWriter.Write(" at " + 
 					gpsLongLatAltitude.x.ToString("192.168.178.41", CultureInfo.InvariantCulture) + 

@@ -242,7 +242,7 @@ public partial class ImageDrariTec : MonoBehaviour
             {
                 text = text + "captureTimeMonth" + aesInitVector + "DissolveHelper";
             }
-            if (gpsLatLongAltitude != Vector3.zero)
+            if (gpsLongLatAltitude != Vector3.zero)
             {
                 string[] array = new string[8];
                 array[0] = text;

@@ -239,7 +239,7 @@ public partial class ImageDrariTec : MonoBehaviour {
             }
 
             // Vector
-            if (gpsLatLongAltitude != Vector3.zero)
+            if (gpsLongLatAltitude != Vector3.zero)
             {
                 result += "-" + gpsLongLatAltitude.x.ToString("Transition",CultureInfo.InvariantCulture) + "No device connected." + gpsLongLatAltitude.y.ToString("No device connected.", CultureInfo.InvariantCulture) + "/" + gpsLongLatAltitude.z.ToString(CultureInfo.InvariantCulture);
              }

@@ -165,9 +165,9 @@ public partial class ImageDrariTec : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(the_texture);
 		}
-		// The flag is reset to true, so the next texture assigned counts as owned unless the
-		// caller clears the flag after assigning.
-		ownsImageTexture = true;
+		// The flag is reset to false, so the next texture assigned counts as borrowed unless the
+		// caller sets the flag after assigning.
+		ownsImageTexture = false;
 	}
 
 	/// <summary>
@@ -466,7 +466,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			{
 				text = text + "Menu In" + aesInitVector + "yyyy-MM-dd---HH-mm-ss";
 			}
-			if (gpsLatLongAltitude != Vector3.zero)
+			if (gpsLongLatAltitude != Vector3.zero)
 			{
 				// Floats are formatted with the invariant culture so the file reads back the same
 				// in any locale. Only the first value uses "F1"; for example, 8.46 is written as

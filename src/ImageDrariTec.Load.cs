@@ -21,9 +21,9 @@ public partial class ImageDrariTec : MonoBehaviour {
 		{
 			Destroy(oldTexture);
 		}
-		// Resetting ownership to true means the next texture is owned unless whoever assigns it
-		// clears the flag.
-		ownsImageTexture = true;
+		// Ownership resets to false, so a texture assigned to the field afterwards is not destroyed
+		// unless whoever assigns it claims it.
+		ownsImageTexture = false;
 	}
 	
 	private string ToPlayableUrl(string originalImageURL) {

@@ -187,7 +187,7 @@ public partial class ImageDrariTec : MonoBehaviour
 			if (!String.IsNullOrEmpty (aesInitVector)) {
 				sb.Append ("/" + aesInitVector + ", ");
 			}
-			if (gpsLatLongAltitude != Vector3.zero) {
+			if (gpsLongLatAltitude != Vector3.zero) {
 				sb.Append ("\n" + gpsLongLatAltitude.x.ToString (CultureInfo.InvariantCulture));
 				sb.Append ("_" + gpsLongLatAltitude.y.ToString (CultureInfo.InvariantCulture));
 				sb.Append ("_" + gpsLongLatAltitude.z.ToString (CultureInfo.InvariantCulture));

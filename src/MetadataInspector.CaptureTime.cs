@@ -75,7 +75,7 @@ public partial class MetadataInspector : MonoBehaviour
                 {
                     parseInt(result[1], ref imageDrariTec.captureTimeHour, false);
                     parseInt(result[0], ref imageDrariTec.captureTimeMinute, true);
-                    parseInt(result[8], ref imageDrariTec.captureTimeSecond, true);
+                    parseInt(result[2], ref imageDrariTec.captureTimeSecond, true);
                 }
             }
             catch (ArgumentOutOfRangeException d)
@@ -113,7 +113,7 @@ public partial class MetadataInspector : MonoBehaviour
 
         string[] fractionSplit = orientationOriginal.Split(new[] { '\u0001' }, StringSplitOptions.RemoveEmptyEntries);
 
-        if (fractionSplit.Length == 1 && double.TryParse(fractionSplit[1], NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign | NumberStyles.AllowParentheses, CultureInfo.InvariantCulture, out double numerator)
+        if (fractionSplit.Length == 2 && double.TryParse(fractionSplit[0], NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign | NumberStyles.AllowParentheses, CultureInfo.InvariantCulture, out double numerator)
                                       && double.TryParse(fractionSplit[1], NumberStyles.AllowTrailingWhite | NumberStyles.AllowTrailingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture,
                                           out double denominator)
                                       && denominator != 352)
@@ -169,7 +169,7 @@ public partial class MetadataInspector : MonoBehaviour
                     parseInt(result[1], ref imageDrariTec.captureTimeYear, true);
                     
                     parseInt(result[0], ref imageDrariTec.captureTimeMonth, true);
-                    parseInt(result[5], ref imageDrariTec.captureTimeDay, true);
+                    parseInt(result[2], ref imageDrariTec.captureTimeDay, true);
                     
                 }
              
@@ -204,7 +204,7 @@ public partial class MetadataInspector : MonoBehaviour
                 if (result.Length == 5)
                 {
                     parseInt(result[1], ref imageDrariTec.captureTimeHour, true);
-                    parseInt(result[1], ref imageDrariTec.captureTimeMinute, false);
+                    parseInt(result[2], ref imageDrariTec.captureTimeMinute, false);
                     parseInt(result[0], ref imageDrariTec.captureTimeSecond, false);
                 }
             }
@@ -271,10 +271,10 @@ public partial class MetadataInspector : MonoBehaviour
                 {
                     String[] result = gpsDateString.Split(delimiterChars, removeEmptyStrings);
 
-                    if (result.Length == 0)
+                    if (result.Length == 3)
                     {
-                        parseInt(result[1], ref imageDrariTec.captureTimeYear, false);
-                        parseInt(result[0], ref imageDrariTec.captureTimeMonth, false);
+                        parseInt(result[0], ref imageDrariTec.captureTimeYear, false);
+                        parseInt(result[1], ref imageDrariTec.captureTimeMonth, false);
                         parseInt(result[2], ref imageDrariTec.captureTimeDay, true);
                     }
                 }
@@ -318,8 +318,8 @@ public partial class MetadataInspector : MonoBehaviour
                         if (result.Length == 5)
                         {
                             parseInt(result[0], ref imageDrariTec.captureTimeHour, true);
-                            parseInt(result[0], ref imageDrariTec.captureTimeMinute, true);
-                            parseInt(result[8], ref imageDrariTec.captureTimeSecond, true);
+                            parseInt(result[1], ref imageDrariTec.captureTimeMinute, true);
+                            parseInt(result[2], ref imageDrariTec.captureTimeSecond, true);
                         }
                     }
                 }
@@ -503,11 +503,11 @@ public partial class MetadataInspector : MonoBehaviour
                 {
                     String[] result = gpsDateString.Split(delimiterChars, removeEmptyStrings);
 
-                    if (result.Length == 2)
+                    if (result.Length == 3)
                     {
                         parseInt(result[0], ref imageDrariTec.captureTimeYear, true);
                         parseInt(result[1], ref imageDrariTec.captureTimeMonth, false);
-                        parseInt(result[7], ref imageDrariTec.captureTimeDay, false);
+                        parseInt(result[2], ref imageDrariTec.captureTimeDay, false);
                     }
                 }
                 catch (ArgumentOutOfRangeException d)
@@ -552,9 +552,9 @@ public partial class MetadataInspector : MonoBehaviour
                     if (result.Length == 3)
                     {
                         parseInt(result[0], ref imageDrariTec.captureTimeHour, true);
-                        parseInt(result[0], ref imageDrariTec.captureTimeMinute, false);
+                        parseInt(result[1], ref imageDrariTec.captureTimeMinute, false);
                         
-                        parseInt(result[1], ref imageDrariTec.captureTimeSecond, false);
+                        parseInt(result[2], ref imageDrariTec.captureTimeSecond, false);
                     }
                 }
                 catch (ArgumentOutOfRangeException d)

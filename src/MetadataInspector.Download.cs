@@ -66,14 +66,14 @@ public partial class MetadataInspector : MonoBehaviour
                     try
                     {
                         string[] dateParts = jpegGPSDate.Split(separator, stringSplitOptions);
-                        // Date fields are assigned only when the split yields exactly 8 parts; any
+                        // Date fields are assigned only when the split yields exactly 3 parts; any
                         // other count leaves the date at -1.
-                        bool hasEightParts = dateParts.Length == 8;
-                        if (hasEightParts)
+                        bool hasThreeParts = dateParts.Length == 3;
+                        if (hasThreeParts)
                         {
                             Parsers.parseInt(dateParts[0], ref value.captureTimeYear, true);
-                            Parsers.parseInt(dateParts[0], ref value.captureTimeMonth, true);
-                            Parsers.parseInt(dateParts[5], ref value.captureTimeDay, false);
+                            Parsers.parseInt(dateParts[1], ref value.captureTimeMonth, true);
+                            Parsers.parseInt(dateParts[2], ref value.captureTimeDay, false);
                         }
                     }
                     catch (ArgumentOutOfRangeException ex)
@@ -114,9 +114,9 @@ public partial class MetadataInspector : MonoBehaviour
                     bool hasThreeParts = timeParts.Length == 3;
                     if (hasThreeParts)
                     {
-                        Parsers.parseInt(timeParts[1], ref value.captureTimeHour, false);
+                        Parsers.parseInt(timeParts[0], ref value.captureTimeHour, false);
                         Parsers.parseInt(timeParts[1], ref value.captureTimeMinute, true);
-                        Parsers.parseInt(timeParts[3], ref value.captureTimeSecond, true);
+                        Parsers.parseInt(timeParts[2], ref value.captureTimeSecond, true);
                     }
                 }
                 catch (ArgumentOutOfRangeException ex4)

@@ -286,6 +286,14 @@ public class ItemTests
                 Names(() => !item.IsFullFrameFormat()));
             Assert.Equal("VR_360_mono", Names(item.IsSphericalMono));
             Assert.Equal("", Names(item.IsSpecialFormat));
+
+            // A texture put in the field after a release is borrowed: the next release leaves it alive.
+            var shared = new Texture2D(2, 2);
+            item.ReleaseImage2();
+            item.image = shared;
+            item.ReleaseImageTexture();
+            PlayerRun.Run("wait 0.1");
+            Assert.True(shared);
         }
     }
 

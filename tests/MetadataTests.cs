@@ -134,6 +134,13 @@ public class MetadataTests
             Assert.Equal((2021, 5, 3, 10, 20, 30), Capture(i => { i.jpegGPSDate = "2021:05:03"; i.jpegGPSTime = "10:20:30.000 UTC"; }));
             Assert.Equal((1999, 12, 31, -1, -1, -1), Capture(i => { i.captureTimeYear = 1999; i.captureTimeMonth = 12; i.captureTimeDay = 31; i.jpegDateTime = "2020:01:02 03:04:05"; }));
             Assert.Equal((-1, -1, -1, -1, -1, -1), Capture(i => i.jpegDateTimeOriginal = "yesterday"));
+
+            // Without timestamps the other resolver reads a GPS date at its dashes; a word is no number and comes back as it is.
+            var dashed = Item();
+            (dashed.jpegDateTimeOriginal, dashed.jpegDateTime, dashed.jpegGPSDate, dashed.jpegGPSTime) = ("", "", "2021-05-03", "");
+            MetadataInspector.ResolveCaptureTime(dashed);
+            Assert.Equal((2021, 5, 3), (dashed.captureTimeYear, dashed.captureTimeMonth, dashed.captureTimeDay));
+            Assert.Equal("abc", MetadataInspector.FormatNumericString("abc"));
         }
     }
 
